@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum SlideType:int
+{
+	SLIDE_NONE,
+	SLIDE_LEFT,
+	SLIDE_RIGHT,
+	SLIDE_TOP,
+	SLIDE_BOTTOM,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum EPoseType
+{
+    PoseLie,
+    PoseSit,
+    PoseStand,
+    PoseScreen,
+    PoseSleep,
+};

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum GameState
+{
+    GAMESTATE_LOGIN,
+    GAMESTATE_CREATE,
+    GAMESTATE_ROOM,
+    GAMESTATE_MATCH,
+    GAMESTATE_VISIT,
+    GAMESTATE_ERROR,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MatchType
+{
+    MATCHTYPE_PVE,
+    MATCHTYPE_PVP,
+    MATCHTYPE_PVF,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ETouchMode
+{
+    TOUCHMODE_NO,
+    TOUCHMODE_POINT,
+    TOUCHMODE_UP,
+    TOUCHMODE_DOWN
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct _MotionInfo {
+    public float x;
+    public float y;
+    public float z;
+}

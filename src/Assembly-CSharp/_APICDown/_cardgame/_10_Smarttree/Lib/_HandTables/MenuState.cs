@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MenuState
+{
+    MenuClose,
+    MenuMove,
+    MenuMain
+}

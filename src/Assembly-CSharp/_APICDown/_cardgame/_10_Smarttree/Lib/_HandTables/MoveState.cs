@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MoveState
+{
+    MoveNone,
+    MoveMainIn,
+    MoveMainOut,
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class UIHandler : MonoBehaviour 
+{
+	void OnClickSit()
+	{
+	}
+
+	void OnClickStand()
+	{
+	}
+}
