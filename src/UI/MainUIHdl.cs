@@ -598,7 +598,7 @@ public class MainUIHdl : MonoBehaviour {
 	{
 		DogDatabase.Instance().LoadingScene = "BabyRoom";
 		DogDatabase.Instance().visitBabyFrom = 1;
-		ClipAlphaCtrl.Instance().SetCallback(new ClipAlphaCtrl.FadeCallback(DogDatabase.Instance().EnterLoading));
+		ClipAlphaCtrl.Instance().SetCallback(new FadeCallback(DogDatabase.Instance().EnterLoading));
 		ClipAlphaCtrl.Instance().FadeOut();
 	}
 }

@@ -5,4 +5,5 @@ public enum MatchType
     MATCHTYPE_PVE,
     MATCHTYPE_PVP,
     MATCHTYPE_PVF,
+    MATCHTYPE_SAME,
 }

@@ -173,7 +173,7 @@ public class EditScript : MonoBehaviour {
         }
            
         WWWForm form = new WWWForm();
-        form.AddField("bg_music", 1);
+        form.AddField("bg_music", nValue);
         form.AddField("session_id", DogDatabase.Instance().accInfo.session_id);
         WebNetwork.Instance().Request("/User/modifyConfig", form, GetChangeConfig);
         UIManager.Instance().setSendWait(true);

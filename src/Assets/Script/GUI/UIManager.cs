@@ -111,7 +111,7 @@ public class UIManager : MonoBehaviour
 		return null;
 	}
 	
-	public void Switch(string panelName)
+	public void Switch(string panelName = "")
 	{
 		if (curPanel != null)
 		{
@@ -220,7 +220,7 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
-	public void MsgBoxOK(string text, OnBtnMsg msg)
+	public void MsgBoxOK(string text, OnBtnMsg msg = null)
     {
 		if (dialogOK != null)
 		{

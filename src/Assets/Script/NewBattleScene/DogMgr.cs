@@ -1,10 +1,5 @@
 using UnityEngine;
 
-public enum EPetFeed
-{
-	FeedEat,
-	FeedDrink,
-}
 
 public class DogMgr : MonoBehaviour {
 	private const string headJointName = "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 Head";
@@ -186,7 +181,7 @@ public class DogMgr : MonoBehaviour {
 		}
 	}
 	
-	public void setDogLayer(int newLayer)
+	public void setDogLayer(int newLayer = 0)
 	{
 		if(newLayer == 10)
 		{

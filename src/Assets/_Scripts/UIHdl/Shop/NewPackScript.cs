@@ -584,7 +584,7 @@ public class NewPackScript : MonoBehaviour
     {
         UITableEx table = SelPage.GetComponentInChildren<UITableEx>();
 
-        List<GameObject> items = table.GetList();
+        ArrayList items = table.GetList();
 
         foreach (GameObject item in items)
         {
@@ -638,7 +638,7 @@ public class NewPackScript : MonoBehaviour
     {
         UITableEx table = SelPage.GetComponentInChildren<UITableEx>();
 
-        List<GameObject> items = table.GetList();
+        ArrayList items = table.GetList();
 
         foreach (GameObject item in items)
         {

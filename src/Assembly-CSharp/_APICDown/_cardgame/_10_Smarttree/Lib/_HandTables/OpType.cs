@@ -18,6 +18,7 @@ namespace SmartTree
 		NegaSet = 13,		// 반대값 대입
 		AbsSet = 14,		// 절대값 대입
 		RandomSet = 15,		// 랜덤값 대입
+		RandSet = RandomSet,
 		MAX,
 		SendMsg = 17,		// 메시지 보내기
 		PlayAnim = 18,		// 애니메이션 재생

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// The pet modes that BevWalkTo tests: a free pet stands.
+public class PetMode
+{
+	public const EPetMode Free = EPetMode.PETMODE_STAND;
+}
