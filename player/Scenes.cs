@@ -4,13 +4,13 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static readonly Vector3 Off = new Vector3(2000, 2000, 0);
 
 	public static void Register(Player player)
 	{
-		Host.RegisterScene("Intro", () =>
+		Scene("Intro", () =>
 		{
 			GameObject intro = Obj("Intro", typeof(Intro));
 			Child(intro, "netCollider").SetActive(false);
@@ -18,7 +18,7 @@ public static class Scenes
 			single.GetComponent<WebNetwork>().site_url = player.Site;
 			Obj("MyMsgObj", typeof(PlatformAgent));
 		});
-		Host.RegisterScene("Logon", () =>
+		Scene("Logon", () =>
 		{
 			UIManager ui = Ui("Panel_intro", "Panel_logon", "Panel_regist", "Panel_SetUser", "Panel_selType", "Panel_setPetName", "Panel_CreateOver");
 			Input(ui, "Panel_logon", "InputAcc", "InputPwd");
@@ -27,17 +27,22 @@ public static class Scenes
 			Input(ui, "Panel_setPetName", "InputPetName");
 			Obj("LogonUIHdl", typeof(LogonUIHdl), typeof(HelphandScript));
 		});
-		Host.RegisterScene("Loading", () =>
+		Scene("Loading", () =>
 		{
 			Obj("LoadingScript", typeof(LoadingScript));
 		});
-		Host.RegisterScene("Create", () =>
+		Scene("Create", () =>
 		{
 			UIManager ui = Ui("Panel_selType", "Panel_setPetName", "Panel_CreateOver");
 			Input(ui, "Panel_setPetName", "InputPetName");
-			Obj("CreateNewPetScript", typeof(CreateNewPetScript), typeof(ClipAlphaCtrl));
+			GameObject create = Obj("CreateNewPetScript", typeof(CreateNewPetScript));
+			Child(create, "toLeftAni", typeof(TweenPosition));
+			Child(create, "toRightAni", typeof(TweenPosition));
+			GameObject selPet = Child(create, "SelPet", typeof(UIDraggablePanel));
+			Item(List(selPet).instItem, "Label_name", "Tex:UITexture").AddComponent<UIDogTypeItem>();
+			Fade();
 		});
-		Host.RegisterScene("Room", () =>
+		Scene("Room", () =>
 		{
 			UIManager ui = Ui("Panel_Activity", "Panel_BeautyContest", "Panel_Helphand", "Panel_Loveqin", "Panel_choujiang", "Panel_dayhot", "Panel_edit",
 				"Panel_friendPush", "Panel_fuli", "Panel_hotelmenu", "Panel_leadBoard", "Panel_newChat", "Panel_newfriendinfo", "Panel_sysinfo",
@@ -50,7 +55,8 @@ public static class Scenes
 			Input(ui, "Panel_edit", "InputBindAcc", "InputBindPwd", "InputBindConPwd");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
-			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(ClipAlphaCtrl), typeof(UserGuide), typeof(HelphandScript));
+			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));
+			Fade();
 			Obj("Pack", typeof(NewPackScript), typeof(NewShopScript), typeof(Pay), typeof(MakeScript), typeof(SetFurTime), typeof(SetFurRepair));
 			Obj("Friends", typeof(NewFriend), typeof(NewFriendInfo), typeof(FriendPK), typeof(FriendPushScript), typeof(LoveqinScript));
 			Obj("Messages", typeof(NewChat), typeof(WorldMsg), typeof(SysInfoScript), typeof(SysMsg), typeof(AllSrvMsg), typeof(ShowAlertMsg));
@@ -58,59 +64,80 @@ public static class Scenes
 			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(DayHotScript), typeof(ActiveScript), typeof(ChouJiangScript),
 				typeof(FuliScript), typeof(ExchangeScript), typeof(OpenHotelScript), typeof(BeautyContest));
 		});
-		Host.RegisterScene("SelMatch", () =>
+		Scene("SelMatch", () =>
 		{
 			Ui("Panel_selMatch", "Panel_PVP", "Panel_result");
-			Obj("showselectpetScript", typeof(showselectpetScript), typeof(UserGuide), typeof(ClipAlphaCtrl));
+			Obj("showselectpetScript", typeof(showselectpetScript), typeof(UserGuide));
+			Fade();
 		});
-		Host.RegisterScene("Run", () =>
+		Scene("Run", () =>
 		{
 			Ui("Panel_result", "Panel_jiangli", "Panel_choujiang");
 			Camera();
-			Obj("RunMatchScript", typeof(ShowGo), typeof(ClipAlphaCtrl));
+			Obj("RunMatchScript", typeof(ShowGo));
+			Fade();
 		});
-		Host.RegisterScene("Visit", () =>
+		Scene("Visit", () =>
 		{
 			UIManager ui = Ui("Panel_NewPack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
 				"Panel_touchMask", "Panel_SelDate");
 			Input(ui, "Panel_newChat", "InputChat");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
-			Obj("VisitRoom", typeof(VisitRoom), typeof(VisitMain), typeof(VisitPack), typeof(VisitUserInfo), typeof(ClipAlphaCtrl), typeof(UserGuide));
+			Obj("VisitRoom", typeof(VisitRoom), typeof(VisitMain), typeof(VisitPack), typeof(VisitUserInfo), typeof(UserGuide));
+			Fade();
 			Obj("Panels", typeof(NewShopScript), typeof(NewFriend), typeof(NewFriendInfo), typeof(NewChat), typeof(SysInfoScript), typeof(SelDate));
 		});
-		Host.RegisterScene("wash", () =>
+		Scene("wash", () =>
 		{
 			Ui();
 			Camera();
-			Obj("DogWashScript", typeof(DogWashScript), typeof(ClipAlphaCtrl));
+			Obj("DogWashScript", typeof(DogWashScript));
+			Fade();
 		});
-		Host.RegisterScene("Date", () =>
+		Scene("Date", () =>
 		{
 			Ui();
 			Camera();
-			Obj("DateRoom", typeof(DateRoom), typeof(ClipAlphaCtrl));
+			Obj("DateRoom", typeof(DateRoom));
+			Fade();
 		});
-		Host.RegisterScene("Pregnant", () =>
+		Scene("Pregnant", () =>
 		{
 			Ui();
-			Obj("PregnantState", typeof(PregnantState), typeof(ClipAlphaCtrl));
+			Obj("PregnantState", typeof(PregnantState));
+			Fade();
 		});
-		Host.RegisterScene("Born", () =>
+		Scene("Born", () =>
 		{
 			Ui();
-			Obj("BornRoom", typeof(BornRoom), typeof(ClipAlphaCtrl));
+			Obj("BornRoom", typeof(BornRoom));
+			Fade();
 		});
-		Host.RegisterScene("BabyRoom", () =>
+		Scene("BabyRoom", () =>
 		{
 			Ui();
-			Obj("BabyRoom", typeof(BabyRoom), typeof(ClipAlphaCtrl));
+			Obj("BabyRoom", typeof(BabyRoom));
+			Fade();
 		});
-		Host.RegisterScene("xuanmei", () =>
+		Scene("xuanmei", () =>
 		{
 			Ui("Panel_vote", "Panel_rank");
 			Camera();
-			Obj("XuanMei", typeof(XuanMei), typeof(Vote), typeof(XMRankScript), typeof(ClipAlphaCtrl));
+			Obj("XuanMei", typeof(XuanMei), typeof(Vote), typeof(XMRankScript));
+			Fade();
+		});
+	}
+
+	// Registers a scene's builder; the static methods of Scenes named <scene>_* (in the other files of the table) add their parts after it.
+	static void Scene(string name, Action build)
+	{
+		Host.RegisterScene(name, () =>
+		{
+			build();
+			foreach (System.Reflection.MethodInfo m in typeof(Scenes).GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+				.Where(x => x.Name.StartsWith(name + "_")).OrderBy(x => x.Name))
+				m.Invoke(null, null);
 		});
 	}
 
@@ -130,7 +157,7 @@ public static class Scenes
 	}
 
 	// The camera system of a 3D scene: CamCtrl on "CameraSys", the main camera under it.
-	static void Camera()
+	public static void Camera()
 	{
 		GameObject sys = Obj("CameraSys", typeof(CamCtrl));
 		GameObject cam = Child(sys, "Main Camera", typeof(UnityEngine.Camera));
@@ -138,8 +165,37 @@ public static class Scenes
 		sys.GetComponent<CamCtrl>().mainCamera = cam.GetComponent<UnityEngine.Camera>();
 	}
 
+	// A list of the screens (UITableEx with its UIGrid) under parent; the item template is an empty child, kept off screen, that the scripts copy.
+	public static UITableEx List(GameObject parent, string name = "Table")
+	{
+		GameObject table = Child(parent, name, typeof(UIGrid), typeof(UITableEx));
+		UITableEx ex = table.GetComponent<UITableEx>();
+		ex.instItem = Child(table, "instItem");
+		ex.instItem.transform.localPosition = Off;
+		return ex;
+	}
+
+	// Named children of a list item or widget: "Name" is a UILabel, "Name:Type" a child with that NGUI or game component.
+	public static GameObject Item(GameObject item, params string[] parts)
+	{
+		foreach (string part in parts)
+		{
+			string[] p = part.Split(':');
+			Type t = p.Length > 1 ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p[1])).First(x => x != null) : typeof(UILabel);
+			Child(item, p[0], t);
+		}
+		return item;
+	}
+
+	// The fade curtain of a scene (ClipAlphaCtrl and its collider); a fade lasts 2 s.
+	public static void Fade()
+	{
+		GameObject fade = Obj("ClipAlpha", typeof(BoxCollider), typeof(ClipAlphaCtrl));
+		fade.GetComponent<ClipAlphaCtrl>().defaultSpeed = 640f;
+	}
+
 	// The NGUI root: UIManager with the scene's panels (kept off screen until shown) and its dialogs, each with its DlgLable.
-	static UIManager Ui(params string[] panels)
+	public static UIManager Ui(params string[] panels)
 	{
 		GameObject root = Obj("UI Root", typeof(UIManager));
 		UIManager ui = root.GetComponent<UIManager>();
@@ -155,7 +211,7 @@ public static class Scenes
 		return ui;
 	}
 
-	static UIDialogEx Dialog(GameObject root, string name)
+	public static UIDialogEx Dialog(GameObject root, string name)
 	{
 		GameObject dlg = Child(root, name, typeof(UIDialogEx));
 		dlg.transform.localPosition = Off;
@@ -163,7 +219,7 @@ public static class Scenes
 		return dlg.GetComponent<UIDialogEx>();
 	}
 
-	static void Input(UIManager ui, string panel, params string[] names)
+	public static void Input(UIManager ui, string panel, params string[] names)
 	{
 		GameObject p = ui.panelList.First(x => x.name == panel);
 		foreach (string n in names)

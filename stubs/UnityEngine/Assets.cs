@@ -242,7 +242,7 @@ namespace UnityEngine
 			return crc;
 		}
 
-		// A texture of the given image bytes: the size from a PNG header (else 8x8), pixels left clear.
+		// A texture of the given image bytes: size and pixels from a PNG (else an 8x8 clear texture).
 		internal static Texture2D FromImageBytes(byte[] bytes)
 		{
 			int width = 8;
@@ -260,7 +260,91 @@ namespace UnityEngine
 					height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
 				}
 			}
-			return new Texture2D(width, height);
+			Texture2D t = new Texture2D(width, height);
+			try
+			{
+				t.pixels = DecodePng(bytes, width, height);
+			}
+			catch (Exception)
+			{
+				t.pixels = null;
+			}
+			return t;
+		}
+
+		// Pixels of a non-interlaced 8-bit PNG (grey, RGB, grey+alpha, RGBA); null for other kinds.
+		private static Color[] DecodePng(byte[] b, int width, int height)
+		{
+			if (b == null || b.Length < 33 || b[1] != 80 || b[24] != 8 || b[28] != 0)
+			{
+				return null;
+			}
+			int colorType = b[25];
+			int channels = colorType == 0 ? 1 : colorType == 2 ? 3 : colorType == 4 ? 2 : colorType == 6 ? 4 : 0;
+			if (channels == 0)
+			{
+				return null;
+			}
+			MemoryStream idat = new MemoryStream();
+			int at = 8;
+			while (at + 8 <= b.Length)
+			{
+				int n = (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
+				string type = System.Text.Encoding.ASCII.GetString(b, at + 4, 4);
+				if (type == "IDAT")
+				{
+					idat.Write(b, at + 8, n);
+				}
+				at += 12 + n;
+			}
+			idat.Position = 0;
+			MemoryStream raw = new MemoryStream();
+			using (ZLibStream zs = new ZLibStream(idat, CompressionMode.Decompress))
+			{
+				zs.CopyTo(raw);
+			}
+			byte[] data = raw.ToArray();
+			int stride = width * channels;
+			byte[] prev = new byte[stride];
+			byte[] cur = new byte[stride];
+			Color[] result = new Color[width * height];
+			for (int row = 0; row < height; row++)
+			{
+				int filter = data[row * (stride + 1)];
+				Array.Copy(data, row * (stride + 1) + 1, cur, 0, stride);
+				for (int i = 0; i < stride; i++)
+				{
+					int left = i >= channels ? cur[i - channels] : 0;
+					int up = prev[i];
+					int upLeft = i >= channels ? prev[i - channels] : 0;
+					int add = filter == 1 ? left : filter == 2 ? up : filter == 3 ? (left + up) / 2 : filter == 4 ? Paeth(left, up, upLeft) : 0;
+					cur[i] = (byte)(cur[i] + add);
+				}
+				int y = height - 1 - row;
+				for (int x = 0; x < width; x++)
+				{
+					int k = x * channels;
+					float g = cur[k] / 255f;
+					Color c = channels == 1 ? new Color(g, g, g, 1f)
+						: channels == 2 ? new Color(g, g, g, cur[k + 1] / 255f)
+						: channels == 3 ? new Color(g, cur[k + 1] / 255f, cur[k + 2] / 255f, 1f)
+						: new Color(g, cur[k + 1] / 255f, cur[k + 2] / 255f, cur[k + 3] / 255f);
+					result[y * width + x] = c;
+				}
+				byte[] swap = prev;
+				prev = cur;
+				cur = swap;
+			}
+			return result;
+		}
+
+		private static int Paeth(int a, int b, int c)
+		{
+			int p = a + b - c;
+			int pa = Math.Abs(p - a);
+			int pb = Math.Abs(p - b);
+			int pc = Math.Abs(p - c);
+			return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
 		}
 	}
 
@@ -275,6 +359,12 @@ namespace UnityEngine
 		}
 
 		public string text { get { return content; } }
+
+		// the tree loaders parse txt.ToString(): a TextAsset's string is its text
+		public override string ToString()
+		{
+			return content;
+		}
 	}
 
 	public sealed class AudioClip : Object

@@ -910,6 +910,20 @@ namespace UnityEngine
 				{
 					continue;
 				}
+				try
+				{
+					FillField(owner, f, depth, scope, named);
+				}
+				catch (Exception e)
+				{
+					Report(e);
+				}
+			}
+		}
+
+		private static void FillField(MonoBehaviour owner, FieldInfo f, int depth, List<GameObject> scope, Dictionary<string, GameObject> named)
+		{
+			{
 				Type ft = f.FieldType;
 				object value = f.GetValue(owner);
 				if (IsObjectType(ft))
@@ -929,7 +943,7 @@ namespace UnityEngine
 					if (arr == null)
 					{
 						f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0));
-						continue;
+						return;
 					}
 					for (int i = 0; i < arr.Length; i++)
 					{
@@ -945,7 +959,7 @@ namespace UnityEngine
 					if (list == null)
 					{
 						f.SetValue(owner, Activator.CreateInstance(ft));
-						continue;
+						return;
 					}
 					for (int i = 0; i < list.Count; i++)
 					{
