@@ -152,7 +152,11 @@ public class Player
 		{
 			MethodInfo mi = Method(m, method);
 			ParameterInfo[] ps = mi.GetParameters();
-			object[] args = ps.Length == 0 ? null : new object[] { ps[0].ParameterType.IsInstanceOfType(button) ? button : (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
+			Type pt = ps.Length == 0 ? null : ps[0].ParameterType;
+			// a handler that takes a component (UICheckGroup's message passes the UICheckButton) gets the button's component of that type
+			object arg = pt == null ? null : pt.IsInstanceOfType(button) ? button : button != null && typeof(Component).IsAssignableFrom(pt) ? button.GetComponent(pt)
+				: pt == typeof(bool) && method == "OnPress" ? true : (pt.IsValueType ? Activator.CreateInstance(pt) : null); // a tap presses the button
+			object[] args = ps.Length == 0 ? null : new object[] { arg };
 			try
 			{
 				mi.Invoke(m, args);

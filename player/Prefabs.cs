@@ -15,6 +15,14 @@ public static class Prefabs
 			bind.useNew = true;
 			root.AddComponent<BoxCollider>();
 		});
+		Host.RegisterPrefab("Prefabs/dogAgentNoAI", root => root.AddComponent<petNoAiCtrl>());
+		// a dog's body (blank art): the model's skinned mesh under the root, its animations on the root
+		for (int race = 1; race <= 3; race++)
+			Host.RegisterPrefab("Prefabs/Body/body_" + race, root =>
+			{
+				root.AddComponent<Animation>();
+				Scenes.Child(root, "body", typeof(SkinnedMeshRenderer));
+			});
 		for (int i = 1; i <= 5; i++)
 			Host.RegisterPrefab("Prefabs/Garb/Garb" + i, root =>
 			{

@@ -57,7 +57,12 @@ public static partial class Scenes
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));
 			Fade();
-			Obj("Pack", typeof(NewPackScript), typeof(NewShopScript), typeof(Pay), typeof(MakeScript), typeof(SetFurTime), typeof(SetFurRepair));
+			// one object a screen: a check group's message and a typed click reach only that screen's script
+			Obj("Pack", typeof(NewPackScript));
+			Obj("Shop", typeof(NewShopScript));
+			Obj("PayUI", typeof(Pay));
+			Obj("Make", typeof(MakeScript));
+			Obj("FurPanels", typeof(SetFurTime), typeof(SetFurRepair));
 			Obj("Friends", typeof(NewFriend), typeof(NewFriendInfo), typeof(FriendPK), typeof(FriendPushScript), typeof(LoveqinScript));
 			Obj("Messages", typeof(NewChat), typeof(WorldMsg), typeof(SysInfoScript), typeof(SysMsg), typeof(AllSrvMsg), typeof(ShowAlertMsg));
 			Obj("Account", typeof(NewUserInfo), typeof(EditScript), typeof(SendIdea));

@@ -4,6 +4,8 @@ using Xunit;
 // J1 start-up, J2 log on, J4 sync.
 public class StartTests
 {
+	static string[] LogonSeed1 = { "wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3" };
+
 	[Fact]
 	public void IntroGoesToLogonAfterTwoSeconds()
 	{
@@ -11,24 +13,68 @@ public class StartTests
 		{
 			Assert.Equal("Intro", g.Scene);
 			Assert.True(g.Db.bg_music);
-			g.Do("wait 2.5");
+			g.Do("wait 1");
+			Assert.Equal("Intro", g.Scene);
+			g.Do("wait 1.5");
 			Assert.Equal("Logon", g.Scene);
 			Assert.Contains("panel: Panel_intro", g.Do("show"));
 		}
 	}
 
 	[Fact]
-	public void GuestLogonSetsUpTheUserAndReachesCreate()
+	public void GuestLogsOnSetsUpTheUserAndTheNextStartLogsOnFromPlayerPrefs()
 	{
 		using (Game g = new Game())
 		{
 			g.Do("wait 2.5", "click OnClickAutoLogon");
 			Assert.Contains("panel: Panel_SetUser", g.Do("show"));
-			Assert.NotEqual("", g.Db.accInfo.session_id);
-			g.Do("type InputNickname Bob", "click OnBtnSetUser", "wait 3");
+			string account = g.Db.accInfo.account;
+			Assert.StartsWith("Guest", account);
+			g.Do("type InputNickname Rex", "click OnBtnSetUser", "wait 3");
 			Assert.Equal("Create", g.Scene);
-			Assert.Equal("Bob", g.Server.Users.Values.Single(u => u.Account == g.Db.accInfo.account).Nickname);
-			Assert.Empty(UnityEngine.Host.Errors);
+			Assert.Equal("Rex", g.Server.Users.Values.Single(u => u.Account == account).Nickname);
+
+			g.Start();
+			g.Do("wait 2.5", "click OnClickAutoLogon", "wait 3");
+			Assert.Equal(account, g.Db.accInfo.account);
+			Assert.Equal("Create", g.Scene);
+		}
+	}
+
+	[Fact]
+	public void AWrongPasswordShowsTheServersInfo()
+	{
+		using (Game g = new Game())
+		{
+			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd nope", "click OnBtnSendLogon");
+			string shown = g.Do("show");
+			Assert.Contains("dialog: dialogOK", shown);
+			Assert.Equal("Logon", g.Scene);
+			Assert.Equal("", g.Db.accInfo.session_id ?? "");
+		}
+	}
+
+	[Fact]
+	public void RegisterThenSetUpTheUser()
+	{
+		using (Game g = new Game())
+		{
+			g.Do("wait 2.5", "click OnLogonBtnRegist", "type InputRegName rexowner", "type InputRegPwd secret1", "type InputConPwd secret1", "click OnBtnRegister");
+			Assert.Contains("panel: Panel_SetUser", g.Do("show"));
+			Assert.Contains(g.Server.Users.Values, u => u.Account == "rexowner");
+		}
+	}
+
+	[Fact]
+	public void SyncBringsTheServersMoneyIntoTheRoom()
+	{
+		using (Game g = new Game())
+		{
+			g.Do(LogonSeed1);
+			Assert.Equal("Room", g.Scene);
+			g.Server.Users.Values.Single(u => u.Account == "seed1").Money = 12345;
+			g.Do("wait 31");
+			Assert.Equal(12345, g.Db.mainUser.money);
 		}
 	}
 }

@@ -30,6 +30,7 @@ namespace DogServer
 		public Dictionary<string, string> Form = new Dictionary<string, string>();
 		public byte[] File;
 		public User User;
+		public string Info = ""; // the info text of a success reply, when a handler sets one
 
 		public bool Has(string key) { return Form.ContainsKey(key); }
 
@@ -156,7 +157,7 @@ namespace DogServer
 					if (r.Form.ContainsKey("session_id"))
 						r.User = UserBySession(r.Form["session_id"]);
 					JObject data = (JObject)m.Invoke(this, new object[] { r });
-					return new JObject { ["status"] = 0, ["info"] = "", ["data"] = data ?? new JObject() };
+					return new JObject { ["status"] = 0, ["info"] = r.Info, ["data"] = data ?? new JObject() };
 				}
 				catch (TargetInvocationException e) when (e.InnerException is Fail)
 				{

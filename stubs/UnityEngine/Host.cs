@@ -989,7 +989,8 @@ namespace UnityEngine
 			{
 				return isGo ? (Object)found : ComponentOn(found, ft, depth);
 			}
-			if (typeof(MonoBehaviour).IsAssignableFrom(ft))
+			// a scene's one manager (a script with a static Instance()) is the one the scene holds; widgets get their own blanks
+			if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.GetMethod("Instance", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null) != null)
 			{
 				foreach (GameObject g in scope)
 				{
