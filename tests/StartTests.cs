@@ -55,18 +55,20 @@ public class StartTests
 	}
 
 	[Fact]
-	public void RegisterThenSetUpTheUser()
+	public void RegisterThenLogOnWithThePassword()
 	{
 		using (Game g = new Game())
 		{
 			g.Do("wait 2.5", "click OnLogonBtnRegist", "type InputRegName rexowner", "type InputRegPwd secret1", "type InputConPwd secret1", "click OnBtnRegister");
+			Assert.Contains("panel: Panel_logon", g.Do("show"));
+			g.Do("click OnBtnOKYes dialogOK", "type InputAcc rexowner", "type InputPwd secret1", "click OnBtnSendLogon");
 			Assert.Contains("panel: Panel_SetUser", g.Do("show"));
-			Assert.Contains(g.Server.Users.Values, u => u.Account == "rexowner");
+			Assert.Equal("rexowner", g.Db.accInfo.account);
 		}
 	}
 
 	[Fact]
-	public void SyncBringsTheServersMoneyIntoTheRoom()
+	public void SyncBringsTheServersMoneyIntoTheRoomAndEscapeAsksToExit()
 	{
 		using (Game g = new Game())
 		{
@@ -75,6 +77,13 @@ public class StartTests
 			g.Server.Users.Values.Single(u => u.Account == "seed1").Money = 12345;
 			g.Do("wait 31");
 			Assert.Equal(12345, g.Db.mainUser.money);
+
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.IO.TextWriter stdout = System.Console.Out;
+			System.Console.SetOut(log);
+			g.Do("key Escape");
+			System.Console.SetOut(stdout);
+			Assert.Contains("ExitWithUI", log.ToString());
 		}
 	}
 }
