@@ -61,7 +61,9 @@ namespace DogServer
 
 		public static int Main(string[] args)
 		{
-			int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
+			int port = args.Length > 0 ? int.Parse(args[0]) : 0;
+			if (port == 0)
+				port = FreePort();
 			Server server = new Server(args.Length > 1 ? args[1] : null);
 			server.Start(port);
 			Console.WriteLine("DogServer listening on " + server.BaseUrl);
