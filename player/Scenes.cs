@@ -57,17 +57,26 @@ public static partial class Scenes
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));
 			Fade();
-			// one object a screen: a check group's message and a typed click reach only that screen's script
-			Obj("Pack", typeof(NewPackScript));
-			Obj("Shop", typeof(NewShopScript));
-			Obj("PayUI", typeof(Pay));
-			Obj("Make", typeof(MakeScript));
+			// each screen's script on its panel (a slide-in sends InOver to the panel; a check group's message reaches only that screen)
+			ui.FindPanel("Panel_NewPack").AddComponent<NewPackScript>();
+			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
+			ui.FindPanel("Panel_Pay").AddComponent<Pay>();
+			ui.FindPanel("Panel_make").AddComponent<MakeScript>();
 			Obj("FurPanels", typeof(SetFurTime), typeof(SetFurRepair));
-			Obj("Friends", typeof(NewFriend), typeof(NewFriendInfo), typeof(FriendPK), typeof(FriendPushScript), typeof(LoveqinScript));
-			Obj("Messages", typeof(NewChat), typeof(WorldMsg), typeof(SysInfoScript), typeof(SysMsg), typeof(AllSrvMsg), typeof(ShowAlertMsg));
+			Obj("Friends", typeof(FriendPK), typeof(LoveqinScript));
+			// scripts with handlers of the same name (SelectHead, AddFriend, sendMessage) each on their own object, as their panels held them
+			Obj("NewFriend", typeof(NewFriend));
+			Obj("NewFriendInfo", typeof(NewFriendInfo));
+			Obj("FriendPush", typeof(FriendPushScript));
+			Obj("NewChat", typeof(NewChat));
+			Obj("WorldMsg", typeof(WorldMsg));
+			Obj("SysInfo", typeof(SysInfoScript));
+			Obj("Messages", typeof(SysMsg), typeof(ShowAlertMsg));
+			Obj("AllSrvMsg", typeof(AllSrvMsg), typeof(TweenPosition));
 			Obj("Account", typeof(NewUserInfo), typeof(EditScript), typeof(SendIdea));
 			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(DayHotScript), typeof(ActiveScript), typeof(ChouJiangScript),
-				typeof(FuliScript), typeof(ExchangeScript), typeof(OpenHotelScript), typeof(BeautyContest));
+				typeof(FuliScript), typeof(ExchangeScript), typeof(OpenHotelScript));
+			ui.FindPanel("Panel_BeautyContest").AddComponent<BeautyContest>();
 		});
 		Scene("SelMatch", () =>
 		{
@@ -91,7 +100,11 @@ public static partial class Scenes
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("VisitRoom", typeof(VisitRoom), typeof(VisitMain), typeof(VisitPack), typeof(VisitUserInfo), typeof(UserGuide));
 			Fade();
-			Obj("Panels", typeof(NewShopScript), typeof(NewFriend), typeof(NewFriendInfo), typeof(NewChat), typeof(SysInfoScript), typeof(SelDate));
+			Obj("Panels", typeof(NewShopScript), typeof(SelDate));
+			Obj("NewFriend", typeof(NewFriend));
+			Obj("NewFriendInfo", typeof(NewFriendInfo));
+			Obj("NewChat", typeof(NewChat));
+			Obj("SysInfo", typeof(SysInfoScript));
 		});
 		Scene("wash", () =>
 		{

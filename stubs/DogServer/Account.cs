@@ -41,6 +41,8 @@ namespace DogServer
 		User NewAccount(string account, string password)
 		{
 			User u = new User { Id = NewId(), Account = account, Password = password, LoginKey = Token() };
+			MoreTables.Load();
+			u.Guide = MoreTables.Guides.FirstOrDefault(); // a new player starts at the first guide
 			u.LastGarb = Now();
 			Users[u.Id] = u;
 			StartingBag(u);
@@ -95,13 +97,14 @@ namespace DogServer
 				u.Nickname = names[i];
 				u.Gender = genders[i];
 				u.Created = true;
+				u.Guide = 0;
 				u.Level = 2 + i * 3;
 				u.Sign = "Hello from " + names[i];
 				u.Session = "seed-session-" + (i + 1);
 				u.HomePetMax = 2;
 				int races = Math.Max(1, Tables.Races.Count);
 				for (int k = 0; k <= i % 2; k++)
-					NewPet(u, 1 + (i + k) % Math.Min(8, races), names[i] + "'s dog " + (k + 1), 1 + (i + k) % 2, 0);
+					NewPet(u, 1 + (i + k) % Math.Min(8, races), names[i] + "'s dog " + (k + 1), 1 + (i + k) % 2, 0).Level = i % 2 == 1 ? BlindDateLevel : 1; // Tom's and Max's dogs are grown up: they can go on blind dates
 				SeedFurniture(u);
 				u.Garbs.Add(1 + i % 3);
 			}
@@ -318,8 +321,8 @@ namespace DogServer
 		void AddLogonExtras(User u, JObject data)
 		{
 			data["pets"] = new JArray(HomePets(u).Take(3).Select(PetJson));
-			data["vipRewards"] = 0;
-			data["drawRewards"] = new JObject { ["rewards"] = new JArray(), ["free"] = 0, ["count"] = 0 };
+			data["vipRewards"] = VipRewardsTaken(u);
+			data["drawRewards"] = DrawRewardsJson(u);
 			data["worldMsgBoard"] = new JArray();
 			data["worldSysMsgs"] = new JArray();
 			data["sysAnnouncement"] = "";

@@ -52,12 +52,12 @@ namespace DogServer
 				AwardContest();
 		}
 
-		// A new contest: the seeded users' pets sign up first.
+		// A new contest: the seeded users' pets sign up first (but seed1's, left to sign up by hand).
 		void OpenContest()
 		{
 			Entries.Clear();
 			ContestAwarded = false;
-			foreach (User u in Users.Values.Where(x => x.Account.StartsWith("seed")).OrderBy(x => x.Id))
+			foreach (User u in Users.Values.Where(x => x.Account.StartsWith("seed") && x.Account != "seed1").OrderBy(x => x.Id))
 			{
 				Pet p = HomePets(u).FirstOrDefault();
 				if (p != null)
@@ -141,6 +141,7 @@ namespace DogServer
 				throw new Fail("银币不足，报名需要" + SignUpMoney + "银币");
 			u.Money -= SignUpMoney;
 			Entries.Add(new ContestEntry { Rsid = 10000 + Entries.Count, User = u, Pet = p, Slogan = slogan });
+			r.Info = "报名成功！";
 			return Counted(u, new JObject { ["currentMoney"] = u.Money });
 		}
 

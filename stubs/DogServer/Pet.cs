@@ -118,7 +118,7 @@ namespace DogServer
 			int sex = r.I("sex");
 			Pay(u, 0, u.Pets.Count == 0 ? 0 : race.Price);
 			Pet p = NewPet(u, race.Id, name, sex == 2 ? 2 : 1, r.Has("veins") ? r.I("veins") : 0);
-			JObject data = new JObject { ["userGold"] = u.Gold, ["pet"] = PetJson(p) };
+			JObject data = new JObject { ["userGold"] = u.Gold, ["pet"] = PetJson(p), ["vipRewards"] = 0 };
 			AddLogonExtras(u, data);
 			return Reply(u, data);
 		}

@@ -31,6 +31,8 @@ namespace DogServer
 		static Dictionary<int, ItemLvRow> itemLv;
 		static string itemLvDir;
 		public Dictionary<string, Order> Orders = new Dictionary<string, Order>();
+		// Tests only: called with each new order's id, where a test may mark it paid (no request can set it).
+		public Action<string> OrderCreatedForTest;
 
 		// The paid gold packages: id, price in yuan, gold, bonus gold.
 		static readonly int[][] GoldPacks = { new[] { 100001, 2, 20, 0 }, new[] { 100002, 5, 50, 5 }, new[] { 100003, 10, 100, 15 }, new[] { 100004, 20, 200, 40 }, new[] { 100005, 30, 300, 70 } };
@@ -79,6 +81,9 @@ namespace DogServer
 			int num = r.I("num");
 			if (num < 1)
 				throw new Fail("bad num");
+			Furn placed = u.Furns.FirstOrDefault(f => f.Item == it);
+			if (placed != null && it.Expiry < Now())
+				Unplace(u, placed); // an expired piece is sold from where it stands (SetFurRepair.SellObj)
 			if (it.WornBy != 0 || it.PlacedAt >= 0)
 				throw new Fail("正在使用的物品不能出售");
 			Take(u, it, num);
@@ -87,10 +92,10 @@ namespace DogServer
 			return Reply(u, new JObject { ["totalMoney"] = u.Money, ["currentNum"] = it.Num, ["getMoney"] = got });
 		}
 
-		// Half the silver price; a gold item sells for ten silver a gold.
+		// A tenth of the silver price, as the bag's sell page shows it (NewPackScript.OpenSell).
 		static int SellPrice(ItemRow row)
 		{
-			return row.Price > 0 ? row.Price / 2 : row.Gold * 10;
+			return row.Price / 10;
 		}
 
 		[Path("/User/repairItem")]
@@ -252,6 +257,8 @@ namespace DogServer
 				throw new Fail("没有这个商品");
 			Order o = new Order { Id = "D" + NewId() + Token().Substring(0, 8), UserId = u.Id, ItemId = pack[0], Num = num, Price = pack[1] * num };
 			Orders[o.Id] = o;
+			if (OrderCreatedForTest != null)
+				OrderCreatedForTest(o.Id);
 			return new JObject { ["orderId"] = o.Id, ["itemId"] = o.ItemId, ["price"] = o.Price, ["oprice"] = o.Price, ["num"] = o.Num };
 		}
 

@@ -98,15 +98,20 @@ namespace UnityEngine
 				SendMessage(tapTarget, "OnMouseDown", null, false, false);
 			}
 
-			foreach (MonoBehaviour mb in behaviours.ToArray())
+			// as in Unity, scripts made by another script's Start also start before this frame's Update
+			for (bool any = true; any; )
 			{
-				if (mb.onEnabled && !mb.started && !mb.destroyed && mb.go.InWorld)
+				any = false;
+				foreach (MonoBehaviour mb in behaviours.ToArray())
 				{
-					mb.started = true;
-					object r = Call(mb, "Start", null);
-					if (r is IEnumerator)
+					if (mb.onEnabled && !mb.started && !mb.destroyed && mb.go.InWorld)
 					{
-						StartRoutine(mb, (IEnumerator)r);
+						mb.started = any = true;
+						object r = Call(mb, "Start", null);
+						if (r is IEnumerator)
+						{
+							StartRoutine(mb, (IEnumerator)r);
+						}
 					}
 				}
 			}
@@ -1166,6 +1171,11 @@ namespace UnityEngine
 				{
 					return v;
 				}
+			}
+			// a script's own object that Unity does not serialize is made anew by the copy's field initializer, not shared
+			if (vt.IsClass && vt.Assembly != engine && vt.Assembly != typeof(object).Assembly && !vt.IsSerializable && vt.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(vt))
+			{
+				return Activator.CreateInstance(vt);
 			}
 			return v;
 		}

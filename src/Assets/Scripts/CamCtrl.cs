@@ -57,6 +57,11 @@ public class CamCtrl : MonoBehaviour
 		{
 			DogMgr.Instance().OnTouch();
 		}
+		else if (camState == ECamState.CAMSTAT_TOUCH && DogMgr.Instance() != null && DogMgr.Instance().mainUI != null && DogMgr.Instance().mainUI.transform.localPosition.x == 0)
+		{
+			// DogMgr.ExitTouch brought the main UI back: the camera is free again
+			camState = ECamState.CAMSTAT_FREE;
+		}
 		lastState = camState;
 
 		if (!Input.GetMouseButtonDown(0))
@@ -64,6 +69,11 @@ public class CamCtrl : MonoBehaviour
 			return;
 		}
 		Vector2 pt = new Vector2(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - mainCamera.pixelRect.height / 2);
+		if (camState == ECamState.CAMSTAT_SCREEN && feel != null)
+		{
+			// a press on the dog in view puts the hand on it: the touch mode
+			camState = ECamState.CAMSTAT_TOUCH;
+		}
 		if (camState == ECamState.CAMSTAT_TOUCH && feel != null)
 		{
 			feel.TouchOnMe(ETouchMode.TOUCHMODE_DOWN, pt);

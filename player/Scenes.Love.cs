@@ -1,0 +1,110 @@
+// The scene table's parts for the beauty contest (J23) and breeding (J24): what BeautyContest, LoveqinScript, XuanMei, Vote, XMRankScript,
+// SelDate, DateRoom, PregnantState, BornRoom and BabyRoom look up or index.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// A check group of named buttons whose choice goes to function on target.
+	static UICheckGroup CheckGroup(GameObject parent, string name, GameObject target, string function, params string[] buttons)
+	{
+		GameObject g = Child(parent, name, typeof(UICheckGroup));
+		UICheckGroup group = g.GetComponent<UICheckGroup>();
+		group.targetObject = target;
+		group.functionName = function;
+		group.buttonList = buttons.Select(b => Child(g, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
+		foreach (UICheckButton b in group.buttonList)
+			b.checkGroup = group;
+		return group;
+	}
+
+	// The prefabs of these jobs: the contest's stage (StageInfo).
+	public static void Prefabs_Love()
+	{
+		Host.RegisterPrefab("Prefabs/xuanmei/wutai", root => root.AddComponent<StageInfo>());
+	}
+
+	static void xuanmei_Love()
+	{
+		Prefabs_Love();
+	}
+
+	static void Room_Love()
+	{
+		// MainUIHdl.clearSel, called on opening the contest and the blind date, indexes the dog heads (kept when another part set them)
+		MainUIHdl main = GameObject.Find("RoomUIHdl").GetComponent<MainUIHdl>();
+		if (main.DogCheck == null || main.DogCheck.Length == 0)
+		{
+			GameObject heads = Child(GameObject.Find("UI Root"), "MainDogHeads");
+			main.DogHead = new[] { "DogHead1", "DogHead2", "DogHead3" }.Select(n => Child(heads, n, typeof(UICheckButton))).ToArray();
+			main.DogCheck = main.DogHead.Select(h => h.GetComponent<UICheckButton>()).ToArray();
+		}
+		GameObject panel = GameObject.Find("Panel_BeautyContest");
+		BeautyContest bc = panel.GetComponent<BeautyContest>();
+		bc.headUcg = CheckGroup(panel, "DogHeads", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		bc.DogHead = bc.headUcg.buttonList.Select(b => b.gameObject).ToArray();
+		foreach (GameObject head in bc.DogHead)
+			Child(head, "Head", typeof(UITexture));
+		bc.xuanMeiUcg = CheckGroup(panel, "Menu", panel, "OnCheckMenu", "xuanmei", "jiangli");
+		bc.panels = new[] { Child(panel, "Panel_xuanmei"), Child(panel, "Panel_jiangli"), Child(panel, "Panel_champion", typeof(TweenPosition)) };
+		bc.signObj = Child(panel, "signObj");
+		bc.signInput = Child(bc.signObj, "signInput", typeof(UIInput)).GetComponent<UIInput>();
+		bc.HeadLab = Child(panel, "HeadLab", typeof(UILabel)).GetComponent<UILabel>();
+		bc.ButtonLab = Child(panel, "ButtonLab", typeof(UILabel)).GetComponent<UILabel>();
+		bc.championList = Child(bc.panels[2], "championList");
+		Item(List(Child(bc.championList, "Panel", typeof(UIDraggablePanel))).instItem, "Num", "Name", "petName");
+
+		// the pop-up alert (proposals, mating requests, births): its text, its buttons, the two dogs' heads
+		ShowAlertMsg alert = GameObject.Find("Messages").GetComponent<ShowAlertMsg>();
+		if (alert.MsgLab == null)
+		{
+			GameObject box = alert.gameObject;
+			alert.MsgLab = Child(box, "MsgLab", typeof(UILabel)).GetComponent<UILabel>();
+			alert.YesBtn = Child(box, "YesBtn");
+			alert.NoBtn = Child(box, "NoBtn");
+			alert.OKBtn = Child(box, "OKBtn");
+			GameObject heads = Child(box, "Heads");
+			alert.myDogHead = Child(heads, "myDogHead", typeof(UITexture)).GetComponent<UITexture>();
+			alert.frdDogHead = Child(heads, "frdDogHead", typeof(UITexture)).GetComponent<UITexture>();
+			alert.rewardGroup = Child(box, "rewardGroup");
+			Child(alert.rewardGroup, "CupGroup");
+			alert.rewardCoin = Child(alert.rewardGroup, "rewardCoin", typeof(UILabel)).GetComponent<UILabel>();
+			alert.rewardSpr = Child(alert.rewardGroup, "rewardSpr", typeof(UISprite)).GetComponent<UISprite>();
+		}
+
+		LoveqinScript love = GameObject.Find("Friends").GetComponent<LoveqinScript>();
+		GameObject lovePanel = GameObject.Find("Panel_Loveqin");
+		love.List = Child(lovePanel, "List");
+		GameObject item = List(Child(love.List, "Panel", typeof(UIDraggablePanel))).instItem;
+		Item(item, "lb_pname", "lb_xuetong", "lb_player", "headTex1:UITexture", "ItemSel:UISprite");
+		Child(item, "Head", typeof(SelectHeadScript)).GetComponent<SelectHeadScript>().function = "SelectHead";
+	}
+
+	// SelDate's panel (it slides in "Panel_date"): both sides' dog heads, the relation labels, the request box.
+	static void Visit_Love()
+	{
+		UIManager ui = UIManager.Instance();
+		GameObject panel = Child(ui.gameObject, "Panel_date");
+		panel.transform.localPosition = Off;
+		ui.panelList = ui.panelList.Concat(new[] { panel }).ToArray();
+		GameObject panels = GameObject.Find("Panels");
+		SelDate sd = panels.GetComponent<SelDate>();
+		sd.myHeadUcg = CheckGroup(panel, "MyHeads", panels, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
+		sd.myCheckBack = sd.myHeadUcg.buttonList;
+		sd.friendHeadUcg = CheckGroup(panel, "FriendHeads", panels, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
+		sd.friendCheckBack = sd.friendHeadUcg.buttonList;
+		sd.myDogTex = sd.myCheckBack.Select(b => Child(b.gameObject, "Tex", typeof(UITexture)).GetComponent<UITexture>()).ToArray();
+		sd.myNameLab = sd.myCheckBack.Select(b => Child(b.gameObject, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray();
+		sd.friendDogTex = sd.friendCheckBack.Select(b => Child(b.gameObject, "Tex", typeof(UITexture)).GetComponent<UITexture>()).ToArray();
+		sd.friendNameLab = sd.friendCheckBack.Select(b => Child(b.gameObject, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray();
+		sd.friendlyLab = sd.friendCheckBack.Select(b => Child(b.gameObject, "Friendly", typeof(UILabel)).GetComponent<UILabel>()).ToArray();
+		sd.msgObj = Child(panel, "msgObj");
+		sd.msgInfoLab = Child(sd.msgObj, "msgInfoLab", typeof(UILabel)).GetComponent<UILabel>();
+		sd.DogGroup = Child(sd.msgObj, "DogGroup");
+		sd.myBtn = Child(sd.DogGroup, "myBtn", typeof(UICheckButton)).GetComponent<UICheckButton>();
+		sd.myBtn.isChecked = true;
+		GameObject heads = Child(sd.msgObj, "SelHeads");
+		sd.selMyDogHead = Child(heads, "selMyDogHead", typeof(UITexture)).GetComponent<UITexture>();
+		sd.selFrdDogHead = Child(heads, "selFrdDogHead", typeof(UITexture)).GetComponent<UITexture>();
+	}
+}

@@ -1,0 +1,134 @@
+// The scene table's social parts (J14-J18): the friend, chat, world board and inbox panels of Room and Visit, and the friend's home menu and bag of Visit.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void Room_Social()
+	{
+		FriendPanels();
+		FriendPushScript push = Named("FriendPush").GetComponent<FriendPushScript>();
+		push.List = PeopleList(Named("Panel_friendPush"), "PushList", "SelectHead");
+
+		WorldMsg world = Named("WorldMsg").GetComponent<WorldMsg>();
+		GameObject worldPanel = Named("Panel_worldMsg");
+		world.chatInput = Named("InputWorldMsg").GetComponent<UIInput>();
+		world.NumLab = Child(worldPanel, "NumLab", typeof(UILabel)).GetComponent<UILabel>();
+		world.MsgList = Child(worldPanel, "MsgList");
+		UITableEx msgs = List(Child(world.MsgList, "Drag", typeof(UIDraggablePanel)));
+		Item(msgs.instItem, "MsgInfo", "TimeInfo", "UserPic:UISlicedSprite", "UserHead:UISprite", "Head:DownloadTexture");
+		msgs.instItem.AddComponent<SelMsgInfo>().function = "OpenInfo";
+	}
+
+	static void Visit_Social()
+	{
+		FriendPanels();
+		UIManager ui = UIManager.Instance();
+		GameObject packPanel = Child(ui.gameObject, "Panel_Pack");
+		packPanel.transform.localPosition = Off;
+		ui.panelList = ui.panelList.Concat(new GameObject[] { packPanel }).ToArray();
+
+		GameObject visit = Named("VisitRoom");
+		VisitPack pack = visit.GetComponent<VisitPack>();
+		for (int i = 0; i < 3; i++)
+			Item(pack.DogHead[i] = Child(packPanel, "Dog" + (i + 1), typeof(UICheckButton)), "Tex:UITexture", "Back:UISlicedSprite");
+		pack.headUcg = Group(packPanel, "headUcg", visit, "OnCheckHead", pack.DogHead);
+		pack.menuUcg = Group(packPanel, "menuUcg", visit, "OnCheckMenu", Child(packPanel, "huli", typeof(UICheckButton)), Child(packPanel, "durgs", typeof(UICheckButton)));
+		pack.SelPage = Child(packPanel, "SelPage");
+		UITableEx items = List(Child(pack.SelPage, "Drag", typeof(UIDraggablePanel)));
+		Item(items.instItem, "TexItemPic:UISlicedSprite", "TexItemBack:UISlicedSprite", "Label_num", "ItemSel:UISprite", "ItemUse:UISprite");
+		items.instItem.AddComponent<SelectPackScript>().function = "selPackItem";
+		pack.ItemNameLab = Child(packPanel, "ItemNameLab", typeof(UILabel)).GetComponent<UILabel>();
+
+		Bubbles(Named("DogMgr").GetComponent<DogNeed>());
+		VisitMain main = visit.GetComponent<VisitMain>();
+		main.DogHead = new GameObject[3];
+		main.DogCheck = new UICheckButton[3];
+		main.petLevelLabel = new UILabel[3];
+		main.petNameLabel = new UILabel[3];
+		GameObject heads = Child(visit, "DogHeads");
+		for (int i = 0; i < 3; i++)
+		{
+			main.DogHead[i] = Item(Child(heads, "Head" + (i + 1), typeof(UICheckButton)), "Tex:UITexture", "Back:UISlicedSprite");
+			main.DogCheck[i] = main.DogHead[i].GetComponent<UICheckButton>();
+			main.petLevelLabel[i] = Child(main.DogHead[i], "Lv", typeof(UILabel)).GetComponent<UILabel>();
+			main.petNameLabel[i] = Child(main.DogHead[i], "Name", typeof(UILabel)).GetComponent<UILabel>();
+		}
+
+		VisitUserInfo info = visit.GetComponent<VisitUserInfo>();
+		GameObject infoPanel = Named("Panel_userinfo");
+		info.UserName = Child(infoPanel, "UserName", typeof(UILabel)).GetComponent<UILabel>();
+		info.lv = Child(infoPanel, "lv", typeof(UILabel)).GetComponent<UILabel>();
+		info.exp = Child(infoPanel, "exp", typeof(UILabel)).GetComponent<UILabel>();
+	}
+
+	// The friend list and friend info, private chat and inbox panels that Room and Visit both have.
+	static void FriendPanels()
+	{
+		NewFriend nf = Named("NewFriend").GetComponent<NewFriend>();
+		GameObject panel = Named("Panel_newfriend");
+		GameObject search = Host.Objects.FirstOrDefault(o => o.name == "InputSearch") ?? Child(panel, "InputSearch", typeof(UIInput));
+		nf.chatInput = search.GetComponent<UIInput>();
+		nf.FriendList = PeopleList(panel, "FriendList", "SelectHead");
+		nf.NeighborList = PeopleList(panel, "NeighborList", "SelectHead");
+		nf.StarList = PeopleList(panel, "StarList", "SelectHead");
+		nf.NearList = PeopleList(panel, "NearList", "SelectHead");
+		nf.ModeGroup = Group(panel, "ModeGroup", nf.gameObject, "OnCheckModeMenu",
+			Child(panel, "FriendButton", typeof(UICheckButton)), Child(panel, "NeighborButton", typeof(UICheckButton)), Child(panel, "StarButton", typeof(UICheckButton)));
+		nf.MapGroup = Group(panel, "MapGroup", nf.gameObject, "OnCheckModeMenu",
+			Child(panel, "fujin", typeof(UICheckButton)), Child(panel, "SearchButton", typeof(UICheckButton)), Child(panel, "MapButton", typeof(UICheckButton)));
+		nf.FriNumLab = Child(panel, "FriNumLab", typeof(UILabel)).GetComponent<UILabel>();
+
+		NewFriendInfo fi = Named("NewFriendInfo").GetComponent<NewFriendInfo>();
+		GameObject infoPanel = Named("Panel_newfriendinfo");
+		fi.UserName = Child(infoPanel, "UserName", typeof(UILabel)).GetComponent<UILabel>();
+		fi.lv = Child(infoPanel, "lv", typeof(UILabel)).GetComponent<UILabel>();
+		fi.friendlv = Child(infoPanel, "friendlv", typeof(UILabel)).GetComponent<UILabel>();
+
+		NewChat chat = Named("NewChat").GetComponent<NewChat>();
+		GameObject chatPanel = Named("Panel_newChat");
+		chat.chatInput = Named("InputChat").GetComponent<UIInput>();
+		chat.HeadLab = Child(chatPanel, "HeadLab", typeof(UILabel)).GetComponent<UILabel>();
+		chat.textList = Child(chatPanel, "textList", typeof(UITextList)).GetComponent<UITextList>();
+
+		SysInfoScript sys = Named("SysInfo").GetComponent<SysInfoScript>();
+		GameObject sysPanel = Named("Panel_sysinfo");
+		sys.InfoList = Child(sysPanel, "InfoList");
+		UITableEx msgs = List(Child(sys.InfoList, "Drag", typeof(UIDraggablePanel)));
+		Item(msgs.instItem, "Info", "YesButton:UIImageButton", "NoButton:UIImageButton");
+		msgs.instItem.transform.Find("YesButton").gameObject.AddComponent<SendSysScript>().function = "SendYes";
+		msgs.instItem.transform.Find("NoButton").gameObject.AddComponent<SendSysScript>().function = "SendNo";
+		sys.menuUcg = Group(sysPanel, "menuUcg", sys.gameObject, "OnCheckMenu",
+			Child(sysPanel, "msg1", typeof(UICheckButton)), Child(sysPanel, "msg2", typeof(UICheckButton)));
+	}
+
+	static GameObject Named(string name)
+	{
+		return Host.Objects.Last(o => o.name == name);
+	}
+
+	// A list of people (a draggable panel with a UITableEx); each item's SelectHeadScript sends function with the item when tapped.
+	static GameObject PeopleList(GameObject parent, string name, string function)
+	{
+		GameObject box = Child(parent, name);
+		UITableEx table = List(Child(box, "Drag", typeof(UIDraggablePanel)));
+		Item(table.instItem, "Label_name", "Label_dis", "LabelUserVip", "UserHead:UISprite", "UserGender:UISlicedSprite", "Head:DownloadTexture");
+		table.instItem.AddComponent<SelectHeadScript>().function = function;
+		return box;
+	}
+
+	// A UICheckGroup over the buttons given, sending function to target with the button checked.
+	static UICheckGroup Group(GameObject parent, string name, GameObject target, string function, params GameObject[] buttons)
+	{
+		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
+		g.buttonList = buttons.Select(b => b.GetComponent<UICheckButton>()).ToArray();
+		g.targetObject = target;
+		g.functionName = function;
+		foreach (UICheckButton b in g.buttonList)
+		{
+			b.checkGroup = g;
+			b.target = Child(b.gameObject, "Sprite", typeof(UISprite)).GetComponent<UISprite>();
+		}
+		return g;
+	}
+}

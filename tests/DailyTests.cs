@@ -1,0 +1,151 @@
+using System.Linq;
+using Xunit;
+
+// J26 missions, J27 guide, J28 rewards and lottery, J29 exchange, J30 settings, J31 photo, J32 feedback, J33 help.
+public class DailyTests
+{
+	static Game Room(DogServer.Server server = null)
+	{
+		Game g = new Game();
+		g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
+		return g;
+	}
+
+	static DogServer.User Seed1(Game g) { return g.Server.Users.Values.Single(u => u.Account == "seed1"); }
+
+	static bool Clean(string script) { return !UnityEngine.Host.Errors.Any(e => e.Contains(script)); }
+
+	[Fact]
+	public void MissionsListAndFinish()
+	{
+		using (Game g = Room())
+		{
+			int money = Seed1(g).Money;
+			string shown = g.Do("click OpenTask RoomUIHdl", "show");
+			Assert.Contains("新手任务 认识你的狗狗", shown);
+			g.Do("click FinishTask task10000", "wait 1");
+			Assert.Equal(money + 100, Seed1(g).Money);
+			Assert.Equal(money + 100, g.Db.mainUser.money);
+			Assert.True(Clean("TaskInfo"));
+		}
+	}
+
+	[Fact]
+	public void LotteryFreeThenGold()
+	{
+		using (Game g = Room())
+		{
+			int gold = Seed1(g).Gold;
+			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9");
+			Assert.Equal(gold, Seed1(g).Gold);
+			Assert.Equal(0, g.Db.remRewardNum);
+			Assert.Contains("dialogItem", g.Do("show"));
+			g.Do("click OnBtnOKYes dialogItem", "click StartChouJiang Activities", "click OnBtnOKYes dialogYesNo", "wait 9");
+			Assert.Equal(gold - 10, Seed1(g).Gold);
+			Assert.True(Clean("ChouJiang"));
+		}
+	}
+
+	[Fact]
+	public void FinishingAMissionNotYetDoneFails()
+	{
+		using (Game g = Room())
+		{
+			int money = Seed1(g).Money;
+			g.Do("click OpenTask RoomUIHdl", "click FinishTask task10010");
+			Assert.Equal(money, Seed1(g).Money);
+			Assert.DoesNotContain(10010, Seed1(g).MissionsDone);
+		}
+	}
+
+	[Fact]
+	public void PaidDrawNeedsTenGold()
+	{
+		using (Game g = Room())
+		{
+			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9", "click OnBtnOKYes dialogItem");
+			Seed1(g).Gold = 5;
+			g.Do("click StartChouJiang Activities", "click OnBtnOKYes dialogYesNo");
+			Assert.Contains("金币不足", g.Do("show"));
+			Assert.Equal(5, Seed1(g).Gold);
+		}
+	}
+
+	[Fact]
+	public void GuideStepsCompleteAndSkip()
+	{
+		using (Game g = new Game())
+		{
+			Seed1(g).Guide = 1;
+			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
+			int money = Seed1(g).Money;
+			g.Do("click SetGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl");
+			Assert.Equal(2, Seed1(g).Guide);
+			Assert.Equal(money + 200, Seed1(g).Money);
+			Assert.Equal(2, g.Db.mainUser.GuideID);
+			g.Do("click guideAgree RoomUIHdl");
+			Assert.Equal(0, Seed1(g).Guide);
+			Assert.True(Clean("UserGuide"));
+		}
+	}
+
+	[Fact]
+	public void RewardsAndBonus()
+	{
+		using (Game g = Room())
+		{
+			int money = Seed1(g).Money;
+			g.Do("click sendLoginRewards RoomUIHdl");
+			Assert.Equal(money + 200, Seed1(g).Money);
+			g.Do("click OpenFuli RoomUIHdl", "click Send Activities");
+			Assert.Equal(1, Seed1(g).Bonuses);
+			g.Do("click OpenActive RoomUIHdl");
+			Assert.Contains("每日 12:00-13:00", g.Do("show"));
+			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9", "click OnBtnOKYes dialogItem");
+			g.Do("click ReqTask DayHot", "click SelectBox1 DayHot");
+			Assert.Contains(25, Seed1(g).ActGiftsTaken);
+		}
+	}
+
+	[Fact]
+	public void FeedbackAndHelp()
+	{
+		using (Game g = Room())
+		{
+			g.Do("click OpenSendIdea RoomUIHdl", "type InputIdea more dogs please", "click sendMessage Account");
+			Assert.Equal("more dogs please", Seed1(g).Suggestions.Single());
+			g.Do("click OpenHelphand RoomUIHdl", "click OnCheckMainMenu JiaopeiButton");
+			Assert.True(UnityEngine.GameObject.Find("jiaopeiInfo") != null);
+			g.Do("click CloseHelphand RoomUIHdl");
+			Assert.True(Clean("SendIdea") && Clean("Helphand"));
+		}
+	}
+
+	[Fact]
+	public void ExchangeDebrisAndPoints()
+	{
+		using (Game g = new Game())
+		{
+			g.Server.Give(Seed1(g), 82001, 5);
+			Seed1(g).Points = 100;
+			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
+			g.Do("click OpenExchange RoomUIHdl", "click ExchangeItem DebrisTable/0", "click sendReq Activities");
+			Assert.Contains(Seed1(g).Bag, it => it.ItemId == 6001);
+			g.Do("click OnCheckMainMenu jifen", "click ExchangeItem PointTable/0", "click sendReq Activities");
+			Assert.Equal(90, Seed1(g).Points);
+			Assert.True(Clean("ExchangeScript"));
+		}
+	}
+
+	[Fact]
+	public void SettingsAndLogout()
+	{
+		using (Game g = Room())
+		{
+			g.Do("click OpenEdit RoomUIHdl", "click sendChangeMusic Account");
+			Assert.Equal(1, Seed1(g).BgMusic);
+			g.Do("click LoginOut Account", "click OnBtnOKYes dialogYesNo", "wait 5");
+			Assert.Equal("Logon", g.Scene);
+		}
+	}
+}
