@@ -1,4 +1,4 @@
-// The start: the home's parts of the Room and Visit scenes — furniture (FurnitureData, FurState, SetFurTime, SetFurRepair), the pet hotel (OpenHotelScript) — and the furniture prefabs.
+// The start: the home's parts of the Room and Visit scenes — furniture (FurnitureData, FurState, SetFurTime, SetFurRepair), the pet hotel (OpenHotelScript) — and the furniture and garbage prefabs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,7 @@ public static partial class Scenes
 		Prefabs_Home();
 		Furniture();
 		SetFurTime time = HomeScript<SetFurTime>();
-		time.TimeList = Child(time.gameObject, "TimeList");
+		time.TimeList = Child(Host.Objects.First(o => o.name == "Panel_SetFurTime"), "TimeList");
 		GameObject drag = Child(time.TimeList, "Scroll", typeof(UIDraggablePanel));
 		Item(List(drag).instItem, "Lab_Time", "Lab_Money").AddComponent<FurTime>();
 		Hotel(HomeScript<OpenHotelScript>());

@@ -27,6 +27,14 @@ public static partial class Scenes
 	static void xuanmei_Love()
 	{
 		Prefabs_Love();
+		GameObject rank = GameObject.Find("Panel_rank");
+		XMRankScript xm = rank.GetComponent<XMRankScript>();
+		xm.rankList = Child(rank, "rankList");
+		GameObject item = List(Child(xm.rankList, "Panel", typeof(UIDraggablePanel))).instItem;
+		Item(item, "ID", "Name", "VoteNum", "Num");
+		SelectRankVisit visit = item.AddComponent<SelectRankVisit>();
+		visit.function = "SelRankItem";
+		visit.btnGroup = Child(item, "BtnPanel");
 	}
 
 	static void Room_Love()

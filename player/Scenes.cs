@@ -140,9 +140,10 @@ public static partial class Scenes
 		});
 		Scene("xuanmei", () =>
 		{
-			Ui("Panel_vote", "Panel_rank");
+			UIManager ui = Ui();
 			Camera();
-			Obj("XuanMei", typeof(XuanMei), typeof(Vote), typeof(XMRankScript));
+			Obj("XuanMei", typeof(XuanMei), typeof(Vote));
+			Child(ui.gameObject, "Panel_rank", typeof(TweenPosition), typeof(XMRankScript)); // the rank list slides in by its own tween
 			Fade();
 		});
 	}
@@ -155,7 +156,8 @@ public static partial class Scenes
 			build();
 			foreach (System.Reflection.MethodInfo m in typeof(Scenes).GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
 				.Where(x => x.Name.StartsWith(name + "_")).OrderBy(x => x.Name))
-				m.Invoke(null, null);
+				try { m.Invoke(null, null); } // one part's slip does not keep the others out of the scene
+				catch (System.Reflection.TargetInvocationException e) { Host.Errors.Add(e.InnerException.ToString()); }
 		});
 	}
 

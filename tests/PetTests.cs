@@ -68,7 +68,7 @@ public class PetTests
 	}
 
 	[Fact]
-	public void RubbingTheDogRaisesHappyAndTappingTheFloorCallsIt()
+	public void RubbingTheDogRaisesHappyAndAPressOnTheRoomCallsIt()
 	{
 		using (Game g = Room("seed1", p => p.Happy = 50))
 		{
@@ -78,7 +78,11 @@ public class PetTests
 			Assert.Equal(55, Pet(g, "seed1").Happy);
 			Assert.Equal(55, g.Db.GetDog(Pet(g, "seed1").Id).happy);
 			Assert.Contains("panel: Panel_touchMask", g.Do("show"));
-			g.Do("click ExitTouch", "wait 0.5", "tap CameraSys 480 100");
+			g.Do("click ExitTouch", "wait 0.5");
+			// a press on the empty room (the player has no typed command for a press on nothing yet)
+			Host.Press(true);
+			g.Do("wait 0.1");
+			Host.Press(false);
 			Assert.Equal(ECamState.CAMSTAT_FREE, CamCtrl.Instance().camState);
 			Assert.Equal(EPetHear.HearCall, DogMgr.Instance().Dog[0].GetComponent<PetFeel>().hearType);
 			// the call is reported (/User/userAction) while a calling mission is open

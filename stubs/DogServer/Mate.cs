@@ -246,7 +246,9 @@ namespace DogServer
 				female.Pregnancy = room;
 			}
 			int askerDog = success && female.OwnerId == room.Asker.Id ? female.Id : 0;
-			AddAlert(room.Asker, 4, success ? female.Name + " 怀孕了，72小时后就能生下狗宝宝" : room.Male.Name + " 和 " + room.Female.Name + " 这次没有怀上宝宝", u, askerDog);
+			string result = success ? female.Name + " 怀孕了，72小时后就能生下狗宝宝" : room.Male.Name + " 和 " + room.Female.Name + " 这次没有怀上宝宝";
+			AddAlert(room.Asker, 4, result, u, askerDog);
+			r.Info = result; // PregnantState goes back to the Room only when the reply has an info text
 			return Counted(u, new JObject { ["success"] = success ? 1 : 0, ["pid"] = female.Id, ["haveBabyTime"] = female.BabyTime });
 		}
 
