@@ -140,7 +140,11 @@ public class Player
 	{
 		GameObject button = name != null ? Find(name) : null;
 		if (name != null && button == null)
+		{
+			// a button the scene does not hold: a stand-in for this tap only
 			button = new GameObject(name);
+			UnityEngine.Object.Destroy(button);
+		}
 		List<MonoBehaviour> targets = new List<MonoBehaviour>();
 		if (button != null)
 			targets.AddRange(Scripts(button).Where(m => Method(m, method) != null));

@@ -1,5 +1,5 @@
-// The scene table's parts for the beauty contest (J23) and breeding (J24): what BeautyContest, LoveqinScript, XuanMei, Vote, XMRankScript,
-// SelDate, DateRoom, PregnantState, BornRoom and BabyRoom look up or index.
+// The scene table's parts for the beauty contest (J23) and breeding (J24): what BeautyContest, LoveqinScript, ShowAlertMsg, the adoption centre
+// of OpenHotelScript, XuanMei, XMRankScript, SelectRankVisit, SelDate and BabyRoom look up or index.
 using System.Linq;
 using UnityEngine;
 
@@ -39,14 +39,6 @@ public static partial class Scenes
 
 	static void Room_Love()
 	{
-		// MainUIHdl.clearSel, called on opening the contest and the blind date, indexes the dog heads (kept when another part set them)
-		MainUIHdl main = GameObject.Find("RoomUIHdl").GetComponent<MainUIHdl>();
-		if (main.DogCheck == null || main.DogCheck.Length == 0)
-		{
-			GameObject heads = Child(GameObject.Find("UI Root"), "MainDogHeads");
-			main.DogHead = new[] { "DogHead1", "DogHead2", "DogHead3" }.Select(n => Child(heads, n, typeof(UICheckButton))).ToArray();
-			main.DogCheck = main.DogHead.Select(h => h.GetComponent<UICheckButton>()).ToArray();
-		}
 		GameObject panel = GameObject.Find("Panel_BeautyContest");
 		BeautyContest bc = panel.GetComponent<BeautyContest>();
 		bc.headUcg = CheckGroup(panel, "DogHeads", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
@@ -78,6 +70,16 @@ public static partial class Scenes
 			Child(alert.rewardGroup, "CupGroup");
 			alert.rewardCoin = Child(alert.rewardGroup, "rewardCoin", typeof(UILabel)).GetComponent<UILabel>();
 			alert.rewardSpr = Child(alert.rewardGroup, "rewardSpr", typeof(UISprite)).GetComponent<UISprite>();
+		}
+
+		// the adoption centre's inputs in the hotel panel (the adoption number, the new dog's name)
+		OpenHotelScript hotel = GameObject.Find("Activities").GetComponent<OpenHotelScript>();
+		if (hotel.adoptInput == null)
+		{
+			GameObject hotelPanel = GameObject.Find("Panel_hotelmenu");
+			hotel.adoptInput = Child(hotelPanel, "adoptInput", typeof(UIInput)).GetComponent<UIInput>();
+			hotel.AdoptObj = Child(hotelPanel, "AdoptObj");
+			hotel.nameInput = Child(hotel.AdoptObj, "adoptName", typeof(UIInput)).GetComponent<UIInput>();
 		}
 
 		LoveqinScript love = GameObject.Find("Friends").GetComponent<LoveqinScript>();
@@ -114,5 +116,20 @@ public static partial class Scenes
 		GameObject heads = Child(sd.msgObj, "SelHeads");
 		sd.selMyDogHead = Child(heads, "selMyDogHead", typeof(UITexture)).GetComponent<UITexture>();
 		sd.selFrdDogHead = Child(heads, "selFrdDogHead", typeof(UITexture)).GetComponent<UITexture>();
+	}
+
+	// The baby room: the three babies' heads (a check group), the adoption box with its name input.
+	static void BabyRoom_Love()
+	{
+		GameObject obj = GameObject.Find("BabyRoom");
+		BabyRoom room = obj.GetComponent<BabyRoom>();
+		GameObject root = UIManager.Instance().gameObject;
+		UICheckGroup heads = CheckGroup(root, "BabyHeads", obj, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		room.DogObj = heads.buttonList.Select(b => b.gameObject).ToArray();
+		foreach (GameObject head in room.DogObj)
+			Child(head, "Tex", typeof(UITexture));
+		room.AdoptObj = Child(root, "AdoptObj");
+		room.nameInput = Child(room.AdoptObj, "babyName", typeof(UIInput)).GetComponent<UIInput>();
+		room.AdoptObj.SetActive(false);
 	}
 }

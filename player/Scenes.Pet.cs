@@ -27,6 +27,10 @@ public static partial class Scenes
 	static void Room_Pet()
 	{
 		GameObject ui = GameObject.Find("UI Root");
+		// DogMgr's dogs and bowl are made at run time: the scene leaves them empty
+		DogMgr mgr = GameObject.Find("DogMgr").GetComponent<DogMgr>();
+		mgr.FeedObj = Missing("FeedObj");
+		mgr.Dog = new GameObject[] { Missing("Dog0"), Missing("Dog1"), Missing("Dog2") };
 		MainUIHdl main = GameObject.Find("RoomUIHdl").GetComponent<MainUIHdl>();
 		main.DogHead = new GameObject[3];
 		main.DogCheck = new UICheckButton[3];
