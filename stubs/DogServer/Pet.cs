@@ -149,16 +149,11 @@ namespace DogServer
 			return Reply(u, new JObject());
 		}
 
-		[Path("/Pet/feeding")]
-		JObject Feeding(Req r)
+		// u's food or water from the bag, given to these pets
+		void Feed(User u, Item it, List<Pet> pets)
 		{
-			User u = Me(r);
-			Item it = ItemOf(u, r.I("itemSid"));
 			if (it.Row.Type != 1 && it.Row.Type != 2 && it.Row.Type != 14)
 				throw new Fail("这个物品不能喂食");
-			List<Pet> pets = HomePets(u).ToList();
-			if (pets.Count == 0)
-				throw new Fail("没有宠物");
 			Take(u, it);
 			foreach (Pet p in pets)
 			{
@@ -168,6 +163,17 @@ namespace DogServer
 				p.Happy = Clamp(p.Happy + it.Row.P4);
 			}
 			AddExp(u, 2);
+		}
+
+		[Path("/Pet/feeding")]
+		JObject Feeding(Req r)
+		{
+			User u = Me(r);
+			Item it = ItemOf(u, r.I("itemSid"));
+			List<Pet> pets = HomePets(u).ToList();
+			if (pets.Count == 0)
+				throw new Fail("没有宠物");
+			Feed(u, it, pets);
 			MissionStep(u, it.Row.Type == 2 ? 10020 : 10010);
 			MissionStep(u, 10050);
 			return Reply(u, new JObject { ["petStatus"] = new JArray(pets.Select(p => PetStatus(p, "hungry", "thirsty", "happy"))) });

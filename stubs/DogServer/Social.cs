@@ -373,20 +373,10 @@ namespace DogServer
 			User u = Me(r);
 			User f = UserArg(r, "fid");
 			Item it = ItemOf(u, r.I("itemSid"));
-			if (it.Row.Type != 1 && it.Row.Type != 2 && it.Row.Type != 14)
-				throw new Fail("这个物品不能喂食");
 			List<Pet> pets = HomePets(f).Take(3).ToList();
 			if (pets.Count == 0)
 				throw new Fail("对方没有宠物");
-			Take(u, it);
-			foreach (Pet p in pets)
-			{
-				Age(p);
-				p.Hungry = Clamp(p.Hungry + it.Row.P1);
-				p.Thirsty = Clamp(p.Thirsty + it.Row.P2);
-				p.Happy = Clamp(p.Happy + it.Row.P3);
-			}
-			AddExp(u, 2);
+			Feed(u, it, pets);
 			AddNotice(f, u.Nickname + " 喂了你的狗狗" + it.Row.Name);
 			return SocialReply(u, new JObject
 			{
