@@ -93,7 +93,7 @@ public static partial class Scenes
 	// SelDate's panel (it slides in "Panel_date"): both sides' dog heads, the relation labels, the request box.
 	static void Visit_Love()
 	{
-		UIManager ui = UIManager.Instance();
+		UIManager ui = Root();
 		GameObject panel = Child(ui.gameObject, "Panel_date");
 		panel.transform.localPosition = Off;
 		ui.panelList = ui.panelList.Concat(new[] { panel }).ToArray();
@@ -123,7 +123,7 @@ public static partial class Scenes
 	{
 		GameObject obj = GameObject.Find("BabyRoom");
 		BabyRoom room = obj.GetComponent<BabyRoom>();
-		GameObject root = UIManager.Instance().gameObject;
+		GameObject root = Root().gameObject;
 		UICheckGroup heads = CheckGroup(root, "BabyHeads", obj, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		room.DogObj = heads.buttonList.Select(b => b.gameObject).ToArray();
 		foreach (GameObject head in room.DogObj)

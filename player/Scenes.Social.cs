@@ -23,17 +23,14 @@ public static partial class Scenes
 	static void Visit_Social()
 	{
 		FriendPanels();
-		UIManager ui = UIManager.Instance();
-		GameObject packPanel = Child(ui.gameObject, "Panel_Pack");
-		packPanel.transform.localPosition = Off;
-		ui.panelList = ui.panelList.Concat(new GameObject[] { packPanel }).ToArray();
-
+		UIManager ui = Root();
+		GameObject packPanel = ui.FindPanel("Panel_Pack");
 		GameObject visit = Named("VisitRoom");
-		VisitPack pack = visit.GetComponent<VisitPack>();
+		VisitPack pack = packPanel.GetComponent<VisitPack>();
 		for (int i = 0; i < 3; i++)
 			Item(pack.DogHead[i] = Child(packPanel, "Dog" + (i + 1), typeof(UICheckButton)), "Tex:UITexture", "Back:UISlicedSprite");
-		pack.headUcg = Group(packPanel, "headUcg", visit, "OnCheckHead", pack.DogHead);
-		pack.menuUcg = Group(packPanel, "menuUcg", visit, "OnCheckMenu", Child(packPanel, "huli", typeof(UICheckButton)), Child(packPanel, "durgs", typeof(UICheckButton)));
+		pack.headUcg = Group(packPanel, "headUcg", packPanel, "OnCheckHead", pack.DogHead);
+		pack.menuUcg = Group(packPanel, "menuUcg", packPanel, "OnCheckMenu", Child(packPanel, "huli", typeof(UICheckButton)), Child(packPanel, "durgs", typeof(UICheckButton)));
 		pack.SelPage = Child(packPanel, "SelPage");
 		UITableEx items = List(Child(pack.SelPage, "Drag", typeof(UIDraggablePanel)));
 		Item(items.instItem, "TexItemPic:UISlicedSprite", "TexItemBack:UISlicedSprite", "Label_num", "ItemSel:UISprite", "ItemUse:UISprite");

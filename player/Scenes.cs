@@ -93,14 +93,16 @@ public static partial class Scenes
 		});
 		Scene("Visit", () =>
 		{
-			UIManager ui = Ui("Panel_NewPack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
+			UIManager ui = Ui("Panel_Pack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
 				"Panel_touchMask", "Panel_SelDate");
 			Input(ui, "Panel_newChat", "InputChat");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
-			Obj("VisitRoom", typeof(VisitRoom), typeof(VisitMain), typeof(VisitPack), typeof(VisitUserInfo), typeof(UserGuide));
+			Obj("VisitRoom", typeof(VisitRoom), typeof(VisitMain), typeof(VisitUserInfo), typeof(UserGuide));
 			Fade();
-			Obj("Panels", typeof(NewShopScript), typeof(SelDate));
+			ui.FindPanel("Panel_Pack").AddComponent<VisitPack>();
+			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
+			Obj("Panels", typeof(SelDate));
 			Obj("NewFriend", typeof(NewFriend));
 			Obj("NewFriendInfo", typeof(NewFriendInfo));
 			Obj("NewChat", typeof(NewChat));
@@ -229,6 +231,12 @@ public static partial class Scenes
 		ui.dialogMessage = Child(root, "dialogMessage");
 		ui.dialogMessage.transform.localPosition = Off;
 		return ui;
+	}
+
+	// The scene's NGUI root, for the parts added after it (its UIManager is not awake, so Instance() is still the last scene's).
+	public static UIManager Root()
+	{
+		return GameObject.Find("UI Root").GetComponent<UIManager>();
 	}
 
 	public static UIDialogEx Dialog(GameObject root, string name)

@@ -54,12 +54,13 @@ public class ShopTests
 			Assert.Equal(9420, g.Db.mainUser.money);
 			g.Do("click OnClick PackItem0", "click UseItem Panel_NewPack");
 			Assert.Equal(me.Pets[0].Id, Cloth(g).WornBy);
+			Assert.Contains(DogMgr.Instance().Dog[0].GetComponentsInChildren<UnityEngine.Transform>(), t => t.name == "cloth_9001(Clone)");
 
 			g.Do("click OnPress Panel_NewPack/menuUcg/jiaju", "click OnPress Panel_NewPack/FurUcg/bizhi", "click OnClick PackItem0", "click UseItem Panel_NewPack");
 			Assert.DoesNotContain(me.Furns, f => f.Pid == 20);
 			g.Do("click UseItem Panel_NewPack");
 			Assert.Equal(17001, me.Furns.Single(f => f.Pid == 20).Item.ItemId);
-			Assert.Empty(MyErrors().Where(e => !e.Contains("ReloadDog")));
+			Assert.Empty(MyErrors());
 		}
 	}
 
@@ -118,7 +119,7 @@ public class ShopTests
 			Assert.Equal(1, me.Vip);
 			Assert.Equal(95, me.Gold);
 			Assert.Contains("VipLab: VIP1", g.Do("show"));
-			Assert.Empty(MyErrors().Where(e => !e.Contains("ReloadDog")));
+			Assert.Empty(MyErrors());
 		}
 	}
 
@@ -203,7 +204,7 @@ public class ShopTests
 			int held = tom.Bag.Single(x => x.ItemId == 1001).Num;
 			g.Do("click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click ReqVisit NewFriendInfo", "wait 4");
 			Assert.Equal("Visit", g.Scene);
-			g.Do("click OpenShop VisitRoom", "wait 1", "click OnClick Panels/SelPage/Scroll/Table/ShopItem0", "click OpenBuy Panels", "click buyItem Panels");
+			g.Do("click OpenShop VisitRoom", "wait 1", "click OnClick Panel_Shop/SelPage/Scroll/Table/ShopItem0", "click OpenBuy Panel_Shop", "click buyItem Panel_Shop");
 			Assert.Equal(99, Me(g).Gold);
 			Assert.Equal(held + 1, tom.Bag.Single(x => x.ItemId == 1001).Num);
 			Assert.Empty(MyErrors());

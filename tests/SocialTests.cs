@@ -72,7 +72,7 @@ public class SocialTests
 				p.Hungry = 20;
 			g.Do("click OpenPack", "click OnCheckMenu huli");
 			int food = g.Db.articlesList.Cast<ItemBaseInfo>().Where(it => g.Db.getItemBase(it.id) != null).ToList().FindIndex(it => g.Db.getItemBase(it.id).type == 1);
-			g.Do("click OnClick ShopItem" + food, "click UseItem VisitRoom");
+			g.Do("click OnClick ShopItem" + food, "click UseItem Panel_Pack");
 			Assert.True(tom.Pets[0].Hungry > 20);
 			Assert.True(g.Db.visitInfo.dogs.Cast<DogInfo>().First().hungry > 20);
 			g.Do("click GoHome VisitRoom", "wait 4");
