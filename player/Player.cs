@@ -37,10 +37,12 @@ public class Player
 		throw new DirectoryNotFoundException("src/Assets/Resources");
 	}
 
-	// One frame, slowed to real time when a person is playing.
+	// One frame, slowed to real time when a person is playing; run fast (the tests), a frame waits for the replies in flight, as on a quick network.
 	public void Frame()
 	{
 		DateTime start = DateTime.UtcNow;
+		if (!RealTime)
+			System.Threading.SpinWait.SpinUntil(() => !Host.Fetching, 10000);
 		Host.Frame();
 		if (RealTime)
 		{
@@ -92,6 +94,14 @@ public class Player
 			if (w.Length > 3)
 				Host.MousePosition = new Vector3(float.Parse(w[2]), float.Parse(w[3].Split(' ')[0]), 0);
 			Host.Tap(target);
+			break;
+		case "press":
+			if (w.Length > 2)
+				Host.MousePosition = new Vector3(float.Parse(w[1]), float.Parse(w[2].Split(' ')[0]), 0);
+			Host.Press(true);
+			break;
+		case "release":
+			Host.Press(false);
 			break;
 		case "send":
 			GameObject to = Find(w[1]);

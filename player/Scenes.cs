@@ -113,6 +113,7 @@ public static partial class Scenes
 			Ui();
 			Camera();
 			Obj("DogWashScript", typeof(DogWashScript));
+			Obj("stateSpr", typeof(UISprite), typeof(TweenScale)); // the phase's sign, which pops in by its tween
 			Fade();
 		});
 		Scene("Date", () =>

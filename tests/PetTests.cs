@@ -79,10 +79,7 @@ public class PetTests
 			Assert.Equal(55, g.Db.GetDog(Pet(g, "seed1").Id).happy);
 			Assert.Contains("panel: Panel_touchMask", g.Do("show"));
 			g.Do("click ExitTouch", "wait 0.5");
-			// a press on the empty room (the player has no typed command for a press on nothing yet)
-			Host.Press(true);
-			g.Do("wait 0.1");
-			Host.Press(false);
+			g.Do("press 480 100", "wait 0.1", "release");
 			Assert.Equal(ECamState.CAMSTAT_FREE, CamCtrl.Instance().camState);
 			Assert.Equal(EPetHear.HearCall, DogMgr.Instance().Dog[0].GetComponent<PetFeel>().hearType);
 			// the call is reported (/User/userAction) while a calling mission is open
@@ -135,7 +132,9 @@ public class PetTests
 		{
 			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnClick PackItem2", "click UseItem Panel_NewPack", "wait 3");
 			Assert.Equal("wash", g.Scene);
-			g.Do("click BackToMain", "wait 8");
+			// scrub the body with the head, the fore legs, the hind legs (mouse held), then rinse them the same way
+			g.Do("press 550 300", "wait 7", "press 500 240", "wait 3", "press 300 230", "wait 3", "release", "click startRinse");
+			g.Do("press 550 300", "wait 6", "press 500 240", "wait 2", "press 300 230", "wait 2", "release", "wait 12");
 			Assert.True(Pet(g, "seed1").Clean > 40);
 			Assert.Equal(Pet(g, "seed1").Clean, g.Db.GetDog(Pet(g, "seed1").Id).clean);
 			Assert.Equal("Room", g.Scene);

@@ -72,7 +72,7 @@ public class ShopTests
 			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnClick PackItem0", "click OpenSell Panel_NewPack", "click setSellMax Panel_NewPack");
 			Me(g).Bag.Single(x => x.ItemId == 1001).Num = 2;
 			g.Do("click SellObj Panel_NewPack");
-			Assert.Contains("dialogOK/DlgLable: not enough items", g.Do("show"));
+			Assert.Contains("dialogOK/DlgLable: 物品数量不足", g.Do("show"));
 			Assert.Equal(10000, Me(g).Money);
 			Assert.Equal(2, Me(g).Bag.Single(x => x.ItemId == 1001).Num);
 		}
@@ -130,7 +130,7 @@ public class ShopTests
 		{
 			Me(g).Money = 50;
 			g.Do("click OpenShop RoomUIHdl", "wait 1", "click OnClick ShopItem0", "click OpenBuy Panel_Shop", "click buyItem Panel_Shop");
-			Assert.Contains("dialogOK/DlgLable: not enough money", g.Do("show"));
+			Assert.Contains("dialogOK/DlgLable: 银币不足", g.Do("show"));
 			Assert.Equal(50, Me(g).Money);
 			Assert.Equal(5, Me(g).Bag.Single(x => x.ItemId == 1001).Num);
 		}

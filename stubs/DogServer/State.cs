@@ -106,7 +106,7 @@ namespace DogServer
 		{
 			User u = Users.Values.FirstOrDefault(x => x.Session == session && session != "");
 			if (u == null)
-				throw new Fail("session expired, please log on again");
+				throw new Fail("登录已过期,请重新登录");
 			return u;
 		}
 
@@ -151,7 +151,7 @@ namespace DogServer
 		public void Take(User u, Item it, int num = 1)
 		{
 			if (it.Num < num)
-				throw new Fail("not enough items");
+				throw new Fail("物品数量不足");
 			it.Num -= num;
 			if (it.Num == 0)
 				u.Bag.Remove(it);
@@ -160,9 +160,9 @@ namespace DogServer
 		public void Pay(User u, int money, int gold)
 		{
 			if (u.Money < money)
-				throw new Fail("not enough money");
+				throw new Fail("银币不足");
 			if (u.Gold < gold)
-				throw new Fail("not enough gold");
+				throw new Fail("金币不足");
 			u.Money -= money;
 			u.Gold -= gold;
 		}

@@ -31,6 +31,11 @@ namespace UnityEngine
 			get { return WWW.pending > 0 || pendingScene != null; }
 		}
 
+		public static bool Fetching
+		{
+			get { return WWW.pending > 0; }
+		}
+
 		public static IEnumerable<GameObject> Objects
 		{
 			get { return objects.Where(g => !g.destroyed && !g.Root.template).ToList(); }
