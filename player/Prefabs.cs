@@ -63,6 +63,9 @@ public static class Prefabs
 			mesh.transform.parent = root.transform;
 		});
 		Host.RegisterPrefab("Prefabs/UIPre/Star", root => root.AddComponent<UISpriteAnimation>());
+		// the "+" rising over a dog that eats or drinks (DogNeed.addFeed/addDrink)
+		foreach (string add in new string[] { "Prefabs/UIPre/AddFeed", "Prefabs/UIPre/AddDrink" })
+			Host.RegisterPrefab(add, root => root.AddComponent<SprMove>().obj = root);
 		for (int i = 1; i <= 5; i++)
 			Host.RegisterPrefab("Prefabs/Garb/Garb" + i, root =>
 			{
@@ -73,6 +76,8 @@ public static class Prefabs
 		Host.RegisterPrefab("GameWindow/SetFurRepair", root => root.AddComponent<SetFurRepair>());
 		Unfill("Prefabs/dogAgent");
 		Unfill("Prefabs/dogAgentNoAI");
+		Unfill("Prefabs/UIPre/AddFeed");
+		Unfill("Prefabs/UIPre/AddDrink");
 	}
 
 	// The prefab's references that its file left empty stay empty (the blank fill is for scenes): the scripts set them when they make the dog.

@@ -100,6 +100,7 @@ public class PetTests
 			STBinder bind = DogMgr.Instance().Dog[0].GetComponent<STBinder>();
 			Assert.Equal("HearFeed", bind.tree.valVars.Get("HearType").StrVal);
 			Assert.True(bind.tree.FindNode("feed").IsActive());
+			Assert.True(Vector3.Distance(DogMgr.Instance().Dog[0].transform.position, DogMgr.Instance().FeedObj.transform.position) < 0.5f);
 			g.Do("wait 10");
 			Assert.True(DogMgr.Instance().FeedObj == null);
 			Assert.Equal("HearNone", bind.tree.valVars.Get("HearType").StrVal);
