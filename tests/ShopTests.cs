@@ -206,9 +206,16 @@ public class ShopTests
 			Assert.Equal("Visit", g.Scene);
 			g.Do("click OpenShop VisitRoom", "wait 1", "click OnClick Panel_Shop/SelPage/Scroll/Table/ShopItem0", "click OpenBuy Panel_Shop", "click buyItem Panel_Shop");
 			Assert.Equal(99, Me(g).Gold);
-			Assert.Equal(held + 1, tom.Bag.Single(x => x.ItemId == 1001).Num);
 			Assert.Empty(MyErrors());
 			Assert.Equal(99, g.Db.mainUser.gold);
+			// Tom takes it from his inbox into his bag
+			g.Start();
+			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed2", "type InputPwd seed2", "click OnBtnSendLogon", "wait 3", "click OpenSysInfo");
+			Assert.Contains("Lily 送给你", g.Do("show"));
+			Assert.Equal(held, tom.Bag.Single(x => x.ItemId == 1001).Num);
+			g.Do("click OnClick 0/YesButton");
+			Assert.Equal(held + 1, tom.Bag.Single(x => x.ItemId == 1001).Num);
+			Assert.Contains("(已接收)", g.Do("show"));
 		}
 	}
 }

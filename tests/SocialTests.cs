@@ -69,12 +69,23 @@ public class SocialTests
 			Assert.Equal("Visit", g.Scene);
 			Assert.Equal("Tom", g.Db.visitInfo.name);
 			foreach (DogServer.Pet p in tom.Pets)
+			{
 				p.Hungry = 20;
-			g.Do("click OpenPack", "click OnCheckMenu huli");
+				p.Happy = 50;
+			}
+			g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/huli");
 			int food = g.Db.articlesList.Cast<ItemBaseInfo>().Where(it => g.Db.getItemBase(it.id) != null).ToList().FindIndex(it => g.Db.getItemBase(it.id).type == 1);
 			g.Do("click OnClick ShopItem" + food, "click UseItem Panel_Pack");
 			Assert.True(tom.Pets[0].Hungry > 20);
 			Assert.True(g.Db.visitInfo.dogs.Cast<DogInfo>().First().hungry > 20);
+			g.Do("click closePack VisitRoom", "wait 10", "tap dogAgent(Clone) 300 320", "wait 0.5");
+			int happy = tom.Pets[0].Happy;
+			for (int i = 0; i < 6; i++)
+				g.Do("tap dogAgent(Clone) 300 320", "tap dogAgent(Clone) 660 320");
+			Assert.Equal(happy + 5, tom.Pets[0].Happy);
+			g.Do("click ExitTouch", "click OpenUserInfo VisitRoom");
+			Assert.Contains("Panel_userinfo/UserName: Tom", g.Do("show"));
+			g.Do("click CloseUserInfo VisitRoom");
 			g.Do("click GoHome VisitRoom", "wait 4");
 			Assert.Equal("Room", g.Scene);
 		}
@@ -120,17 +131,77 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void AcceptsAFriendRequestFromTheInbox()
+	public void AcceptsOrRefusesFriendRequestsFromTheInboxAndDeletesAFriend()
 	{
 		using (Game g = new Game())
 		{
-			Assert.Equal(1, (int)As(g, "seed-session-2", "/Friend/add", "friendId", g.Server.Users.Values.Single(u => u.Nickname == "Lily").Id.ToString())["status"]);
+			DogServer.User lily = g.Server.Users.Values.Single(u => u.Nickname == "Lily");
+			DogServer.User max = g.Server.Users.Values.Single(u => u.Nickname == "Max");
+			Assert.Equal(1, (int)As(g, "seed-session-2", "/Friend/add", "friendId", lily.Id.ToString())["status"]);
+			Assert.Equal(1, (int)As(g, "seed-session-4", "/Friend/add", "friendId", lily.Id.ToString())["status"]);
 			LogOn(g, "seed1");
 			g.Do("click OpenSysInfo");
 			Assert.Contains("Tom 请求加你为好友", g.Do("show"));
-			g.Do("click OnClick 0/YesButton");
-			DogServer.User lily = g.Server.Users.Values.Single(u => u.Nickname == "Lily");
+			g.Do("click OnClick 1/YesButton");
+			Assert.Equal("Tom", lily.Friends.Single().Other(lily).Nickname);
+			g.Do("click OnBtnOKYes dialogOK");
+			Assert.Contains("Max 请求加你为好友", g.Do("show"));
+			g.Do("click OnClick 0/NoButton");
 			Assert.Single(lily.Friends);
+			Assert.Contains(max.SysMsgs, m => m.Msg.Contains("拒绝"));
+			g.Do("click OnBtnOKYes dialogOK", "click CloseSysInfo", "click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click AddFriend NewFriendInfo");
+			Assert.Contains("删除成功", g.Do("show"));
+			Assert.Empty(lily.Friends);
+		}
+	}
+
+	[Fact]
+	public void AlertsComeOneAtATimeAndARefusedProposalGivesTheMoneyBack()
+	{
+		using (Game g = new Game())
+		{
+			DogServer.User tom = g.Server.Users.Values.Single(u => u.Nickname == "Tom");
+			DogServer.User max = g.Server.Users.Values.Single(u => u.Nickname == "Max");
+			g.Server.RelationOf(tom.Pets[0], max.Pets[1]).Level = 4;
+			g.Server.AddAlert(max, 0, "欢迎回来", null);
+			Assert.Equal(0, (int)As(g, "seed-session-2", "/Mate/petPropose", "fid", max.Id.ToString(), "pid", tom.Pets[0].Id.ToString(), "fpid", max.Pets[1].Id.ToString())["status"]);
+			Assert.Equal(0, tom.Money);
+			LogOn(g, "seed4");
+			Assert.Contains("欢迎回来", g.Do("wait 31", "show"));
+			g.Do("click sendOK Messages");
+			Assert.Contains("求婚，同意吗？", g.Do("show"));
+			g.Do("click sendNo Messages");
+			Assert.Empty(max.Alerts);
+			Assert.Equal(10000, tom.Money);
+			Assert.Contains("拒绝了", tom.Alerts.Single().Msg);
+			Assert.Equal("", max.Pets[1].SpouseName);
+		}
+	}
+
+	[Fact]
+	public void OnlyAFriendCuresAFriendsSickDog()
+	{
+		using (Game g = new Game())
+		{
+			DogServer.User tom = g.Server.Users.Values.Single(u => u.Nickname == "Tom");
+			tom.Pets[0].Health = -1;
+			for (int friends = 0; friends < 2; friends++)
+			{
+				if (friends == 1)
+				{
+					DogServer.User lily = g.Server.Users.Values.Single(u => u.Nickname == "Lily");
+					As(g, "seed-session-2", "/Friend/add", "friendId", lily.Id.ToString());
+					As(g, lily.Session, "/SysMsg/confirmAdd", "mid", lily.SysMsgs.Single(m => m.Type == 1).Mid.ToString(), "operate", "0");
+					g.Start();
+				}
+				LogOn(g, "seed1");
+				g.Do("click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click ReqVisit NewFriendInfo", "wait 4");
+				g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/durgs", "click OnClick ShopItem0", "click UseItem Panel_Pack");
+				if (friends == 0)
+					Assert.Contains("对方还不是您的好友！", g.Do("show"));
+			}
+			Assert.Equal(0, tom.Pets[0].Health);
+			Assert.Equal(0, ((DogInfo)g.Db.visitInfo.dogs[0]).health);
 		}
 	}
 }

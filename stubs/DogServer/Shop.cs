@@ -228,7 +228,7 @@ namespace DogServer
 			if (row.Hold <= 1)
 				num = 1;
 			Pay(u, 0, GiftPrice(row) * num);
-			Give(f, row.Id, num);
+			AddSysMsg(f, 2, u.Nickname + " 送给你 " + row.Name + " x" + num, u, row.Id, num); // taken into the bag by /Gift/receive
 			AddExp(u, 1);
 			return Reply(u, new JObject { ["currentGold"] = u.Gold });
 		}
