@@ -204,4 +204,18 @@ public class SocialTests
 			Assert.Equal(0, ((DogInfo)g.Db.visitInfo.dogs[0]).health);
 		}
 	}
+
+	[Fact]
+	public void TheOperatorsNoticesComeWithTheSync()
+	{
+		using (Game g = new Game())
+		{
+			LogOn(g, "seed1");
+			g.Server.ServerNotices.Add(new DogServer.WorldMsg { Wid = 1, Words = "服务器今晚维护" });
+			g.Server.SysNotice = "新版本上线";
+			g.Do("wait 31");
+			Assert.Equal("服务器今晚维护", Player.Find("AllSrvMsg").GetComponent<AllSrvMsg>().showLbl.text);
+			Assert.Equal("新版本上线", Player.Find("Messages").GetComponent<SysMsg>().LabSys.text);
+		}
+	}
 }

@@ -63,11 +63,15 @@ namespace DogServer
 		public List<Notice> Notices = new List<Notice>();
 		public double Lo = double.NaN, La = double.NaN; // the last location the player sent
 		public int LastWorldMsg; // the last world message handed to this user
+		public int LastServerNotice; // the last of the operator's ticker notices handed to this user
+		public string SeenSysNotice = ""; // the operator's notice as this user last got it
 	}
 
 	public partial class Server
 	{
 		public List<WorldMsg> WorldMsgs = new List<WorldMsg>();
+		public List<WorldMsg> ServerNotices = new List<WorldMsg>(); // the operator's ticker notices (worldSysMsgs), each handed once to each user by /Sync/
+		public string SysNotice = ""; // the operator's notice of the moment (sysNotice), handed once to each user by /Sync/
 		static readonly int[] VipFriendMax = { 50, 60, 70, 80, 90, 100, 100, 100, 100, 100, 100 };
 		public const int HornId = 80001;
 
@@ -569,6 +573,12 @@ namespace DogServer
 			data["worldMsgs"] = new JArray(fresh.Skip(Math.Max(0, fresh.Count - 20)).Select(WorldMsgJson));
 			if (fresh.Count > 0)
 				u.LastWorldMsg = fresh[fresh.Count - 1].Wid;
+			List<WorldMsg> notices = ServerNotices.Where(w => w.Wid > u.LastServerNotice).ToList();
+			data["worldSysMsgs"] = new JArray(notices.Select(w => new JObject { ["wid"] = w.Wid, ["msg"] = w.Words }));
+			if (notices.Count > 0)
+				u.LastServerNotice = notices[notices.Count - 1].Wid;
+			if (SysNotice != u.SeenSysNotice)
+				data["sysNotice"] = u.SeenSysNotice = SysNotice;
 		}
 
 		// ---- inbox and alerts (J18) ----
