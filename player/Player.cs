@@ -149,6 +149,8 @@ public class Player
 	string Click(string method, string name)
 	{
 		GameObject button = name != null ? Find(name) : null;
+		if (name != null && button == null && name.Contains("/"))
+			return "no object " + name + "\n";
 		if (name != null && button == null)
 		{
 			// a button the scene does not hold: a stand-in for this tap only

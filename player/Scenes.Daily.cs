@@ -78,6 +78,7 @@ public static partial class Scenes
 		// J30 settings: the four check boxes, the bind form (its inputs are the names BindAcccount reads)
 		EditScript edit = account.GetComponent<EditScript>();
 		GameObject editPanel = panel("Panel_edit");
+		Child(editPanel, "EditList", typeof(UIDraggablePanel)); // the settings' scroll view, which OpenEdit resets
 		edit.cbBg_music = Child(editPanel, "cbBg_music", typeof(UICheckButton)).GetComponent<UICheckButton>();
 		edit.cbAuto_save = Child(editPanel, "cbAuto_save", typeof(UICheckButton)).GetComponent<UICheckButton>();
 		edit.cbPush_notify = Child(editPanel, "cbPush_notify", typeof(UICheckButton)).GetComponent<UICheckButton>();

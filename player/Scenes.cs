@@ -52,7 +52,6 @@ public static partial class Scenes
 			Input(ui, "Panel_newfriend", "InputSearch");
 			Input(ui, "Panel_worldMsg", "InputWorldMsg");
 			Input(ui, "Panel_sendIdea", "InputIdea");
-			Input(ui, "Panel_edit", "InputBindAcc", "InputBindPwd", "InputBindConPwd");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));

@@ -148,4 +148,39 @@ public class DailyTests
 			Assert.Equal("Logon", g.Scene);
 		}
 	}
+
+	[Fact]
+	public void PhotoFromThePhoneIsUploadedAsTheHead()
+	{
+		using (Game g = Room())
+		{
+			// the phone's camera leaves a picture in the app's folder and calls back AndroidCamera with its name
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "head.png"),
+				System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+			g.Do("click OpenCamera", "send RoomUIHdl AndroidCamera head.png", "wait 1");
+			Assert.Equal(g.Server.HeadUrl(Seed1(g)), g.Db.mainUser.head);
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, Seed1(g).HeadImage.Take(4));
+			Assert.True(Clean("MainUIHdl") && Clean("NewUserInfo"));
+		}
+	}
+
+	[Fact]
+	public void AGuestBindsAnAccountAndLogsOnWithItNextTime()
+	{
+		using (Game g = new Game())
+		{
+			g.Do("wait 2.5", "click OnClickAutoLogon", "type InputNickname Bob", "click OnBtnSetUser", "wait 3");
+			g.Do("click OnClick SelPet/Table/1", "click selSkin", "type InputPetName Rex", "click setPet", "click EnterRoom", "wait 3");
+			string guest = g.Db.accInfo.account;
+			g.Do("click OpenEdit RoomUIHdl", "click OpenBindAcccount Account", "type InputRegName bobby", "type InputRegPwd secret1", "type InputConPwd secret2", "click BindAcccount Account");
+			Assert.NotNull(g.Server.Users.Values.SingleOrDefault(u => u.Account == guest));
+			g.Do("click OnBtnOKYes dialogOK", "type InputConPwd secret1", "click BindAcccount Account");
+			Assert.Contains("绑定成功", g.Do("show"));
+			Assert.Equal("Bob", g.Server.Users.Values.Single(u => u.Account == "bobby").Nickname);
+			g.Start();
+			g.Do("wait 2.5", "click OnClickAutoLogon", "wait 3");
+			Assert.Equal("Room", g.Scene);
+			Assert.Equal("bobby", g.Db.accInfo.account);
+		}
+	}
 }
