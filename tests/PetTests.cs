@@ -109,6 +109,21 @@ public class PetTests
 	}
 
 	[Fact]
+	public void TheEnergyDrinkIsRefusedToARestedDogAndGivesEnergyToATiredOne()
+	{
+		using (Game g = Room("seed1"))
+		{
+			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnClick PackItem3", "click UseItem Panel_NewPack");
+			Assert.Contains("体力已满", g.Do("show"));
+			Pet(g, "seed1").Energy = 10;
+			g.Do("click OnBtnOKYes dialogOK", "click UseItem Panel_NewPack");
+			Assert.True(Pet(g, "seed1").Energy > 10);
+			Assert.Equal(Pet(g, "seed1").Energy, g.Db.GetDog(Pet(g, "seed1").Id).energy);
+			Assert.Equal(2, g.Server.Users.Values.Single(u => u.Account == "seed1").Bag.Single(x => x.ItemId == 80002).Num);
+		}
+	}
+
+	[Fact]
 	public void PillsAreOnlyForASickDog()
 	{
 		using (Game g = Room("seed1"))
