@@ -105,7 +105,8 @@ namespace DogServer
 				int races = Math.Max(1, Tables.Races.Count);
 				for (int k = 0; k <= i % 2; k++)
 					NewPet(u, 1 + (i + k) % Math.Min(8, races), names[i] + "'s dog " + (k + 1), 1 + (i + k) % 2, 0).Level = i % 2 == 1 ? BlindDateLevel : 1; // Tom's and Max's dogs are grown up: they can go on blind dates
-				u.Pets[0].Clean = i == 2 ? 40 : 100; // Coco's dog wants a bath
+				if (i == 2)
+					u.Pets[0].Clean = 40; // Coco's dog wants a bath
 				SeedFurniture(u);
 				u.Garbs.Add(1 + i % 3);
 			}
