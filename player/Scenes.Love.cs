@@ -5,19 +5,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// A check group of named buttons whose choice goes to function on target.
-	static UICheckGroup CheckGroup(GameObject parent, string name, GameObject target, string function, params string[] buttons)
-	{
-		GameObject g = Child(parent, name, typeof(UICheckGroup));
-		UICheckGroup group = g.GetComponent<UICheckGroup>();
-		group.targetObject = target;
-		group.functionName = function;
-		group.buttonList = buttons.Select(b => Child(g, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
-		foreach (UICheckButton b in group.buttonList)
-			b.checkGroup = group;
-		return group;
-	}
-
 	// The prefabs of these jobs: the contest's stage (StageInfo).
 	public static void Prefabs_Love()
 	{
@@ -41,11 +28,11 @@ public static partial class Scenes
 	{
 		GameObject panel = GameObject.Find("Panel_BeautyContest");
 		BeautyContest bc = panel.GetComponent<BeautyContest>();
-		bc.headUcg = CheckGroup(panel, "DogHeads", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		bc.headUcg = Group(panel, "DogHeads", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		bc.DogHead = bc.headUcg.buttonList.Select(b => b.gameObject).ToArray();
 		foreach (GameObject head in bc.DogHead)
 			Child(head, "Head", typeof(UITexture));
-		bc.xuanMeiUcg = CheckGroup(panel, "Menu", panel, "OnCheckMenu", "xuanmei", "jiangli");
+		bc.xuanMeiUcg = Group(panel, "Menu", panel, "OnCheckMenu", "xuanmei", "jiangli");
 		bc.panels = new[] { Child(panel, "Panel_xuanmei"), Child(panel, "Panel_jiangli"), Child(panel, "Panel_champion", typeof(TweenPosition)) };
 		bc.signObj = Child(panel, "signObj");
 		bc.signInput = Child(bc.signObj, "signInput", typeof(UIInput)).GetComponent<UIInput>();
@@ -99,9 +86,9 @@ public static partial class Scenes
 		ui.panelList = ui.panelList.Concat(new[] { panel }).ToArray();
 		GameObject panels = GameObject.Find("Panels");
 		SelDate sd = panels.GetComponent<SelDate>();
-		sd.myHeadUcg = CheckGroup(panel, "MyHeads", panels, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
+		sd.myHeadUcg = Group(panel, "MyHeads", panels, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
 		sd.myCheckBack = sd.myHeadUcg.buttonList;
-		sd.friendHeadUcg = CheckGroup(panel, "FriendHeads", panels, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
+		sd.friendHeadUcg = Group(panel, "FriendHeads", panels, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
 		sd.friendCheckBack = sd.friendHeadUcg.buttonList;
 		sd.myDogTex = sd.myCheckBack.Select(b => Child(b.gameObject, "Tex", typeof(UITexture)).GetComponent<UITexture>()).ToArray();
 		sd.myNameLab = sd.myCheckBack.Select(b => Child(b.gameObject, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray();
@@ -124,7 +111,7 @@ public static partial class Scenes
 		GameObject obj = GameObject.Find("BabyRoom");
 		BabyRoom room = obj.GetComponent<BabyRoom>();
 		GameObject root = Root().gameObject;
-		UICheckGroup heads = CheckGroup(root, "BabyHeads", obj, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		UICheckGroup heads = Group(root, "BabyHeads", obj, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		room.DogObj = heads.buttonList.Select(b => b.gameObject).ToArray();
 		foreach (GameObject head in room.DogObj)
 			Child(head, "Tex", typeof(UITexture));

@@ -24,18 +24,6 @@ public static partial class Scenes
 		return List(scroll).instItem;
 	}
 
-	// A check group of buttons that sends function(button) to target.
-	static UICheckGroup MatchChecks(GameObject parent, string name, GameObject target, string function, params string[] buttons)
-	{
-		UICheckGroup group = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		group.targetObject = target;
-		group.functionName = function;
-		group.buttonList = buttons.Select(b => Child(group.gameObject, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
-		foreach (UICheckButton b in group.buttonList)
-			b.checkGroup = group;
-		return group;
-	}
-
 	static void Room_Match()
 	{
 		GameObject panel = GameObject.Find("Panel_leadBoard");
@@ -47,7 +35,7 @@ public static partial class Scenes
 		head.GetComponent<SelectHeadScript>().function = "SelectHead";
 		board.myRankList = Child(panel, "myRankList");
 		Item(MatchList(board.myRankList), "lb_title", "lb_name", "lb_numb");
-		board.checkGroup = MatchChecks(panel, "checkGroup", board.gameObject, "OnCheckMainMenu", "playerButton", "petButton", "guankaButton", "strongerButton");
+		board.checkGroup = Group(panel, "checkGroup", board.gameObject, "OnCheckMainMenu", "playerButton", "petButton", "guankaButton", "strongerButton");
 		FriendPK pk = GameObject.Find("Friends").GetComponent<FriendPK>();
 		pk.myCheckBack = new UICheckButton[3];
 		pk.myDogTex = new UITexture[3];
@@ -85,7 +73,7 @@ public static partial class Scenes
 		target.AddComponent<PVPSelInfo>();
 		s.ResultList = Child(go, "ResultList");
 		Item(MatchList(s.ResultList), "ResultLab", "RankLab", "TimeLab");
-		s.headUcg = MatchChecks(go, "headUcg", go, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		s.headUcg = Group(go, "headUcg", go, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		s.checkBack = s.headUcg.buttonList;
 		s.WorldLock = new UISprite[1];
 		s.World1CupLock = new UISprite[2];

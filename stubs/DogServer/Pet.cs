@@ -184,7 +184,14 @@ namespace DogServer
 		{
 			User u = Me(r);
 			Pet p = MyPet(r);
-			Item it = ItemOf(u, r.I("itemSid"));
+			Cure(u, p, ItemOf(u, r.I("itemSid")));
+			MissionStep(u, 10050);
+			return Reply(u, new JObject { ["petId"] = p.Id, ["health"] = p.Health });
+		}
+
+		// A drug from u's bag cures a sick pet (one's own or a friend's) and fills its needs.
+		void Cure(User u, Pet p, Item it)
+		{
 			if (Category(it.Row) != "durgs")
 				throw new Fail("这个物品不是药");
 			if (p.Health >= 0)
@@ -193,8 +200,6 @@ namespace DogServer
 			p.Health = 0;
 			p.Hungry = p.Thirsty = p.Clean = p.Happy = 100;
 			p.Tick = Now();
-			MissionStep(u, 10050);
-			return Reply(u, new JObject { ["petId"] = p.Id, ["health"] = p.Health });
 		}
 
 		[Path("/Pet/addEnergy")]

@@ -395,15 +395,7 @@ namespace DogServer
 			User f = UserArg(r, "fid");
 			NeedFriend(u, f);
 			Pet p = FriendPet(f, r.I("pid"));
-			Item it = ItemOf(u, r.I("itemSid"));
-			if (Category(it.Row) != "durgs")
-				throw new Fail("这个物品不是药");
-			if (p.Health >= 0)
-				throw new Fail("狗狗没有生病，不需要喂药");
-			Take(u, it);
-			p.Health = 0;
-			p.Hungry = p.Thirsty = p.Clean = p.Happy = 100;
-			p.Tick = Now();
+			Cure(u, p, ItemOf(u, r.I("itemSid")));
 			AddExp(u, 5);
 			FriendExp(u, f, 5);
 			AddNotice(f, u.Nickname + " 给你的狗狗" + p.Name + "喂了药");
