@@ -233,6 +233,9 @@ public class Player
 		if (ui != null)
 		{
 			GameObject panel = ui.GetCurPanel(), dialog = ui.GetCurDialog();
+			// Switch("") puts the current panel back out of view, and UIManager still holds it
+			if (panel != null && (panel.transform.localPosition.x != ui.viewPos.x || panel.transform.localPosition.y != ui.viewPos.y))
+				panel = null;
 			sb.Append("panel: " + (panel != null ? panel.name : "") + "\n");
 			sb.Append("dialog: " + (dialog != null ? dialog.name : "") + "\n");
 			foreach (GameObject p in ui.panelList)
