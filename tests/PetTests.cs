@@ -78,7 +78,7 @@ public class PetTests
 			Assert.Equal(55, Pet(g, "seed1").Happy);
 			Assert.Equal(55, g.Db.GetDog(Pet(g, "seed1").Id).happy);
 			Assert.Contains("panel: Panel_touchMask", g.Do("show"));
-			g.Do("click ExitTouch", "wait 0.5");
+			Assert.DoesNotContain("Panel_touchMask", g.Do("click AbortTouch", "wait 0.5", "show"));
 			g.Do("press 480 100", "wait 0.1", "release");
 			Assert.Equal(ECamState.CAMSTAT_FREE, CamCtrl.Instance().camState);
 			Assert.Equal(EPetHear.HearCall, DogMgr.Instance().Dog[0].GetComponent<PetFeel>().hearType);

@@ -83,7 +83,11 @@ public class SocialTests
 			for (int i = 0; i < 6; i++)
 				g.Do("tap dogAgent(Clone) 300 320", "tap dogAgent(Clone) 660 320");
 			Assert.Equal(happy + 5, tom.Pets[0].Happy);
-			g.Do("click ExitTouch", "click OpenUserInfo VisitRoom");
+			Assert.Contains("panel: Panel_touchMask", g.Do("show"));
+			Assert.DoesNotContain("Panel_touchMask", g.Do("click AbortTouch", "wait 1", "show"));
+			g.Do("press 480 100", "release");
+			Assert.Equal(EPetHear.HearCall, DogMgr.Instance().Dog[0].GetComponent<PetFeel>().hearType);
+			g.Do("click OpenUserInfo VisitRoom");
 			Assert.Contains("Panel_userinfo/UserName: Tom", g.Do("show"));
 			g.Do("click CloseUserInfo VisitRoom");
 			g.Do("click GoHome VisitRoom", "wait 4");

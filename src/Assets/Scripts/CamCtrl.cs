@@ -57,11 +57,6 @@ public class CamCtrl : MonoBehaviour
 		{
 			DogMgr.Instance().OnTouch();
 		}
-		else if (camState == ECamState.CAMSTAT_TOUCH && DogMgr.Instance() != null && DogMgr.Instance().mainUI != null && DogMgr.Instance().mainUI.transform.localPosition.x == 0)
-		{
-			// DogMgr.ExitTouch brought the main UI back: the camera is free again
-			camState = ECamState.CAMSTAT_FREE;
-		}
 		lastState = camState;
 
 		if (!Input.GetMouseButtonDown(0))
@@ -71,7 +66,7 @@ public class CamCtrl : MonoBehaviour
 		Vector2 pt = new Vector2(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - mainCamera.pixelRect.height / 2);
 		if (camState == ECamState.CAMSTAT_SCREEN && feel != null)
 		{
-			// a press on the dog in view puts the hand on it: the touch mode
+			// a press on the dog in view puts the hand on it: the touch mode (RoleBehavior's BevScreenStat, the other way in, runs only in the old tree, STBinder without useNew)
 			camState = ECamState.CAMSTAT_TOUCH;
 		}
 		if (camState == ECamState.CAMSTAT_TOUCH && feel != null)
