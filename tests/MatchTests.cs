@@ -29,14 +29,6 @@ public class MatchTests
 		return UnityEngine.Host.Errors.Where(e => mine.Any(e.Contains)).ToArray();
 	}
 
-	// The race runs about 20 s; then the result window, the prize cards, and back to SelMatch.
-	static void FinishRace(Game g)
-	{
-		g.Do("wait 25");
-		Assert.Contains("panel: Panel_result", g.Do("show"));
-		g.Do("click OpenChouJIang", "click select1", "wait 1.5", "click select1", "wait 3");
-	}
-
 	// J19
 	[Fact]
 	public void LeaderboardsRankTheUsersAndVisitFromABoard()
@@ -59,13 +51,15 @@ public class MatchTests
 		}
 	}
 
-	// J20
+	// J20: the race's result is sent; the turned prize card's item goes in the bag and the next stage opens.
 	[Fact]
 	public void RaceFromTheRoomToTheResultAndBack()
 	{
 		using (Game g = LogOn("seed1"))
 		{
-			DogServer.Pet dog = User(g, "seed1").Pets[0];
+			DogServer.User u = User(g, "seed1");
+			DogServer.Pet dog = u.Pets[0];
+			int items = u.Bag.Sum(x => x.Num);
 			g.Do("click StartMatch RoomUIHdl", "wait 3");
 			Assert.Equal("SelMatch", g.Scene);
 			g.Do("click selectCity1", "click selectCup1", "click OnClick task10101");
@@ -77,32 +71,47 @@ public class MatchTests
 			Assert.Contains("panel: Panel_result", g.Do("show"));
 			Assert.Equal(4, RunMatchScript.Instance().matchNum);
 			Assert.Equal(RunMatchScript.Instance().rankList[0].name, Label("RunResultScript/ResultName0"));
-			g.Do("click OpenChouJIang", "click select2", "wait 1.5", "click select2", "wait 3");
+			Assert.Equal("+" + dog.Exp, Label("RunResultScript/GetExp"));
+			g.Do("click OpenChouJIang", "click select2");
+			Assert.Contains("panel: Panel_choujiang", g.Do("show"));
+			int prize = RunResultScript.Instance().getItemInfo[0].itemID;
+			Assert.Equal(g.Db.getItemBase(prize).name, Label("RunResultScript/ChouJIangLab1"));
+			Assert.Equal(items + 1, u.Bag.Sum(x => x.Num));
+			Assert.Contains(u.Bag, x => x.ItemId == prize);
+			g.Do("wait 1.5", "click select2", "wait 3");
 			Assert.Equal("SelMatch", g.Scene);
 			Assert.Contains("panel: Panel_selMatch", g.Do("show"));
+			Assert.Equal("2", Label("SelectMatch/Scroll/Table/task10102/Label_num"));
 			Assert.Empty(MyErrors());
 		}
 	}
 
-	// J21
-	[Fact]
-	public void ArenaChallengeRacesAndMovesUpTheLadder()
+	// J21: the race decides the challenge; a won race moves the challenger up the ladder, a lost one leaves it, and the result list says which.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ArenaRaceMovesTheLadderOnlyWhenWon(bool fastDefender)
 	{
 		using (Game g = LogOn("seed4"))
 		{
 			DogServer.Pet mine = User(g, "seed4").Pets[0];
+			if (fastDefender)
+			{
+				User(g, "seed3").Pets[0].Level = 20;
+				User(g, "seed3").Pets[0].BaseSpeed = 400;
+			}
 			g.Do("click StartMatch RoomUIHdl", "wait 3", "click OpenPVP");
 			Assert.Contains("panel: Panel_selPVP", g.Do("show"));
 			Assert.Equal("排名: 5", Label("TargetList/Scroll/Table/Target5/RankLab"));
-			int defender = g.Server.Ladder[3];
 			g.Do("click StartPVP Target4", "wait 3");
 			Assert.Equal("Run", g.Scene);
-			Assert.Equal(4, g.Server.Ladder.IndexOf(mine.Id) + 1);
-			Assert.Equal(5, g.Server.Ladder.IndexOf(defender) + 1);
-			FinishRace(g);
-			Assert.Equal("SelMatch", g.Scene);
+			Assert.Equal(5, g.Server.Ladder.IndexOf(mine.Id) + 1);
+			g.Do("wait 25", "click OpenChouJIang");
+			Assert.Equal(fastDefender ? "失败" : "胜利", Label("RunResultScript/PVPResultLab"));
+			g.Do("click select1", "wait 1.5", "click select1", "wait 3");
+			Assert.Equal(fastDefender ? 5 : 4, g.Server.Ladder.IndexOf(mine.Id) + 1);
 			g.Do("click OpenResult");
-			Assert.Contains("挑战者胜", Label("ResultList/Scroll/Table/List0/ResultLab"));
+			Assert.Contains(fastDefender ? "守擂者胜" : "挑战者胜", Label("ResultList/Scroll/Table/List0/ResultLab"));
 			Assert.Empty(MyErrors());
 		}
 	}
@@ -127,7 +136,10 @@ public class MatchTests
 			Assert.Equal("Run", g.Scene);
 			Assert.Equal(MatchType.MATCHTYPE_PVF, g.Db.matchType);
 			Assert.Equal(90, me.Pets[0].Energy);
-			g.Do("wait 25", "click OpenChouJIang", "click select1", "wait 1.5", "click returnRoom", "wait 3");
+			g.Do("wait 25");
+			Assert.True(me.Pets[0].Exp > 0);
+			Assert.Equal("+" + me.Pets[0].Exp, Label("RunResultScript/GetExp"));
+			g.Do("click OpenChouJIang", "click select1", "wait 1.5", "click returnRoom", "wait 3");
 			Assert.Equal("Room", g.Scene);
 			Assert.Empty(MyErrors());
 		}
@@ -173,22 +185,23 @@ public class MatchTests
 		}
 	}
 
-	// The faster dog wins: a fast dog comes first and wins the stage's stars, a slow one comes last and wins none.
-	[Theory]
-	[InlineData(200, 1)]
-	[InlineData(1, 4)]
-	public void FasterDogWinsTheRace(int speed, int place)
+	// A dog that comes last wins no stars and no prize (谢谢参与), and the next stage stays locked.
+	[Fact]
+	public void LastDogWinsNothing()
 	{
-		using (Game g = new Game())
+		using (Game g = LogOn("seed1"))
 		{
 			DogServer.User u = User(g, "seed1");
-			u.Pets[0].BaseSpeed = speed;
-			u.Pets[0].BaseStrength = speed;
-			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
-			g.Do("click StartMatch RoomUIHdl", "wait 3", "click selectCity1", "click selectCup1", "click OnClick task10101", "click StartMatch", "wait 3", "wait 30");
-			Assert.Equal(place, RunMatchScript.Instance().GetMyRank());
-			Assert.Equal(u.Pets[0].Name, Label("RunResultScript/ResultName" + (place - 1)));
-			Assert.Equal(place == 1, u.Stars.ContainsKey(10101));
+			u.Pets[0].BaseSpeed = -500;
+			int items = u.Bag.Sum(x => x.Num);
+			g.Do("click StartMatch RoomUIHdl", "wait 3", "click selectCity1", "click selectCup1", "click OnClick task10101", "click StartMatch", "wait 3", "wait 25");
+			Assert.Equal(4, RunMatchScript.Instance().GetMyRank());
+			Assert.Equal(u.Pets[0].Name, Label("RunResultScript/ResultName3"));
+			Assert.Equal(90003, RunResultScript.Instance().getItemInfo[0].itemID);
+			Assert.Equal(items, u.Bag.Sum(x => x.Num));
+			Assert.False(u.Stars.ContainsKey(10101));
+			Assert.Equal(-1, g.Db.getMatchStage(10102).lockState);
+			Assert.Empty(MyErrors());
 		}
 	}
 

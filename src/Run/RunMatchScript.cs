@@ -1,7 +1,8 @@
 using UnityEngine;
+using LitJson;
 using System.Collections.Generic;
 
-// 比赛场景(Run): 倒计时, 狗狗赛跑, 按成绩排名, 全部到达后打开结算界面
+// 比赛场景(Run): 倒计时, 狗狗赛跑, 按成绩排名, 全部到达后发送比赛结果, 按服务器的回复打开结算界面
 public class RunMatchScript : MonoBehaviour
 {
 	private enum RunState
@@ -9,29 +10,22 @@ public class RunMatchScript : MonoBehaviour
 		RUN_READY = 0,
 		RUN_RACE = 1,
 		RUN_OVER = 2,
-		RUN_RESULT = 3,
 	}
 
-	public float trackLength = 20f;		//赛道长度
+	public float trackLength = 10f;		//赛道长度
 	public float tireRate = 0.2f;		//力量为0时的减速比例
 	public float readyTime = 2f;		//倒计时(startgo1到startgo2)
 	public float goShowTime = 1f;		//startgo2显示时间
-	public float resultDelay = 1f;		//全部到达后多久打开结算界面
 	public float laneWidth = 1f;		//跑道宽度
 	public Vector3 startPos = new Vector3(0, 0.07f, 0);
 	public GameObject GoObj;			//倒计时图片(UITexture + ShowGo)
 
 	//结算界面(RunResultScript)读取的数据
 	public int matchNum;				//参赛狗数量
-	[System.NonSerialized]
 	public float[] resultTime = new float[4];
-	[System.NonSerialized]
 	public DogInfo[] rankList = new DogInfo[4];
-	[System.NonSerialized]
 	public BossDog boss;
-	[System.NonSerialized]
 	public GameObject myDog;
-	[System.NonSerialized]
 	public GameObject[] resultObj = new GameObject[4];
 
 	private DogInfo[] racerInfo = new DogInfo[4];
@@ -64,17 +58,7 @@ public class RunMatchScript : MonoBehaviour
 
 		//自己的狗
 		DogInfo myInfo = db.GetDog(db.matchDog);
-		if (myInfo == null)
-		{
-			myInfo = new DogInfo();
-			myInfo.id = db.matchDog;
-		}
-		float mySpeed = db.matchDogSpeed;
-		if (mySpeed <= 0)
-		{
-			mySpeed = 1.2f + (myInfo.speed - 40) * 0.001f;
-		}
-		AddRacer(myInfo, mySpeed, db.matchDogStrength);
+		AddRacer(myInfo, db.matchDogSpeed, db.matchDogStrength);
 		myDog = racerObj[0];
 
 		//boss关卡(第5,10,15关), boss单独和自己比赛
@@ -138,7 +122,7 @@ public class RunMatchScript : MonoBehaviour
 				info.race_id = myInfo.race_id;
 				info.veins = myInfo.veins;
 			}
-			AddRacer(info, enemy.speed, enemy.hp);
+			AddRacer(info, enemy.speed * enemy.AI / 100f, enemy.hp);	//AI: 对手发挥出的速度(%)
 		}
 
 		//按跑道排开
@@ -210,15 +194,7 @@ public class RunMatchScript : MonoBehaviour
 				}
 				SortRank();
 				runState = (int)RunState.RUN_OVER;
-				SetRunTime();
-			}
-		}
-		else if (runState == (int)RunState.RUN_OVER)
-		{
-			if (GetRunTime() >= resultDelay)
-			{
-				runState = (int)RunState.RUN_RESULT;
-				OpenResult();
+				SendResult();
 			}
 		}
 	}
@@ -301,27 +277,101 @@ public class RunMatchScript : MonoBehaviour
 		return 0;
 	}
 
-	private void OpenResult()
+	//发送比赛结果: 闯关(名次), 宠物竞技和好友PK(胜负)
+	private void SendResult()
 	{
-		RunResultScript result = RunResultScript.Instance();
-		if (result == null)
+		DogDatabase db = DogDatabase.Instance();
+		WWWForm form = new WWWForm();
+		string url = "/Game/sendResult";
+		if (db.matchType == MatchType.MATCHTYPE_PVE)
 		{
-			return;
+			form.AddField("worldId", db.matchWorld);
+			form.AddField("gateId", db.matchCup);
+			form.AddField("subId", db.matchNum);
+			form.AddField("petId", db.matchDog);
+			form.AddField("rank", GetMyRank());
 		}
-		DogInfo myInfo = racerInfo[0];
-		result.nowLv = myInfo.level;
-		result.newLv = myInfo.level;
-		result.nowExp = myInfo.lvupExp > 0 ? 94f * myInfo.exp / myInfo.lvupExp : 0;
-		result.newExp = result.nowExp;
-		if (result.LabLv != null)
+		else if (db.matchType == MatchType.MATCHTYPE_PVP)
 		{
-			result.LabLv.text = myInfo.level.ToString();
+			url = "/Rank/sendResult";
+			form.AddField("petId", db.matchPvpEnemy.id);
+			form.AddField("myPetId", db.matchDog);
+			form.AddField("win", GetMyRank() == 1 ? 1 : 0);
 		}
-		if (result.PVPResultLab != null)
+		else
 		{
-			result.PVPResultLab.text = GetMyRank() == 1 ? "\u80dc\u5229" : "\u5931\u8d25";
+			url = "/FriendPet/pkResult";
+			form.AddField("pid", db.matchDog);
+			form.AddField("fid", db.lookUser.id);
+			form.AddField("fpid", db.matchPvpEnemy.id);
+			form.AddField("win", GetMyRank() == 1 ? 1 : 0);
 		}
-		result.openResultWindows();
+		form.AddField("session_id", db.accInfo.session_id);
+		WebNetwork.Instance().Request(url, form, new ProtoCallback(OnWebResult));
+		UIManager.Instance().setSendWait(true);
+	}
+
+	private void OnWebResult(bool ok, string text)
+	{
+		if (ok)
+		{
+			CmdBase cmd = DogProtocol.GetCommand(text);
+			if (cmd.status == 0)
+			{
+				DogDatabase db = DogDatabase.Instance();
+				RunResultScript result = RunResultScript.Instance();
+				DogInfo myInfo = db.GetDog(db.matchDog);
+				JsonData pet = cmd.data["pet"];
+				result.nowLv = myInfo.level;
+				result.nowExp = 94f * myInfo.exp / myInfo.lvupExp;
+				myInfo.level = (int)pet["level"];
+				myInfo.exp = (int)pet["exp"];
+				myInfo.lvupExp = (int)pet["lvupExp"];
+				result.newLv = myInfo.level;
+				result.newExp = 94f * myInfo.exp / myInfo.lvupExp;
+				result.LabLv.text = result.nowLv.ToString();
+				result.GetExp.text = "+" + (int)pet["addExp"];
+				result.PVPResultLab.text = GetMyRank() == 1 ? "\u80dc\u5229" : "\u5931\u8d25";
+				if (db.matchType == MatchType.MATCHTYPE_PVE)
+				{
+					JsonData items = cmd.data["items"];
+					for (int i = 0; i < 3; i++)
+					{
+						result.getItemInfo[i].itemID = (int)items[i]["id"];
+						result.getItemInfo[i].itemNum = (int)items[i]["num"];
+					}
+					//本关星数, 奖杯积分, 开启的下一关
+					MatchStageInfo stage = db.getMatchStage(db.matchWorld * 10000 + db.matchCup * 100 + db.matchNum);
+					db.newScore = (int)cmd.data["score"];
+					db.newScoreMatchNum = db.matchNum;
+					db.getMatchCup(db.matchWorld * 100 + db.matchCup).score += db.newScore - stage.lockState;
+					stage.lockState = db.newScore;
+					int open = (int)cmd.data["open"];
+					if (db.getMatchStage(open) != null)
+					{
+						db.getMatchStage(open).lockState = 0;
+						db.getMatchCup(open / 100).lockState = 0;
+					}
+				}
+				else if (db.matchType == MatchType.MATCHTYPE_PVP)
+				{
+					result.PVPRankLab.text = "\u6392\u540d: " + (int)cmd.data["rank"];
+					db.reqPVP = true;
+				}
+				db.setTaskOver(cmd.data["compMission"]);
+				db.setGift(cmd.data["activeGift"]);
+				result.openResultWindows();
+			}
+			else
+			{
+				UIManager.Instance().MsgBoxOK(cmd.info, null);
+			}
+		}
+		else
+		{
+			UIManager.Instance().MsgBoxOK(text, null);
+		}
+		UIManager.Instance().setSendWait(false);
 	}
 
 	private void ShowGoTex(string func)

@@ -29,7 +29,7 @@ namespace DogServer
 		// The campaign: one world of cups, each of 15 stages with a boss at 5, 10 and 15.
 		static readonly string[] WorldNames = { "阳光小镇" };
 		static readonly string[] CupNames = { "铜骨头杯", "银骨头杯" };
-		public const int StageCount = 15, RaceEnergy = 10, RaceNeed = 60, RankRewardEvery = 86400;
+		public const int StageCount = 15, RaceEnergy = 10, RaceNeed = 60, RankRewardEvery = 86400, NoPrize = 90003; // 谢谢参与
 
 		// The arena ladder: pet ids, the first is rank 1.
 		public List<int> Ladder = new List<int>();
@@ -67,6 +67,23 @@ namespace DogServer
 		}
 
 		static int StageExp(int level) { return 10 + level * 2; }
+
+		void StageOpen(User u, int w, int c, int s)
+		{
+			if (w < 1 || w > WorldNames.Length || c < 1 || c > CupNames.Length || s < 1 || s > StageCount)
+				throw new Fail("没有这个关卡");
+			if (StageState(u, w, c, s) < 0)
+				throw new Fail("关卡还没有开启");
+		}
+
+		// The exp a race's pet wins, and the pet as a result's reply gives it.
+		JObject RacePet(Pet p, int exp)
+		{
+			AddPetExp(p, exp);
+			return new JObject { ["petId"] = p.Id, ["level"] = p.Level, ["exp"] = p.Exp, ["lvupExp"] = p.LvupExp, ["addExp"] = exp };
+		}
+
+		static int RaceExp(Pet them, bool win) { return (10 + them.Level) / (win ? 1 : 2); }
 
 		[Path("/Game/getSche")]
 		JObject OnGetSche(Req r)
@@ -120,17 +137,13 @@ namespace DogServer
 			return (1.2 + (speed - 40) * 0.001).ToString("0.000", CultureInfo.InvariantCulture);
 		}
 
-		// Starts a campaign race. The client never sends the result, so the server judges it here from the dogs'
-		// speed and strength: a win records the stars (2 with a clear margin, 1 for a boss) and gives the stage's exp.
+		// Starts a campaign race: the enemies of the stage (diff: the share of their speed they run at, in %).
 		[Path("/Game/getSubDiff")]
 		JObject OnGetSubDiff(Req r)
 		{
 			User u = Me(r);
 			int w = r.I("worldId"), c = r.I("gateId"), s = r.I("subId");
-			if (w < 1 || w > WorldNames.Length || c < 1 || c > CupNames.Length || s < 1 || s > StageCount)
-				throw new Fail("没有这个关卡");
-			if (StageState(u, w, c, s) < 0)
-				throw new Fail("关卡还没有开启");
+			StageOpen(u, w, c, s);
 			Pet p = MyPet(r);
 			RaceReady(p);
 			RaceCost(p, 5);
@@ -144,18 +157,39 @@ namespace DogServer
 				string race = races.Count > 0 ? races[(lv + i) % races.Count] : "狗狗";
 				names.Add(IsBoss(s) ? "BOSS " + race : race + " " + (i + 1) + "号");
 			}
-			int mine = p.Speed + p.Strength, theirs = speed + strength;
-			if (mine >= theirs)
-			{
-				int stars = IsBoss(s) || mine * 10 < theirs * 12 ? 1 : 2;
-				u.Stars[StageKey(w, c, s)] = Math.Max(stars, StarsOf(u, w, c, s));
-				AddExp(u, StageExp(lv));
-			}
 			MissionStep(u, 20020);
 			return SocialReply(u, new JObject
 			{
 				["enemy"] = new JObject { ["strength"] = strength, ["speed"] = RaceSpeed(speed), ["diff"] = Math.Min(99, 60 + 2 * lv), ["count"] = count, ["names"] = names },
 				["pet"] = new JObject { ["speed"] = p.Speed, ["strength"] = p.Strength },
+			});
+		}
+
+		// A campaign race's result, the pet's place in it: the first wins 2 stars (a boss 1), the second of four 1.
+		// A stage won keeps its best stars, opens the next stage (after the 15th the next cup), gives the stage's exp,
+		// and the turned card (the first) is a prize drawn from the stage's items, put in the bag; a lost race turns up 谢谢参与.
+		[Path("/Game/sendResult")]
+		JObject OnSendResult(Req r)
+		{
+			User u = Me(r);
+			int w = r.I("worldId"), c = r.I("gateId"), s = r.I("subId"), place = r.I("rank");
+			StageOpen(u, w, c, s);
+			Pet p = MyPet(r);
+			int stars = place == 1 ? (IsBoss(s) ? 1 : 2) : place == 2 && !IsBoss(s) ? 1 : 0;
+			int lv = StageLevel(c, s), open = 0;
+			List<int> cards = StagePrizes(lv).OrderBy(x => rand.Next()).ToList();
+			if (stars > 0)
+			{
+				u.Stars[StageKey(w, c, s)] = Math.Max(stars, StarsOf(u, w, c, s));
+				Give(u, cards[0]);
+				open = s < StageCount ? StageKey(w, c, s + 1) : c < CupNames.Length ? StageKey(w, c + 1, 1) : 0;
+			}
+			else
+				cards.Insert(0, NoPrize);
+			return SocialReply(u, new JObject
+			{
+				["pet"] = RacePet(p, stars > 0 ? StageExp(lv) : 0), ["score"] = StarsOf(u, w, c, s), ["open"] = open,
+				["items"] = new JArray(cards.Take(3).Select(id => new JObject { ["id"] = id, ["num"] = 1 })),
 			});
 		}
 
@@ -215,8 +249,7 @@ namespace DogServer
 				u.RankReports.RemoveAt(0);
 		}
 
-		// Challenges a dog up to five places higher. The result is not sent by the client, so it is judged here
-		// (speed + strength; a tie goes to the defender) and a win swaps the two places.
+		// Challenges a dog up to five places higher: starts the race (diff: the share of its speed the defender runs at, in %).
 		[Path("/Rank/challenge")]
 		JObject OnRankChallenge(Req r)
 		{
@@ -235,15 +268,6 @@ namespace DogServer
 			RaceReady(mine);
 			RaceCost(mine, 5);
 			Age(them);
-			bool win = mine.Speed + mine.Strength > them.Speed + them.Strength;
-			if (win)
-			{
-				Ladder[theirRank - 1] = mine.Id;
-				Ladder[myRank - 1] = them.Id;
-			}
-			string text = u.Nickname + "的" + mine.Name + " 挑战 " + owner.Nickname + "的" + them.Name + (win ? "，挑战者胜" : "，守擂者胜");
-			AddRankReport(u, text, win ? "排名 " + myRank + " → " + theirRank : "排名不变");
-			AddRankReport(owner, text, win ? "排名 " + theirRank + " → " + myRank : "排名不变");
 			MissionStep(u, 20020);
 			int lv = mine.Level;
 			JObject data = new JObject
@@ -260,6 +284,29 @@ namespace DogServer
 				data[places[i] + "Lv"] = them.WornLv(6 + i);
 			}
 			return SocialReply(u, data);
+		}
+
+		// The arena race's result, as the challenger's race came out: a win over a dog still above swaps the two places,
+		// and both owners' report lists tell it.
+		[Path("/Rank/sendResult")]
+		JObject OnRankResult(Req r)
+		{
+			User u = Me(r);
+			UpdateLadder();
+			Pet mine = MyPet(r, "myPetId");
+			User owner;
+			Pet them = AnyPet(r.I("petId"), out owner);
+			int myRank = RankOf(mine), theirRank = RankOf(them);
+			bool win = r.I("win") == 1 && theirRank < myRank;
+			if (win)
+			{
+				Ladder[theirRank - 1] = mine.Id;
+				Ladder[myRank - 1] = them.Id;
+			}
+			string text = u.Nickname + "的" + mine.Name + " 挑战 " + owner.Nickname + "的" + them.Name + (win ? "，挑战者胜" : "，守擂者胜");
+			AddRankReport(u, text, win ? "排名 " + myRank + " → " + theirRank : "排名不变");
+			AddRankReport(owner, text, win ? "排名 " + theirRank + " → " + myRank : "排名不变");
+			return SocialReply(u, new JObject { ["pet"] = RacePet(mine, RaceExp(them, win)), ["rank"] = RankOf(mine) });
 		}
 
 		[Path("/Rank/reportList")]
@@ -315,6 +362,16 @@ namespace DogServer
 			FriendExp(u, f, 2);
 			MissionStep(u, 20020);
 			return SocialReply(u, new JObject { ["energy"] = mine.Energy, ["hungry"] = mine.Hungry, ["thirsty"] = mine.Thirsty, ["clean"] = mine.Clean, ["happy"] = mine.Happy });
+		}
+
+		[Path("/FriendPet/pkResult")]
+		JObject OnFriendPkResult(Req r)
+		{
+			User u = Me(r);
+			User f = UserArg(r, "fid");
+			NeedFriend(u, f);
+			Pet mine = MyPet(r, "pid");
+			return SocialReply(u, new JObject { ["pet"] = RacePet(mine, RaceExp(FriendPet(f, r.I("fpid")), r.I("win") == 1)) });
 		}
 
 		// ---- leaderboards (J19), ten a page ----
