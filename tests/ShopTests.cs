@@ -65,6 +65,26 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void DebrisIsListedAsDebrisAndCuresNoDog()
+	{
+		using (Game g = new Game())
+		{
+			DogServer.Item piece = g.Server.Give(Me(g), 82001, 2);
+			Me(g).Pets[0].Health = -1;
+			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
+			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnPress Panel_NewPack/ItemUcg/debris", "click OnClick PackItem0");
+			Assert.Contains("ItemNameLab: 服装碎片", g.Do("show"));
+			Assert.DoesNotContain(g.Db.drugsList.Cast<ItemBaseInfo>(), i => i.id == 82001);
+			DogServer.Req r = new DogServer.Req { Path = "/Pet/takePill" };
+			r.Form["session_id"] = Me(g).Session;
+			r.Form["petId"] = Me(g).Pets[0].Id.ToString();
+			r.Form["itemSid"] = piece.Sid.ToString();
+			Assert.Equal(1, (int)g.Server.Answer(r)["status"]);
+			Assert.Equal(-1, Me(g).Pets[0].Health);
+		}
+	}
+
+	[Fact]
 	public void SellingMoreThanHeldIsRefused()
 	{
 		using (Game g = Room())

@@ -68,10 +68,10 @@ namespace DogServer
 				Give(u, cloth.Id);
 		}
 
-		// Which list of /User/package an item goes to.
+		// Which list of /User/package an item goes to ("" for money, experience, gold and 谢谢参与, which are given as what they are).
 		public static string Category(ItemRow row)
 		{
-			if (row.Id == 80001 || row.Type == 16)
+			if (row.Id == 80001 || row.Type == 16 || row.Type == 81)
 				return "gems";
 			if (row.Id == 80002)
 				return "arts";
@@ -83,7 +83,7 @@ namespace DogServer
 				return "toys";
 			if (row.Type >= 1 && row.Type <= 4 || row.Type == 14)
 				return "arts";
-			return "durgs";
+			return row.Type == 21 ? "durgs" : row.Type == 82 ? "debris" : "";
 		}
 
 		// Seeded other users, with pets and furniture, so there are people to find, befriend and visit.
