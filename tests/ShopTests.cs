@@ -144,6 +144,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ThreePiecesThatDoNotStackCostThreeTimesAndAreThreeInTheBag()
+	{
+		using (Game g = Room())
+		{
+			g.Do("click OpenShop RoomUIHdl", "wait 1", "click OnPress Panel_Shop/menuUcg/jiaju", "click OnClick ShopItem0", "click OpenBuy Panel_Shop",
+				"click setBuyAdd Panel_Shop", "click setBuyAdd Panel_Shop", "click buyItem Panel_Shop");
+			Assert.Equal(3, Me(g).Bag.Count(x => x.ItemId == 18001 && x.Num == 1));
+			Assert.Equal(10000 - 3 * 500, Me(g).Money);
+			Assert.Equal(Me(g).Money, g.Db.mainUser.money);
+		}
+	}
+
+	[Fact]
 	public void BuyingWithTooLittleMoneyIsRefusedAndShown()
 	{
 		using (Game g = Room())

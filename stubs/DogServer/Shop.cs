@@ -198,22 +198,26 @@ namespace DogServer
 			if (ShopList(row) == "" || num < 1 || num > 99)
 				throw new Fail("不能购买");
 			bool vip = ShopList(row) == "vip";
-			if (!vip && u.Bag.Count >= u.PackageMax && !u.Bag.Any(x => x.ItemId == row.Id && row.Hold > 1))
+			if (vip && num > 1)
+				throw new Fail("VIP卡每次只能购买一张"); // the shop's VIP page buys one (NewShopScript.OpenVipBuy)
+			if (!vip && u.Bag.Count + (row.Hold > 1 ? 1 : num) > u.PackageMax && !u.Bag.Any(x => x.ItemId == row.Id && row.Hold > 1))
 				throw new Fail("背包已满");
-			if (row.Hold <= 1 && num > 1 && !vip)
-				num = 1;
 			Pay(u, row.Gold > 0 ? 0 : row.Price * num, row.Gold * num);
 			int sid = 0;
 			if (vip)
-			{
-				int level = (row.Id - 81001) / 3 + 1, days = new[] { 90, 7, 30 }[row.Id % 3] * num;
-				u.VipRem = level == u.Vip ? u.VipRem + days : days;
-				u.Vip = level;
-			}
+				AddVip(u, row.Id, num);
 			else
 				sid = Give(u, row.Id, num).Sid;
 			AddExp(u, 1);
 			return Reply(u, new JObject { ["currentMoney"] = u.Money, ["currentGold"] = u.Gold, ["itemSid"] = sid, ["vipLevel"] = u.Vip, ["vipDays"] = u.VipRem });
+		}
+
+		// A VIP card (81001-81015, three to a level: a week, a month, a season): its days added to the same level's, or its level in place of another.
+		public void AddVip(User u, int cardId, int num)
+		{
+			int level = (cardId - 81001) / 3 + 1, days = new[] { 90, 7, 30 }[cardId % 3] * num;
+			u.VipRem = level == u.Vip ? u.VipRem + days : days;
+			u.Vip = level;
 		}
 
 		[Path("/Gift/give")]
@@ -225,8 +229,6 @@ namespace DogServer
 			int num = r.I("num");
 			if (f == u || ShopList(row) == "" || ShopList(row) == "vip" || num < 1 || num > 99)
 				throw new Fail("不能赠送");
-			if (row.Hold <= 1)
-				num = 1;
 			Pay(u, 0, GiftPrice(row) * num);
 			AddSysMsg(f, 2, u.Nickname + " 送给你 " + row.Name + " x" + num, u, row.Id, num); // taken into the bag by /Gift/receive
 			AddExp(u, 1);

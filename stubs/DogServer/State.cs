@@ -134,7 +134,7 @@ namespace DogServer
 			return it;
 		}
 
-		// Puts num of an item in the bag (stacking where the item stacks) and gives its sid.
+		// Puts num of an item in the bag (stacked where the item stacks, else num pieces of one each) and gives the (first) one.
 		public Item Give(User u, int itemId, int num = 1)
 		{
 			ItemRow row = Tables.Item(itemId);
@@ -144,7 +144,9 @@ namespace DogServer
 				it = new Item { Sid = NewId(), ItemId = itemId, Num = 0, Expiry = ExpiryFrom(row, Now()) };
 				u.Bag.Add(it);
 			}
-			it.Num += num;
+			it.Num += row.Hold > 1 ? num : 1;
+			for (int i = 1; i < num && row.Hold <= 1; i++)
+				Give(u, itemId);
 			return it;
 		}
 
