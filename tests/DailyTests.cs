@@ -47,6 +47,25 @@ public class DailyTests
 	}
 
 	[Fact]
+	public void ALotteryGoldPrizeAddsGold()
+	{
+		using (Game g = Room())
+		{
+			Seed1(g).Draws = 99; // every draw costs 10 gold
+			g.Do("click OpenChouJiang RoomUIHdl");
+			string shown = "";
+			int gold = 0;
+			for (int i = 0; i < 30 && !shown.Contains("你获得了20金币"); i++)
+			{
+				gold = Seed1(g).Gold;
+				shown = g.Do("click OnBtnOKYes dialogItem", "click StartChouJiang Activities", "click OnBtnOKYes dialogYesNo", "wait 12", "show");
+			}
+			Assert.Equal(gold - 10 + 20, Seed1(g).Gold);
+			Assert.Contains("DrawGold: " + Seed1(g).Gold, shown);
+		}
+	}
+
+	[Fact]
 	public void FinishingAMissionNotYetDoneFails()
 	{
 		using (Game g = Room())

@@ -184,22 +184,34 @@ namespace DogServer
 			return new JArray(UserMissions(u).Select(m => new JObject { ["mid"] = m.Id, ["st"] = MissionDone(u, m) ? 1 : 0 }));
 		}
 
-		// Gives "id*num,..." rewards: 90001 money, 90000 experience, 90002 gold, others items.
+		// Gives "id*num,..." rewards.
 		void GiveRewards(User u, string rewards)
 		{
 			foreach (string part in rewards.Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] f = part.Split('*');
-				int id = int.Parse(f[0]), num = int.Parse(f[1]);
-				if (id == 90001)
-					u.Money += num;
-				else if (id == 90000)
-					AddExp(u, num);
-				else if (id == 90002)
-					u.Gold += num;
-				else if (Tables.Items.ContainsKey(id))
-					Give(u, id, num);
+				Award(u, int.Parse(f[0]), int.Parse(f[1]));
 			}
+		}
+
+		// Gives a reward or prize as what it is: 90001 money, 90000 experience, 90002 gold, a gold pack its gold, a VIP card its VIP,
+		// 90003 (谢谢参与) nothing, other items to the bag.
+		void Award(User u, int id, int num)
+		{
+			int[] pack = GoldPacks.FirstOrDefault(g => g[0] == id);
+			ItemRow row;
+			if (id == 90001)
+				u.Money += num;
+			else if (id == 90000)
+				AddExp(u, num);
+			else if (id == 90002 || pack != null)
+				u.Gold += pack != null ? pack[2] * num : num;
+			else if (!Tables.Items.TryGetValue(id, out row) || id == 90003)
+				return;
+			else if (ShopList(row) == "vip")
+				AddVip(u, id, num);
+			else
+				Give(u, id, num);
 		}
 
 		[Path("/Mission/query")]
@@ -368,7 +380,7 @@ namespace DogServer
 			}
 			u.Draws++;
 			int pid = rand.Next(pool.Count);
-			Give(u, pool[pid].Id, DrawNum(pool[pid]));
+			Award(u, pool[pid].Id, DrawNum(pool[pid]));
 			Act(u, "draw");
 			return Counted(u, new JObject
 			{
