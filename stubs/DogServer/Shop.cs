@@ -209,6 +209,7 @@ namespace DogServer
 			else
 				sid = Give(u, row.Id, num).Sid;
 			AddExp(u, 1);
+			r.Info = vip ? "您已成为VIP" + u.Vip + "会员，剩余" + u.VipRem + "天" : "购买成功";
 			return Reply(u, new JObject { ["currentMoney"] = u.Money, ["currentGold"] = u.Gold, ["itemSid"] = sid, ["vipLevel"] = u.Vip, ["vipDays"] = u.VipRem });
 		}
 
@@ -232,6 +233,7 @@ namespace DogServer
 			Pay(u, 0, GiftPrice(row) * num);
 			AddSysMsg(f, 2, u.Nickname + " 送给你 " + row.Name + " x" + num, u, row.Id, num); // taken into the bag by /Gift/receive
 			AddExp(u, 1);
+			r.Info = "礼物已送给" + f.Nickname + "，等待对方领取";
 			return Reply(u, new JObject { ["currentGold"] = u.Gold });
 		}
 

@@ -320,6 +320,7 @@ namespace DogServer
 			MakeFriends(u, f);
 			AddSysMsg(f, 0, u.Nickname + " 加你为好友了", u);
 			AddExp(u, 5);
+			r.Info = "已添加" + f.Nickname + "为好友";
 			return SocialReply(u, new JObject());
 		}
 
@@ -613,6 +614,7 @@ namespace DogServer
 			u.SysMsgs.Remove(m);
 			MsgCounts(u);
 			AddSysMsg(f, 0, u.Nickname + (yes ? " 同意了你的好友请求" : " 拒绝了你的好友请求"), u);
+			r.Info = (yes ? "已添加" : "已拒绝") + f.Nickname + (yes ? "为好友" : "的好友请求");
 			return SocialReply(u, new JObject { ["mid"] = m.Mid });
 		}
 
