@@ -237,7 +237,7 @@ namespace DogServer
 			return data;
 		}
 	
-		// Other parts of the server may fill the login's and the sync's message lists here.
+		// Other parts of the server may fill the login's (and /Pet/create's) and the sync's message lists here.
 		partial void LoginExtras(User u, JObject data);
 		partial void SyncExtras(User u, JObject data);
 
@@ -314,7 +314,6 @@ namespace DogServer
 				["userId"] = u.Id, ["nickname"] = u.Nickname, ["gender"] = u.Gender, ["versionHint"] = "", ["sysConfig"] = SysConfig(u),
 			};
 			AddLogonExtras(u, data);
-			LoginExtras(u, data);
 			data["user"] = u.Created ? UserJson(u) : new JObject(); // none yet: the client goes to Panel_SetUser
 			return data;
 		}
@@ -328,6 +327,7 @@ namespace DogServer
 			data["worldMsgBoard"] = new JArray();
 			data["worldSysMsgs"] = new JArray();
 			data["sysAnnouncement"] = "";
+			LoginExtras(u, data);
 		}
 
 		[Path("/Account/createUser")]

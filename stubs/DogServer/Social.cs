@@ -552,7 +552,7 @@ namespace DogServer
 			return SocialReply(u, new JObject { ["spnum"] = Horns(u) });
 		}
 
-		// The login's board and the sync's new world messages.
+		// The board of the login (and of /Pet/create, whose client replaces its list with it) and the sync's new world messages.
 		partial void LoginExtras(User u, JObject data)
 		{
 			data["worldMsgBoard"] = new JArray(WorldMsgs.Skip(Math.Max(0, WorldMsgs.Count - 20)).Select(WorldMsgJson));
