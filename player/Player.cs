@@ -72,12 +72,19 @@ public class Player
 		Settle();
 	}
 
+	// How each command that takes words is typed (words in brackets may be left out).
+	static readonly Dictionary<string, string> Usage = new Dictionary<string, string> { { "click", "click Method [Object]" }, { "type", "type Object [text]" },
+		{ "tap", "tap Object [x y]" }, { "send", "send Object Method [text]" }, { "key", "key Key" }, { "wait", "wait S" } };
+
 	// Runs one typed command and gives what it prints.
 	public string Do(string line)
 	{
 		string[] w = line.Trim().Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#"))
 			return "";
+		string usage;
+		if (Usage.TryGetValue(w[0], out usage) && w.Length < usage.Split('[')[0].Trim().Split(' ').Length)
+			return "usage: " + usage + "\n";
 		string result = "";
 		switch (w[0])
 		{
@@ -85,7 +92,7 @@ public class Player
 			result = Click(w[1], w.Length > 2 ? w[2] : null);
 			break;
 		case "type":
-			result = Type(w[1], line.Trim().Split(new char[] { ' ' }, 3)[2]);
+			result = Type(w[1], line.Trim().Split(new char[] { ' ' }, 3).ElementAtOrDefault(2) ?? "");
 			break;
 		case "tap":
 			GameObject target = Find(w[1]);

@@ -30,7 +30,10 @@ public class StartTests
 			Assert.Contains("panel: Panel_SetUser", g.Do("show"));
 			string account = g.Db.accInfo.account;
 			Assert.StartsWith("Guest", account);
-			g.Do("type InputNickname Rex", "click OnBtnSetUser", "wait 3");
+			Assert.Equal("usage: type Object [text]\n", g.Do("type"));
+			g.Do("type InputNickname", "click OnBtnSetUser");
+			Assert.Contains("DlgLable: 名字不能为空", g.Do("show"));
+			g.Do("click OnBtnOKYes dialogOK", "type InputNickname Rex", "click OnBtnSetUser", "wait 3");
 			Assert.Equal("Create", g.Scene);
 			Assert.Equal("Rex", g.Server.Users.Values.Single(u => u.Account == account).Nickname);
 
