@@ -169,12 +169,7 @@ public class Player
 			targets.AddRange(Scripts(button).Where(m => Method(m, method) != null));
 		UICheckButton check = targets.Count == 0 && button != null ? button.GetComponent<UICheckButton>() : null;
 		if (check != null && check.checkGroup != null && check.checkGroup.functionName == method)
-		{
-			// a check button of a group: the tap checks it and the group sends its message with the button
-			check.SetCheck(true);
-			check.checkGroup.Checked(check);
-			return "";
-		}
+			return Click("OnPress", name); // a check button of a group: the tap presses it, and its OnPress has the group send the message
 		if (targets.Count == 0)
 			targets.AddRange(Host.Objects.Where(ActiveInHierarchy).SelectMany(Scripts).Where(m => m.enabled && Method(m, method) != null));
 		if (targets.Count == 0)

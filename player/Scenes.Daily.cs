@@ -113,18 +113,6 @@ public static partial class Scenes
 		help.jiaopeiInfo = Child(help.back, "jiaopeiInfo");
 	}
 
-	// A check group of named buttons that sends method to target, as the scene's groups do.
-	static UICheckGroup Group(GameObject parent, string name, GameObject target, string method, params string[] buttons)
-	{
-		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		g.targetObject = target;
-		g.functionName = method;
-		g.buttonList = buttons.Select(b => Child(g.gameObject, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
-		foreach (UICheckButton b in g.buttonList)
-			b.checkGroup = g;
-		return g;
-	}
-
 	// A reference the scene left empty ("None" in the scene file): an object destroyed at the end of the first frame, so the blank fill leaves it and the script sees null.
 	static GameObject Missing(string name)
 	{

@@ -61,13 +61,7 @@ public static partial class Scenes
 		h.GoldSpr = Widgets<UISprite>(go, "GoldSpr", 2);
 		h.HotelDogSpr = Widgets<UISprite>(go, "HotelDogSpr", 2);
 		h.HotelGoldSpr = Widgets<UISprite>(go, "HotelGoldSpr", 2);
-		GameObject modes = Child(go, "ModeGroup", typeof(UICheckGroup));
-		h.ModeGroup = modes.GetComponent<UICheckGroup>();
-		h.ModeGroup.targetObject = go;
-		h.ModeGroup.functionName = "OnCheckModeMenu";
-		h.ModeGroup.buttonList = new[] { "lingyangButton", "jiyangButton", "yiqiButton" }.Select(n => Child(modes, n, typeof(UICheckButton), typeof(UISprite)).GetComponent<UICheckButton>()).ToArray();
-		foreach (UICheckButton b in h.ModeGroup.buttonList)
-			b.checkGroup = h.ModeGroup;
+		h.ModeGroup = Group(go, "ModeGroup", go, "OnCheckModeMenu", "lingyangButton", "jiyangButton", "yiqiButton");
 		h.openButton = h.ModeGroup.buttonList[0];
 	}
 

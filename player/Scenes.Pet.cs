@@ -11,17 +11,8 @@ public static partial class Scenes
 		GameObject.Find("CreateNewPetScript/SelPet/Table").GetComponent<UITableEx>().instItem.GetComponent<UIDogTypeItem>().function = "OnSelPetType";
 		// the sex buttons on the naming panel: setPet reads nanCheck, OnSelSex hears the group
 		GameObject panel = GameObject.Find("UI Root/Panel_setPetName");
-		UICheckGroup sex = Child(panel, "sexCheckGrp", typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		sex.defaultButton = "nanCheck";
-		sex.targetObject = create.gameObject;
-		sex.functionName = "OnSelSex";
-		sex.buttonList = new string[] { "nanCheck", "nvCheck" }.Select(n =>
-		{
-			UICheckButton b = Item(Child(sex.gameObject, n, typeof(UICheckButton)), "Background:UISprite").GetComponent<UICheckButton>();
-			b.checkGroup = sex;
-			return b;
-		}).ToArray();
-		create.sexCheckGrp = sex;
+		create.sexCheckGrp = Group(panel, "sexCheckGrp", create.gameObject, "OnSelSex", "nanCheck", "nvCheck");
+		create.sexCheckGrp.defaultButton = "nanCheck";
 	}
 
 	static void Room_Pet()

@@ -39,21 +39,6 @@ public static partial class Scenes
 		return Child(parent, name, typeof(T)).GetComponent<T>();
 	}
 
-	// A check group under parent whose buttons (named as the scripts compare them) send functionName to target.
-	static UICheckGroup ShopTabs(GameObject parent, string name, GameObject target, string functionName, params string[] buttons)
-	{
-		UICheckGroup group = ShopW<UICheckGroup>(parent, name);
-		group.targetObject = target;
-		group.functionName = functionName;
-		group.buttonList = buttons.Select(b => ShopW<UICheckButton>(group.gameObject, b)).ToArray();
-		foreach (UICheckButton b in group.buttonList)
-		{
-			b.checkGroup = group;
-			b.target = b.gameObject.AddComponent<UISprite>();
-		}
-		return group;
-	}
-
 	// The three pet heads of the bag and the shop (a check button with the head texture and sprite each).
 	static GameObject[] ShopHeads(UICheckGroup head)
 	{
@@ -95,14 +80,14 @@ public static partial class Scenes
 		p.UseLable = ShopW<UILabel>(panel, "UseLable");
 		p.EditLable = ShopW<UISprite>(panel, "EditLable");
 		p.mainUI = Child(panel, "mainUI");
-		p.headUcg = ShopTabs(panel, "headUcg", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		p.headUcg = Group(panel, "headUcg", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		p.DogHead = ShopHeads(p.headUcg);
-		p.menuUcg = ShopTabs(panel, "menuUcg", panel, "OnCheckMainMenu", "jiaju", "shipin", "riyong");
-		p.ItemUcg = ShopTabs(panel, "ItemUcg", panel, "OnCheckMenu", "huli", "treasures", "debris", "durgs");
+		p.menuUcg = Group(panel, "menuUcg", panel, "OnCheckMainMenu", "jiaju", "shipin", "riyong");
+		p.ItemUcg = Group(panel, "ItemUcg", panel, "OnCheckMenu", "huli", "treasures", "debris", "durgs");
 		p.HuLiBtn = p.ItemUcg.buttonList[0];
 		p.drugBtn = p.ItemUcg.buttonList[3];
-		p.ClothUcg = ShopTabs(panel, "ClothUcg", panel, "OnCheckMenu", "toushi", "yanjing", "xiangquan", "yifu", "xie");
-		p.FurUcg = ShopTabs(panel, "FurUcg", panel, "OnCheckMenu", "shafa", "bizhi", "diban");
+		p.ClothUcg = Group(panel, "ClothUcg", panel, "OnCheckMenu", "toushi", "yanjing", "xiangquan", "yifu", "xie");
+		p.FurUcg = Group(panel, "FurUcg", panel, "OnCheckMenu", "shafa", "bizhi", "diban");
 	}
 
 	static void ShopScreen(NewShopScript s)
@@ -126,13 +111,13 @@ public static partial class Scenes
 		s.ItemInfoLab = ShopW<UILabel>(panel, "ItemInfoLab");
 		s.TZObj = Child(panel, "TZObj");
 		Child(s.TZObj, "TaozhuangName", typeof(UILabel));
-		s.headUcg = ShopTabs(panel, "headUcg", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		s.headUcg = Group(panel, "headUcg", panel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
 		s.DogHead = ShopHeads(s.headUcg);
-		s.menuUcg = ShopTabs(panel, "menuUcg", panel, "OnCheckMainMenu", "jiaju", "shipin", "riyong");
+		s.menuUcg = Group(panel, "menuUcg", panel, "OnCheckMainMenu", "jiaju", "shipin", "riyong");
 		s.shipin = s.menuUcg.buttonList[1];
-		s.ItemUcg = ShopTabs(panel, "ItemUcg", panel, "OnCheckMenu", "huli", "treasures", "shouce", "vip", "durgs");
-		s.ClothUcg = ShopTabs(panel, "ClothUcg", panel, "OnCheckMenu", "toushi", "yanjing", "xiangquan", "yifu", "xie");
-		s.FurUcg = ShopTabs(panel, "FurUcg", panel, "OnCheckMenu", "shafa", "bizhi", "diban");
+		s.ItemUcg = Group(panel, "ItemUcg", panel, "OnCheckMenu", "huli", "treasures", "shouce", "vip", "durgs");
+		s.ClothUcg = Group(panel, "ClothUcg", panel, "OnCheckMenu", "toushi", "yanjing", "xiangquan", "yifu", "xie");
+		s.FurUcg = Group(panel, "FurUcg", panel, "OnCheckMenu", "shafa", "bizhi", "diban");
 	}
 
 	static void MakeScreen(MakeScript m)

@@ -27,10 +27,9 @@ public static partial class Scenes
 		GameObject packPanel = ui.FindPanel("Panel_Pack");
 		GameObject visit = Named("VisitRoom");
 		VisitPack pack = packPanel.GetComponent<VisitPack>();
-		for (int i = 0; i < 3; i++)
-			Item(pack.DogHead[i] = Child(packPanel, "Dog" + (i + 1), typeof(UICheckButton)), "Tex:UITexture", "Back:UISlicedSprite");
-		pack.headUcg = Group(packPanel, "headUcg", packPanel, "OnCheckHead", pack.DogHead);
-		pack.menuUcg = Group(packPanel, "menuUcg", packPanel, "OnCheckMenu", Child(packPanel, "huli", typeof(UICheckButton)), Child(packPanel, "durgs", typeof(UICheckButton)));
+		pack.headUcg = Group(packPanel, "headUcg", packPanel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		pack.DogHead = ShopHeads(pack.headUcg);
+		pack.menuUcg = Group(packPanel, "menuUcg", packPanel, "OnCheckMenu", "huli", "durgs");
 		pack.SelPage = Child(packPanel, "SelPage");
 		UITableEx items = List(Child(pack.SelPage, "Drag", typeof(UIDraggablePanel)));
 		Item(items.instItem, "TexItemPic:UISlicedSprite", "TexItemBack:UISlicedSprite", "Label_num", "ItemSel:UISprite", "ItemUse:UISprite");
@@ -70,10 +69,8 @@ public static partial class Scenes
 		nf.NeighborList = PeopleList(panel, "NeighborList", "SelectHead");
 		nf.StarList = PeopleList(panel, "StarList", "SelectHead");
 		nf.NearList = PeopleList(panel, "NearList", "SelectHead");
-		nf.ModeGroup = Group(panel, "ModeGroup", nf.gameObject, "OnCheckModeMenu",
-			Child(panel, "FriendButton", typeof(UICheckButton)), Child(panel, "NeighborButton", typeof(UICheckButton)), Child(panel, "StarButton", typeof(UICheckButton)));
-		nf.MapGroup = Group(panel, "MapGroup", nf.gameObject, "OnCheckModeMenu",
-			Child(panel, "fujin", typeof(UICheckButton)), Child(panel, "SearchButton", typeof(UICheckButton)), Child(panel, "MapButton", typeof(UICheckButton)));
+		nf.ModeGroup = Group(panel, "ModeGroup", nf.gameObject, "OnCheckModeMenu", "FriendButton", "NeighborButton", "StarButton");
+		nf.MapGroup = Group(panel, "MapGroup", nf.gameObject, "OnCheckModeMenu", "fujin", "SearchButton", "MapButton");
 		nf.FriNumLab = Child(panel, "FriNumLab", typeof(UILabel)).GetComponent<UILabel>();
 
 		NewFriendInfo fi = Named("NewFriendInfo").GetComponent<NewFriendInfo>();
@@ -95,8 +92,7 @@ public static partial class Scenes
 		Item(msgs.instItem, "Info", "YesButton:UIImageButton", "NoButton:UIImageButton");
 		msgs.instItem.transform.Find("YesButton").gameObject.AddComponent<SendSysScript>().function = "SendYes";
 		msgs.instItem.transform.Find("NoButton").gameObject.AddComponent<SendSysScript>().function = "SendNo";
-		sys.menuUcg = Group(sysPanel, "menuUcg", sys.gameObject, "OnCheckMenu",
-			Child(sysPanel, "msg1", typeof(UICheckButton)), Child(sysPanel, "msg2", typeof(UICheckButton)));
+		sys.menuUcg = Group(sysPanel, "menuUcg", sys.gameObject, "OnCheckMenu", "msg1", "msg2");
 	}
 
 	static GameObject Named(string name)
@@ -112,20 +108,5 @@ public static partial class Scenes
 		Item(table.instItem, "Label_name", "Label_dis", "LabelUserVip", "UserHead:UISprite", "UserGender:UISlicedSprite", "Head:DownloadTexture");
 		table.instItem.AddComponent<SelectHeadScript>().function = function;
 		return box;
-	}
-
-	// A UICheckGroup over the buttons given, sending function to target with the button checked.
-	static UICheckGroup Group(GameObject parent, string name, GameObject target, string function, params GameObject[] buttons)
-	{
-		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		g.buttonList = buttons.Select(b => b.GetComponent<UICheckButton>()).ToArray();
-		g.targetObject = target;
-		g.functionName = function;
-		foreach (UICheckButton b in g.buttonList)
-		{
-			b.checkGroup = g;
-			b.target = Child(b.gameObject, "Sprite", typeof(UISprite)).GetComponent<UISprite>();
-		}
-		return g;
 	}
 }

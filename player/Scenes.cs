@@ -197,6 +197,21 @@ public static partial class Scenes
 		return ex;
 	}
 
+	// A check group under parent whose named buttons (each with the child sprite UICheckButton.Start looks up) send method to target with the button checked.
+	public static UICheckGroup Group(GameObject parent, string name, GameObject target, string method, params string[] buttons)
+	{
+		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
+		g.targetObject = target;
+		g.functionName = method;
+		g.buttonList = buttons.Select(b => Child(g.gameObject, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
+		foreach (UICheckButton b in g.buttonList)
+		{
+			b.checkGroup = g;
+			Child(b.gameObject, "Sprite", typeof(UISprite));
+		}
+		return g;
+	}
+
 	// Named children of a list item or widget: "Name" is a UILabel, "Name:Type" a child with that NGUI or game component.
 	public static GameObject Item(GameObject item, params string[] parts)
 	{

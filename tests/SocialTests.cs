@@ -33,7 +33,7 @@ public class SocialTests
 			DogServer.User tom = g.Server.Users.Values.Single(u => u.Nickname == "Tom");
 			DogServer.SysMsg ask = tom.SysMsgs.Single(m => m.Type == 1);
 			Assert.Equal(0, (int)As(g, "seed-session-2", "/SysMsg/confirmAdd", "mid", ask.Mid.ToString(), "operate", "0")["status"]);
-			g.Do("click returnFriend NewFriendInfo", "click OnCheckModeMenu FriendButton", "click ReFresh NewFriend", "wait 1");
+			g.Do("click returnFriend NewFriendInfo", "click OnCheckModeMenu fujin", "click ReFresh NewFriend", "wait 1");
 			Assert.Contains("FriendList/Drag/Table/friend0/Label_name: Tom", g.Do("show"));
 			Assert.Contains(g.Db.friendList.Cast<FriendInfo>(), f => f.name == "Tom");
 		}
@@ -73,7 +73,7 @@ public class SocialTests
 				p.Hungry = 20;
 				p.Happy = 50;
 			}
-			g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/huli");
+			g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/menuUcg/huli");
 			int food = g.Db.articlesList.Cast<ItemBaseInfo>().Where(it => g.Db.getItemBase(it.id) != null).ToList().FindIndex(it => g.Db.getItemBase(it.id).type == 1);
 			g.Do("click OnClick ShopItem" + food, "click UseItem Panel_Pack");
 			Assert.True(tom.Pets[0].Hungry > 20);
@@ -196,7 +196,7 @@ public class SocialTests
 				}
 				LogOn(g, "seed1");
 				g.Do("click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click ReqVisit NewFriendInfo", "wait 4");
-				g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/durgs", "click OnClick ShopItem0", "click UseItem Panel_Pack");
+				g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/menuUcg/durgs", "click OnClick ShopItem0", "click UseItem Panel_Pack");
 				if (friends == 0)
 					Assert.Contains("对方还不是您的好友！", g.Do("show"));
 			}
