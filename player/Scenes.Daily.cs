@@ -18,8 +18,7 @@ public static partial class Scenes
 		Item(List(task.TaskList, "TaskTable").instItem, "Info", "rewards", "YesButton:UIImageButton").AddComponent<SelTask>();
 		task.backObj = Child(panel("Panel_Task"), "TaskBack");
 		task.SelObj = Missing("SelObj");
-		UnityEngine.Object.Destroy(act.GetComponent<DayHotScript>());
-		DayHotScript hot = Obj("DayHot", typeof(DayHotScript)).GetComponent<DayHotScript>();
+		DayHotScript hot = panel("Panel_dayhot").GetComponent<DayHotScript>();
 		hot.TaskList = Child(panel("Panel_dayhot"), "DayHotList", typeof(UIDraggablePanel));
 		Item(List(hot.TaskList, "DayHotTable").instItem, "TaskInfo", "Taskcount", "Taskaward");
 		hot.backObj = Child(panel("Panel_dayhot"), "DayHotBack");
@@ -91,9 +90,9 @@ public static partial class Scenes
 		edit.bindObj.SetActive(false);
 
 		// J31 profile: the user's page, the three dog heads, the head check group (four buttons), the camera choice
-		NewUserInfo info = account.GetComponent<NewUserInfo>();
-		info.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(panel("Panel_userinfo"), "InfoDogHead" + i), "Tex:UITexture")).ToArray();
-		info.headUcg = Group(panel("Panel_userinfo"), "headUcg", account, "OnCheckHead", "Head1", "Head2", "Head3", "HeadUser");
+		NewUserInfo info = panel("Panel_userinfo").GetComponent<NewUserInfo>();
+		info.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(info.gameObject, "InfoDogHead" + i), "Tex:UITexture")).ToArray();
+		info.headUcg = Group(info.gameObject, "headUcg", info.gameObject, "OnCheckHead", "Head1", "Head2", "Head3", "HeadUser");
 		info.CameraObj = Child(panel("Panel_userinfo"), "CameraObj");
 		info.showDog = Missing("showDog");
 		MainUIHdl main = room.GetComponent<MainUIHdl>();

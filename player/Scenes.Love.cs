@@ -60,7 +60,7 @@ public static partial class Scenes
 		}
 
 		// the adoption centre's inputs in the hotel panel (the adoption number, the new dog's name)
-		OpenHotelScript hotel = GameObject.Find("Activities").GetComponent<OpenHotelScript>();
+		OpenHotelScript hotel = GameObject.Find("Panel_hotelmenu").GetComponent<OpenHotelScript>();
 		if (hotel.adoptInput == null)
 		{
 			GameObject hotelPanel = GameObject.Find("Panel_hotelmenu");
@@ -80,15 +80,11 @@ public static partial class Scenes
 	// SelDate's panel (it slides in "Panel_date"): both sides' dog heads, the relation labels, the request box.
 	static void Visit_Love()
 	{
-		UIManager ui = Root();
-		GameObject panel = Child(ui.gameObject, "Panel_date");
-		panel.transform.localPosition = Off;
-		ui.panelList = ui.panelList.Concat(new[] { panel }).ToArray();
-		GameObject panels = GameObject.Find("Panels");
-		SelDate sd = panels.GetComponent<SelDate>();
-		sd.myHeadUcg = Group(panel, "MyHeads", panels, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
+		GameObject panel = Root().FindPanel("Panel_date");
+		SelDate sd = panel.GetComponent<SelDate>();
+		sd.myHeadUcg = Group(panel, "MyHeads", panel, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
 		sd.myCheckBack = sd.myHeadUcg.buttonList;
-		sd.friendHeadUcg = Group(panel, "FriendHeads", panels, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
+		sd.friendHeadUcg = Group(panel, "FriendHeads", panel, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
 		sd.friendCheckBack = sd.friendHeadUcg.buttonList;
 		sd.myDogTex = sd.myCheckBack.Select(b => Child(b.gameObject, "Tex", typeof(UITexture)).GetComponent<UITexture>()).ToArray();
 		sd.myNameLab = sd.myCheckBack.Select(b => Child(b.gameObject, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray();

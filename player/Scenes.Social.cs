@@ -85,8 +85,8 @@ public static partial class Scenes
 		chat.HeadLab = Child(chatPanel, "HeadLab", typeof(UILabel)).GetComponent<UILabel>();
 		chat.textList = Child(chatPanel, "textList", typeof(UITextList)).GetComponent<UITextList>();
 
-		SysInfoScript sys = Named("SysInfo").GetComponent<SysInfoScript>();
 		GameObject sysPanel = Named("Panel_sysinfo");
+		SysInfoScript sys = sysPanel.GetComponent<SysInfoScript>();
 		sys.InfoList = Child(sysPanel, "InfoList");
 		UITableEx msgs = List(Child(sys.InfoList, "Drag", typeof(UIDraggablePanel)));
 		Item(msgs.instItem, "Info", "YesButton:UIImageButton", "NoButton:UIImageButton");

@@ -61,6 +61,10 @@ public static partial class Scenes
 			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
 			ui.FindPanel("Panel_Pay").AddComponent<Pay>();
 			ui.FindPanel("Panel_make").AddComponent<MakeScript>();
+			ui.FindPanel("Panel_userinfo").AddComponent<NewUserInfo>();
+			ui.FindPanel("Panel_hotelmenu").AddComponent<OpenHotelScript>();
+			ui.FindPanel("Panel_dayhot").AddComponent<DayHotScript>();
+			ui.FindPanel("Panel_sysinfo").AddComponent<SysInfoScript>();
 			Obj("FurPanels", typeof(SetFurTime), typeof(SetFurRepair));
 			Obj("Friends", typeof(FriendPK), typeof(LoveqinScript));
 			// scripts with handlers of the same name (SelectHead, AddFriend, sendMessage) each on their own object, as their panels held them
@@ -69,12 +73,10 @@ public static partial class Scenes
 			Obj("FriendPush", typeof(FriendPushScript));
 			Obj("NewChat", typeof(NewChat));
 			Obj("WorldMsg", typeof(WorldMsg));
-			Obj("SysInfo", typeof(SysInfoScript));
 			Obj("Messages", typeof(SysMsg), typeof(ShowAlertMsg));
 			Obj("AllSrvMsg", typeof(AllSrvMsg), typeof(TweenPosition));
-			Obj("Account", typeof(NewUserInfo), typeof(EditScript), typeof(SendIdea));
-			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(DayHotScript), typeof(ActiveScript), typeof(ChouJiangScript),
-				typeof(FuliScript), typeof(ExchangeScript), typeof(OpenHotelScript));
+			Obj("Account", typeof(EditScript), typeof(SendIdea));
+			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(ActiveScript), typeof(ChouJiangScript), typeof(FuliScript), typeof(ExchangeScript));
 			ui.FindPanel("Panel_BeautyContest").AddComponent<BeautyContest>();
 		});
 		Scene("SelMatch", () =>
@@ -93,7 +95,7 @@ public static partial class Scenes
 		Scene("Visit", () =>
 		{
 			UIManager ui = Ui("Panel_Pack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
-				"Panel_touchMask", "Panel_SelDate");
+				"Panel_touchMask", "Panel_SelDate", "Panel_date");
 			Input(ui, "Panel_newChat", "InputChat");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
@@ -101,11 +103,11 @@ public static partial class Scenes
 			Fade();
 			ui.FindPanel("Panel_Pack").AddComponent<VisitPack>();
 			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
-			Obj("Panels", typeof(SelDate));
+			ui.FindPanel("Panel_date").AddComponent<SelDate>();
+			ui.FindPanel("Panel_sysinfo").AddComponent<SysInfoScript>();
 			Obj("NewFriend", typeof(NewFriend));
 			Obj("NewFriendInfo", typeof(NewFriendInfo));
 			Obj("NewChat", typeof(NewChat));
-			Obj("SysInfo", typeof(SysInfoScript));
 		});
 		Scene("wash", () =>
 		{

@@ -102,7 +102,7 @@ public class DailyTests
 			g.Do("click OpenActive RoomUIHdl");
 			Assert.Contains("每日 12:00-13:00", g.Do("show"));
 			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9", "click OnBtnOKYes dialogItem");
-			g.Do("click ReqTask DayHot", "click SelectBox1 DayHot");
+			g.Do("click ReqTask Panel_dayhot", "click SelectBox1 Panel_dayhot");
 			Assert.Contains(25, Seed1(g).ActGiftsTaken);
 		}
 	}

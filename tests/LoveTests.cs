@@ -96,7 +96,7 @@ public class LoveTests
 			DateMax(g);
 			Assert.Equal("Visit", g.Scene);
 			Assert.Contains("FriendHeads/Dog2/Friendly: 爱人关系", g.Do("show"));
-			g.Do("click StartDate", "click sendYes Panels", "wait 1");
+			g.Do("click StartDate", "click sendYes Panel_date", "wait 1");
 			Assert.Equal(0, tom.Money);
 			Assert.Single(max.Alerts);
 
@@ -108,7 +108,7 @@ public class LoveTests
 
 			g.Start();
 			DateMax(g);
-			g.Do("click StartDate", "click sendYes Panels", "wait 1");
+			g.Do("click StartDate", "click sendYes Panel_date", "wait 1");
 			Assert.Equal(3, max.Alerts.Single().Type);
 
 			max.Gold = 300;
@@ -155,7 +155,7 @@ public class LoveTests
 
 			g.Start();
 			LogOn(g, 2);
-			g.Do("click OpenUserInfo Account", "wait 1", "click SelDog1 Account", "click SelDivorce Account", "click OnBtnOKYes", "wait 1");
+			g.Do("click OpenUserInfo Panel_userinfo", "wait 1", "click SelDog1 Panel_userinfo", "click SelDivorce Panel_userinfo", "click OnBtnOKYes", "wait 1");
 			Assert.Equal("", she.SpouseName);
 			Assert.Equal("", he.SpouseName);
 		}
