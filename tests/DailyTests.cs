@@ -150,6 +150,22 @@ public class DailyTests
 	}
 
 	[Fact]
+	public void ThePanelsSlidInShowTheMoneyBar()
+	{
+		using (Game g = Room())
+		{
+			// InOver, sent to a panel that has slid in, reaches the script on it
+			UnityEngine.GameObject bar = MainUIHdl.Instance().MoneyObj;
+			g.Do("click OpenUserInfo RoomUIHdl", "wait 1");
+			Assert.True(bar.activeSelf);
+			g.Do("click CloseUserInfo RoomUIHdl");
+			Assert.False(bar.activeSelf);
+			g.Do("click OpenHotel RoomUIHdl", "wait 1");
+			Assert.True(bar.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void PhotoFromThePhoneIsUploadedAsTheHead()
 	{
 		using (Game g = Room())
