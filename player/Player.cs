@@ -225,7 +225,7 @@ public class Player
 		return path;
 	}
 
-	// The scene, the current panel and dialog, and the text of every active label that is not on a hidden panel or dialog.
+	// The scene, the current panel and dialog, and the text of every active label, and the lines of every text list, that are not on a hidden panel or dialog.
 	public string Show()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -247,13 +247,14 @@ public class Player
 		foreach (GameObject go in Host.Objects.Where(ActiveInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();
-			if (label == null || string.IsNullOrEmpty(label.text))
-				continue;
+			UITextList list = go.GetComponent<UITextList>();
+			IEnumerable<string> texts = label != null ? new string[] { label.text } : list != null ? list.lines : Enumerable.Empty<string>();
 			bool onHidden = false;
 			for (Transform t = go.transform; t != null; t = t.parent)
 				onHidden |= hidden.Contains(t.gameObject);
 			if (!onHidden)
-				sb.Append(PathOf(go) + ": " + label.text.Replace("\n", " / ") + "\n");
+				foreach (string text in texts.Where(x => !string.IsNullOrEmpty(x)))
+					sb.Append(PathOf(go) + ": " + text.Replace("\n", " / ") + "\n");
 		}
 		return sb.ToString();
 	}

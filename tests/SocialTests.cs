@@ -105,7 +105,7 @@ public class SocialTests
 			Assert.Equal("hello Tom", (string)seen["data"]["chatMsgs"][0]["msg"]);
 			As(g, "seed-session-2", "/Chat/send", "fid", g.Db.mainUser.id.ToString(), "msg", "hi Lily");
 			g.Do("wait 31");
-			Assert.Contains("Tom:hi Lily", Player.Find("textList").GetComponent<UITextList>().lines);
+			Assert.Contains("Panel_newChat/textList: Tom:hi Lily\n", g.Do("show"));
 			string bad = g.Db.ForbidText.Cast<string>().First(w => w.Length > 0);
 			g.Do("type InputChat a" + bad + "b", "click sendMessage NewChat");
 			Assert.Equal("a***b", tom.ChatMsgs.Last().Msg);
