@@ -62,18 +62,16 @@ public static class Prefabs
 			mesh.AddComponent<SkinnedMeshRenderer>();
 			mesh.transform.parent = root.transform;
 		});
+		// the star that plays on a finished mission, a prize, a day's login reward
 		Host.RegisterPrefab("Prefabs/UIPre/Star", root => root.AddComponent<UISpriteAnimation>());
 		// the "+" rising over a dog that eats or drinks (DogNeed.addFeed/addDrink)
 		foreach (string add in new string[] { "Prefabs/UIPre/AddFeed", "Prefabs/UIPre/AddDrink" })
 			Host.RegisterPrefab(add, root => root.AddComponent<SprMove>().obj = root);
-		for (int i = 1; i <= 5; i++)
-			Host.RegisterPrefab("Prefabs/Garb/Garb" + i, root =>
-			{
-				root.AddComponent<SelGrab>();
-				root.AddComponent<BoxCollider>();
-			});
 		Host.RegisterPrefab("GameWindow/SetFurTime", root => root.AddComponent<SetFurTime>());
 		Host.RegisterPrefab("GameWindow/SetFurRepair", root => root.AddComponent<SetFurRepair>());
+		Scenes.Prefabs_Shop();
+		Scenes.Prefabs_Love();
+		Scenes.Prefabs_Home();
 		Unfill("Prefabs/dogAgent");
 		Unfill("Prefabs/dogAgentNoAI");
 		Unfill("Prefabs/UIPre/AddFeed");

@@ -7,7 +7,6 @@ public static partial class Scenes
 {
 	static void Room_Daily()
 	{
-		Prefabs_Daily(); // until Prefabs.Register calls it
 		UIManager ui = GameObject.Find("UI Root").GetComponent<UIManager>();
 		Func<string, GameObject> panel = n => ui.panelList.First(p => p.name == n);
 		GameObject room = GameObject.Find("RoomUIHdl"), act = GameObject.Find("Activities"), account = GameObject.Find("Account");
@@ -118,11 +117,5 @@ public static partial class Scenes
 		GameObject go = new GameObject(name);
 		UnityEngine.Object.Destroy(go);
 		return go;
-	}
-
-	public static void Prefabs_Daily()
-	{
-		// the star that plays on a finished mission, a prize, a day's login reward
-		Host.RegisterPrefab("Prefabs/UIPre/Star", root => root.AddComponent<UISpriteAnimation>());
 	}
 }

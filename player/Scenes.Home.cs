@@ -1,15 +1,11 @@
 // The start: the home's parts of the Room and Visit scenes — furniture (FurnitureData, FurState, SetFurTime, SetFurRepair), the pet hotel (OpenHotelScript) — and the furniture and garbage prefabs.
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static void Room_Home()
 	{
-		Prefabs_Home();
 		Furniture();
 		SetFurTime time = HomeScript<SetFurTime>();
 		time.TimeList = Child(Host.Objects.First(o => o.name == "Panel_SetFurTime"), "TimeList");
@@ -20,7 +16,6 @@ public static partial class Scenes
 
 	static void Visit_Home()
 	{
-		Prefabs_Home();
 		Furniture();
 	}
 
@@ -79,8 +74,6 @@ public static partial class Scenes
 	// Prefabs/Furnitures/Furnitures_<id> for the furniture pieces of the item table (type 20): FurniCtrl, a collider for the tap, the animation it plays.
 	public static void Prefabs_Home()
 	{
-		FieldInfo builders = typeof(Host).GetField("prefabBuilders", BindingFlags.NonPublic | BindingFlags.Static);
-		IDictionary<string, Action<GameObject>> registered = builders != null ? builders.GetValue(null) as IDictionary<string, Action<GameObject>> : null;
 		for (int i = 1; i <= 5; i++)
 			Host.RegisterPrefab("Prefabs/Garb/Garb" + i, root =>
 			{
@@ -94,10 +87,7 @@ public static partial class Scenes
 			string[] f = rec.Trim().Split('-');
 			if (f.Length < 4 || f[3] != "20")
 				continue;
-			string path = "Prefabs/Furnitures/Furnitures_" + f[1];
-			if (registered != null && registered.ContainsKey(path))
-				continue;
-			Host.RegisterPrefab(path, root =>
+			Host.RegisterPrefab("Prefabs/Furnitures/Furnitures_" + f[1], root =>
 			{
 				root.AddComponent<FurniCtrl>();
 				root.AddComponent<BoxCollider>();

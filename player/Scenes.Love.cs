@@ -13,7 +13,6 @@ public static partial class Scenes
 
 	static void xuanmei_Love()
 	{
-		Prefabs_Love();
 		GameObject rank = GameObject.Find("Panel_rank");
 		XMRankScript xm = rank.GetComponent<XMRankScript>();
 		xm.rankList = Child(rank, "rankList");

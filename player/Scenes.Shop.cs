@@ -6,7 +6,6 @@ public static partial class Scenes
 {
 	static void Room_Shop()
 	{
-		Prefabs_Shop();
 		PackScreen(ShopPanel<NewPackScript>("Panel_NewPack"));
 		ShopScreen(ShopPanel<NewShopScript>("Panel_Shop"));
 		MakeScreen(ShopPanel<MakeScript>("Panel_make"));
