@@ -10,14 +10,16 @@ public static partial class Scenes
 		FriendPushScript push = Named("FriendPush").GetComponent<FriendPushScript>();
 		push.List = PeopleList(Named("Panel_friendPush"), "PushList", "SelectHead");
 
+		// the world board with its input: InputBack, which OpenInput shows and closeInput hides
 		WorldMsg world = Named("WorldMsg").GetComponent<WorldMsg>();
-		GameObject worldPanel = Named("Panel_worldMsg");
-		world.chatInput = Named("InputWorldMsg").GetComponent<UIInput>();
-		world.NumLab = Child(worldPanel, "NumLab", typeof(UILabel)).GetComponent<UILabel>();
-		world.MsgList = Child(worldPanel, "MsgList");
+		world.InputBack = Child(world.gameObject, "InputBack");
+		world.chatInput = Child(world.InputBack, "InputWorldMsg", typeof(UIInput)).GetComponent<UIInput>();
+		world.NumLab = Child(world.InputBack, "NumLab", typeof(UILabel)).GetComponent<UILabel>();
+		world.MsgList = Child(world.InputBack, "MsgList");
 		UITableEx msgs = List(Child(world.MsgList, "Drag", typeof(UIDraggablePanel)));
 		Item(msgs.instItem, "MsgInfo", "TimeInfo", "UserPic:UISlicedSprite", "UserHead:UISprite", "Head:DownloadTexture");
 		msgs.instItem.AddComponent<SelMsgInfo>().function = "OpenInfo";
+		world.InputBack.SetActive(false);
 	}
 
 	static void Visit_Social()

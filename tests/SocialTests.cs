@@ -127,6 +127,7 @@ public class SocialTests
 			g.Do("type InputWorldMsg hello all", "click sendMessage WorldMsg");
 			Assert.Equal("hello all", g.Server.WorldMsgs.Last().Words);
 			Assert.Equal(0, g.Server.Horns(lily));
+			Assert.Contains("MsgInfo: Lily: hello all\n", g.Do("show"));
 		}
 	}
 
