@@ -98,10 +98,12 @@ public static partial class Scenes
 		if (main.DogHead == null || main.DogHead.Length < 3 || main.DogHead[0] == null)
 			main.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(room, "DogHead" + i), "Tex:UITexture")).ToArray();
 
-		// J32 feedback: the idea input and the reply list
+		// J32 feedback: the idea input and the reply list on the box that OpenSendIdea shows
 		SendIdea idea = account.GetComponent<SendIdea>();
-		idea.chatInput = GameObject.Find("InputIdea").GetComponent<UIInput>();
-		idea.textList = Child(panel("Panel_sendIdea"), "IdeaList", typeof(UITextList)).GetComponent<UITextList>();
+		hdl.sendIdea = Child(room, "sendIdea");
+		idea.chatInput = Child(hdl.sendIdea, "InputIdea", typeof(UIInput)).GetComponent<UIInput>();
+		idea.textList = Child(hdl.sendIdea, "IdeaList", typeof(UITextList)).GetComponent<UITextList>();
+		hdl.sendIdea.SetActive(false);
 
 		// J33 help: the mascot's menu
 		HelphandScript help = room.GetComponent<HelphandScript>();

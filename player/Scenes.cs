@@ -47,10 +47,9 @@ public static partial class Scenes
 			UIManager ui = Ui("Panel_Activity", "Panel_BeautyContest", "Panel_Helphand", "Panel_Loveqin", "Panel_choujiang", "Panel_dayhot", "Panel_edit",
 				"Panel_friendPush", "Panel_fuli", "Panel_hotelmenu", "Panel_leadBoard", "Panel_newChat", "Panel_newfriendinfo", "Panel_sysinfo",
 				"Panel_touchMask", "Panel_NewPack", "Panel_useFur", "Panel_Shop", "Panel_Pay", "Panel_make", "Panel_newfriend", "Panel_PK",
-				"Panel_userinfo", "Panel_Task", "Panel_Exchange", "Panel_SetFurTime", "Panel_SetFurRepair", "Panel_sendIdea");
+				"Panel_userinfo", "Panel_Task", "Panel_Exchange", "Panel_SetFurTime", "Panel_SetFurRepair");
 			Input(ui, "Panel_newChat", "InputChat");
 			Input(ui, "Panel_newfriend", "InputSearch");
-			Input(ui, "Panel_sendIdea", "InputIdea");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));

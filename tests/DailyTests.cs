@@ -114,6 +114,7 @@ public class DailyTests
 		{
 			g.Do("click OpenSendIdea RoomUIHdl", "type InputIdea more dogs please", "click sendMessage Account");
 			Assert.Equal("more dogs please", Seed1(g).Suggestions.Single());
+			Assert.Contains("sendIdea/IdeaList: Lily:[801818]more dogs please[-]\n", g.Do("show"));
 			g.Do("click OpenHelphand RoomUIHdl", "click OnCheckMainMenu JiaopeiButton");
 			Assert.True(UnityEngine.GameObject.Find("jiaopeiInfo") != null);
 			g.Do("click CloseHelphand RoomUIHdl");
