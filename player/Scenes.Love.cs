@@ -62,9 +62,8 @@ public static partial class Scenes
 		OpenHotelScript hotel = GameObject.Find("Panel_hotelmenu").GetComponent<OpenHotelScript>();
 		if (hotel.adoptInput == null)
 		{
-			GameObject hotelPanel = GameObject.Find("Panel_hotelmenu");
-			hotel.adoptInput = Child(hotelPanel, "adoptInput", typeof(UIInput)).GetComponent<UIInput>();
-			hotel.AdoptObj = Child(hotelPanel, "AdoptObj");
+			hotel.adoptInput = Child(hotel.gameObject, "adoptInput", typeof(UIInput)).GetComponent<UIInput>();
+			hotel.AdoptObj = Child(hotel.gameObject, "AdoptObj");
 			hotel.nameInput = Child(hotel.AdoptObj, "adoptName", typeof(UIInput)).GetComponent<UIInput>();
 		}
 

@@ -1,5 +1,4 @@
 // The start: the scene parts of the pet's jobs (create, fondle and call, feed and cure, bathe): the race list and sex buttons of Create, the dog heads of MainUIHdl and the need bubbles of DogNeed in the Room.
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes

@@ -93,7 +93,7 @@ public static partial class Scenes
 		Scene("Visit", () =>
 		{
 			UIManager ui = Ui("Panel_Pack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
-				"Panel_touchMask", "Panel_SelDate", "Panel_date");
+				"Panel_touchMask", "Panel_date");
 			Input(ui, "Panel_newChat", "InputChat");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
