@@ -72,12 +72,19 @@ public class Player
 		Settle();
 	}
 
+	// How each command that takes words is typed (words in brackets may be left out).
+	static readonly Dictionary<string, string> Usage = new Dictionary<string, string> { { "click", "click Method [Object]" }, { "type", "type Object [text]" },
+		{ "tap", "tap Object [x y]" }, { "send", "send Object Method [text]" }, { "key", "key Key" }, { "wait", "wait S" } };
+
 	// Runs one typed command and gives what it prints.
 	public string Do(string line)
 	{
 		string[] w = line.Trim().Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#"))
 			return "";
+		string usage;
+		if (Usage.TryGetValue(w[0], out usage) && w.Length < usage.Split('[')[0].Trim().Split(' ').Length)
+			return "usage: " + usage + "\n";
 		string result = "";
 		switch (w[0])
 		{
@@ -85,7 +92,7 @@ public class Player
 			result = Click(w[1], w.Length > 2 ? w[2] : null);
 			break;
 		case "type":
-			result = Type(w[1], line.Trim().Split(new char[] { ' ' }, 3)[2]);
+			result = Type(w[1], line.Trim().Split(new char[] { ' ' }, 3).ElementAtOrDefault(2) ?? "");
 			break;
 		case "tap":
 			GameObject target = Find(w[1]);
@@ -162,12 +169,7 @@ public class Player
 			targets.AddRange(Scripts(button).Where(m => Method(m, method) != null));
 		UICheckButton check = targets.Count == 0 && button != null ? button.GetComponent<UICheckButton>() : null;
 		if (check != null && check.checkGroup != null && check.checkGroup.functionName == method)
-		{
-			// a check button of a group: the tap checks it and the group sends its message with the button
-			check.SetCheck(true);
-			check.checkGroup.Checked(check);
-			return "";
-		}
+			return Click("OnPress", name); // a check button of a group: the tap presses it, and its OnPress has the group send the message
 		if (targets.Count == 0)
 			targets.AddRange(Host.Objects.Where(ActiveInHierarchy).SelectMany(Scripts).Where(m => m.enabled && Method(m, method) != null));
 		if (targets.Count == 0)
@@ -223,7 +225,7 @@ public class Player
 		return path;
 	}
 
-	// The scene, the current panel and dialog, and the text of every active label that is not on a hidden panel or dialog.
+	// The scene, the current panel and dialog, and the text of every active label, and the lines of every text list, that are not on a hidden panel or dialog.
 	public string Show()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -248,13 +250,14 @@ public class Player
 		foreach (GameObject go in Host.Objects.Where(ActiveInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();
-			if (label == null || string.IsNullOrEmpty(label.text))
-				continue;
+			UITextList list = go.GetComponent<UITextList>();
+			IEnumerable<string> texts = label != null ? new string[] { label.text } : list != null ? list.lines : Enumerable.Empty<string>();
 			bool onHidden = false;
 			for (Transform t = go.transform; t != null; t = t.parent)
 				onHidden |= hidden.Contains(t.gameObject);
 			if (!onHidden)
-				sb.Append(PathOf(go) + ": " + label.text.Replace("\n", " / ") + "\n");
+				foreach (string text in texts.Where(x => !string.IsNullOrEmpty(x)))
+					sb.Append(PathOf(go) + ": " + text.Replace("\n", " / ") + "\n");
 		}
 		return sb.ToString();
 	}

@@ -7,7 +7,6 @@ public static partial class Scenes
 {
 	static void Room_Daily()
 	{
-		Prefabs_Daily(); // until Prefabs.Register calls it
 		UIManager ui = GameObject.Find("UI Root").GetComponent<UIManager>();
 		Func<string, GameObject> panel = n => ui.panelList.First(p => p.name == n);
 		GameObject room = GameObject.Find("RoomUIHdl"), act = GameObject.Find("Activities"), account = GameObject.Find("Account");
@@ -18,8 +17,7 @@ public static partial class Scenes
 		Item(List(task.TaskList, "TaskTable").instItem, "Info", "rewards", "YesButton:UIImageButton").AddComponent<SelTask>();
 		task.backObj = Child(panel("Panel_Task"), "TaskBack");
 		task.SelObj = Missing("SelObj");
-		UnityEngine.Object.Destroy(act.GetComponent<DayHotScript>());
-		DayHotScript hot = Obj("DayHot", typeof(DayHotScript)).GetComponent<DayHotScript>();
+		DayHotScript hot = panel("Panel_dayhot").GetComponent<DayHotScript>();
 		hot.TaskList = Child(panel("Panel_dayhot"), "DayHotList", typeof(UIDraggablePanel));
 		Item(List(hot.TaskList, "DayHotTable").instItem, "TaskInfo", "Taskcount", "Taskaward");
 		hot.backObj = Child(panel("Panel_dayhot"), "DayHotBack");
@@ -91,19 +89,21 @@ public static partial class Scenes
 		edit.bindObj.SetActive(false);
 
 		// J31 profile: the user's page, the three dog heads, the head check group (four buttons), the camera choice
-		NewUserInfo info = account.GetComponent<NewUserInfo>();
-		info.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(panel("Panel_userinfo"), "InfoDogHead" + i), "Tex:UITexture")).ToArray();
-		info.headUcg = Group(panel("Panel_userinfo"), "headUcg", account, "OnCheckHead", "Head1", "Head2", "Head3", "HeadUser");
+		NewUserInfo info = panel("Panel_userinfo").GetComponent<NewUserInfo>();
+		info.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(info.gameObject, "InfoDogHead" + i), "Tex:UITexture")).ToArray();
+		info.headUcg = Group(info.gameObject, "headUcg", info.gameObject, "OnCheckHead", "Head1", "Head2", "Head3", "HeadUser");
 		info.CameraObj = Child(panel("Panel_userinfo"), "CameraObj");
 		info.showDog = Missing("showDog");
 		MainUIHdl main = room.GetComponent<MainUIHdl>();
 		if (main.DogHead == null || main.DogHead.Length < 3 || main.DogHead[0] == null)
 			main.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(room, "DogHead" + i), "Tex:UITexture")).ToArray();
 
-		// J32 feedback: the idea input and the reply list
+		// J32 feedback: the idea input and the reply list on the box that OpenSendIdea shows
 		SendIdea idea = account.GetComponent<SendIdea>();
-		idea.chatInput = GameObject.Find("InputIdea").GetComponent<UIInput>();
-		idea.textList = Child(panel("Panel_sendIdea"), "IdeaList", typeof(UITextList)).GetComponent<UITextList>();
+		hdl.sendIdea = Child(room, "sendIdea");
+		idea.chatInput = Child(hdl.sendIdea, "InputIdea", typeof(UIInput)).GetComponent<UIInput>();
+		idea.textList = Child(hdl.sendIdea, "IdeaList", typeof(UITextList)).GetComponent<UITextList>();
+		hdl.sendIdea.SetActive(false);
 
 		// J33 help: the mascot's menu
 		HelphandScript help = room.GetComponent<HelphandScript>();
@@ -113,29 +113,11 @@ public static partial class Scenes
 		help.jiaopeiInfo = Child(help.back, "jiaopeiInfo");
 	}
 
-	// A check group of named buttons that sends method to target, as the scene's groups do.
-	static UICheckGroup Group(GameObject parent, string name, GameObject target, string method, params string[] buttons)
-	{
-		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		g.targetObject = target;
-		g.functionName = method;
-		g.buttonList = buttons.Select(b => Child(g.gameObject, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
-		foreach (UICheckButton b in g.buttonList)
-			b.checkGroup = g;
-		return g;
-	}
-
 	// A reference the scene left empty ("None" in the scene file): an object destroyed at the end of the first frame, so the blank fill leaves it and the script sees null.
 	static GameObject Missing(string name)
 	{
 		GameObject go = new GameObject(name);
 		UnityEngine.Object.Destroy(go);
 		return go;
-	}
-
-	public static void Prefabs_Daily()
-	{
-		// the star that plays on a finished mission, a prize, a day's login reward
-		Host.RegisterPrefab("Prefabs/UIPre/Star", root => root.AddComponent<UISpriteAnimation>());
 	}
 }

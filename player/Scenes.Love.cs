@@ -13,7 +13,6 @@ public static partial class Scenes
 
 	static void xuanmei_Love()
 	{
-		Prefabs_Love();
 		GameObject rank = GameObject.Find("Panel_rank");
 		XMRankScript xm = rank.GetComponent<XMRankScript>();
 		xm.rankList = Child(rank, "rankList");
@@ -60,12 +59,11 @@ public static partial class Scenes
 		}
 
 		// the adoption centre's inputs in the hotel panel (the adoption number, the new dog's name)
-		OpenHotelScript hotel = GameObject.Find("Activities").GetComponent<OpenHotelScript>();
+		OpenHotelScript hotel = GameObject.Find("Panel_hotelmenu").GetComponent<OpenHotelScript>();
 		if (hotel.adoptInput == null)
 		{
-			GameObject hotelPanel = GameObject.Find("Panel_hotelmenu");
-			hotel.adoptInput = Child(hotelPanel, "adoptInput", typeof(UIInput)).GetComponent<UIInput>();
-			hotel.AdoptObj = Child(hotelPanel, "AdoptObj");
+			hotel.adoptInput = Child(hotel.gameObject, "adoptInput", typeof(UIInput)).GetComponent<UIInput>();
+			hotel.AdoptObj = Child(hotel.gameObject, "AdoptObj");
 			hotel.nameInput = Child(hotel.AdoptObj, "adoptName", typeof(UIInput)).GetComponent<UIInput>();
 		}
 
@@ -80,15 +78,11 @@ public static partial class Scenes
 	// SelDate's panel (it slides in "Panel_date"): both sides' dog heads, the relation labels, the request box.
 	static void Visit_Love()
 	{
-		UIManager ui = Root();
-		GameObject panel = Child(ui.gameObject, "Panel_date");
-		panel.transform.localPosition = Off;
-		ui.panelList = ui.panelList.Concat(new[] { panel }).ToArray();
-		GameObject panels = GameObject.Find("Panels");
-		SelDate sd = panels.GetComponent<SelDate>();
-		sd.myHeadUcg = Group(panel, "MyHeads", panels, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
+		GameObject panel = Root().FindPanel("Panel_date");
+		SelDate sd = panel.GetComponent<SelDate>();
+		sd.myHeadUcg = Group(panel, "MyHeads", panel, "OnCheckMyHead", "Dog1", "Dog2", "Dog3");
 		sd.myCheckBack = sd.myHeadUcg.buttonList;
-		sd.friendHeadUcg = Group(panel, "FriendHeads", panels, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
+		sd.friendHeadUcg = Group(panel, "FriendHeads", panel, "OnCheckFriendHead", "Dog1", "Dog2", "Dog3");
 		sd.friendCheckBack = sd.friendHeadUcg.buttonList;
 		sd.myDogTex = sd.myCheckBack.Select(b => Child(b.gameObject, "Tex", typeof(UITexture)).GetComponent<UITexture>()).ToArray();
 		sd.myNameLab = sd.myCheckBack.Select(b => Child(b.gameObject, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray();

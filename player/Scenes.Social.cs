@@ -10,14 +10,16 @@ public static partial class Scenes
 		FriendPushScript push = Named("FriendPush").GetComponent<FriendPushScript>();
 		push.List = PeopleList(Named("Panel_friendPush"), "PushList", "SelectHead");
 
+		// the world board with its input: InputBack, which OpenInput shows and closeInput hides
 		WorldMsg world = Named("WorldMsg").GetComponent<WorldMsg>();
-		GameObject worldPanel = Named("Panel_worldMsg");
-		world.chatInput = Named("InputWorldMsg").GetComponent<UIInput>();
-		world.NumLab = Child(worldPanel, "NumLab", typeof(UILabel)).GetComponent<UILabel>();
-		world.MsgList = Child(worldPanel, "MsgList");
+		world.InputBack = Child(world.gameObject, "InputBack");
+		world.chatInput = Child(world.InputBack, "InputWorldMsg", typeof(UIInput)).GetComponent<UIInput>();
+		world.NumLab = Child(world.InputBack, "NumLab", typeof(UILabel)).GetComponent<UILabel>();
+		world.MsgList = Child(world.InputBack, "MsgList");
 		UITableEx msgs = List(Child(world.MsgList, "Drag", typeof(UIDraggablePanel)));
 		Item(msgs.instItem, "MsgInfo", "TimeInfo", "UserPic:UISlicedSprite", "UserHead:UISprite", "Head:DownloadTexture");
 		msgs.instItem.AddComponent<SelMsgInfo>().function = "OpenInfo";
+		world.InputBack.SetActive(false);
 	}
 
 	static void Visit_Social()
@@ -27,10 +29,9 @@ public static partial class Scenes
 		GameObject packPanel = ui.FindPanel("Panel_Pack");
 		GameObject visit = Named("VisitRoom");
 		VisitPack pack = packPanel.GetComponent<VisitPack>();
-		for (int i = 0; i < 3; i++)
-			Item(pack.DogHead[i] = Child(packPanel, "Dog" + (i + 1), typeof(UICheckButton)), "Tex:UITexture", "Back:UISlicedSprite");
-		pack.headUcg = Group(packPanel, "headUcg", packPanel, "OnCheckHead", pack.DogHead);
-		pack.menuUcg = Group(packPanel, "menuUcg", packPanel, "OnCheckMenu", Child(packPanel, "huli", typeof(UICheckButton)), Child(packPanel, "durgs", typeof(UICheckButton)));
+		pack.headUcg = Group(packPanel, "headUcg", packPanel, "OnCheckHead", "Dog1", "Dog2", "Dog3");
+		pack.DogHead = ShopHeads(pack.headUcg);
+		pack.menuUcg = Group(packPanel, "menuUcg", packPanel, "OnCheckMenu", "huli", "durgs");
 		pack.SelPage = Child(packPanel, "SelPage");
 		UITableEx items = List(Child(pack.SelPage, "Drag", typeof(UIDraggablePanel)));
 		Item(items.instItem, "TexItemPic:UISlicedSprite", "TexItemBack:UISlicedSprite", "Label_num", "ItemSel:UISprite", "ItemUse:UISprite");
@@ -70,10 +71,8 @@ public static partial class Scenes
 		nf.NeighborList = PeopleList(panel, "NeighborList", "SelectHead");
 		nf.StarList = PeopleList(panel, "StarList", "SelectHead");
 		nf.NearList = PeopleList(panel, "NearList", "SelectHead");
-		nf.ModeGroup = Group(panel, "ModeGroup", nf.gameObject, "OnCheckModeMenu",
-			Child(panel, "FriendButton", typeof(UICheckButton)), Child(panel, "NeighborButton", typeof(UICheckButton)), Child(panel, "StarButton", typeof(UICheckButton)));
-		nf.MapGroup = Group(panel, "MapGroup", nf.gameObject, "OnCheckModeMenu",
-			Child(panel, "fujin", typeof(UICheckButton)), Child(panel, "SearchButton", typeof(UICheckButton)), Child(panel, "MapButton", typeof(UICheckButton)));
+		nf.ModeGroup = Group(panel, "ModeGroup", nf.gameObject, "OnCheckModeMenu", "FriendButton", "NeighborButton", "StarButton");
+		nf.MapGroup = Group(panel, "MapGroup", nf.gameObject, "OnCheckModeMenu", "fujin", "SearchButton", "MapButton");
 		nf.FriNumLab = Child(panel, "FriNumLab", typeof(UILabel)).GetComponent<UILabel>();
 
 		NewFriendInfo fi = Named("NewFriendInfo").GetComponent<NewFriendInfo>();
@@ -88,15 +87,14 @@ public static partial class Scenes
 		chat.HeadLab = Child(chatPanel, "HeadLab", typeof(UILabel)).GetComponent<UILabel>();
 		chat.textList = Child(chatPanel, "textList", typeof(UITextList)).GetComponent<UITextList>();
 
-		SysInfoScript sys = Named("SysInfo").GetComponent<SysInfoScript>();
 		GameObject sysPanel = Named("Panel_sysinfo");
+		SysInfoScript sys = sysPanel.GetComponent<SysInfoScript>();
 		sys.InfoList = Child(sysPanel, "InfoList");
 		UITableEx msgs = List(Child(sys.InfoList, "Drag", typeof(UIDraggablePanel)));
 		Item(msgs.instItem, "Info", "YesButton:UIImageButton", "NoButton:UIImageButton");
 		msgs.instItem.transform.Find("YesButton").gameObject.AddComponent<SendSysScript>().function = "SendYes";
 		msgs.instItem.transform.Find("NoButton").gameObject.AddComponent<SendSysScript>().function = "SendNo";
-		sys.menuUcg = Group(sysPanel, "menuUcg", sys.gameObject, "OnCheckMenu",
-			Child(sysPanel, "msg1", typeof(UICheckButton)), Child(sysPanel, "msg2", typeof(UICheckButton)));
+		sys.menuUcg = Group(sysPanel, "menuUcg", sys.gameObject, "OnCheckMenu", "msg1", "msg2");
 	}
 
 	static GameObject Named(string name)
@@ -112,20 +110,5 @@ public static partial class Scenes
 		Item(table.instItem, "Label_name", "Label_dis", "LabelUserVip", "UserHead:UISprite", "UserGender:UISlicedSprite", "Head:DownloadTexture");
 		table.instItem.AddComponent<SelectHeadScript>().function = function;
 		return box;
-	}
-
-	// A UICheckGroup over the buttons given, sending function to target with the button checked.
-	static UICheckGroup Group(GameObject parent, string name, GameObject target, string function, params GameObject[] buttons)
-	{
-		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
-		g.buttonList = buttons.Select(b => b.GetComponent<UICheckButton>()).ToArray();
-		g.targetObject = target;
-		g.functionName = function;
-		foreach (UICheckButton b in g.buttonList)
-		{
-			b.checkGroup = g;
-			b.target = Child(b.gameObject, "Sprite", typeof(UISprite)).GetComponent<UISprite>();
-		}
-		return g;
 	}
 }

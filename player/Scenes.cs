@@ -47,11 +47,9 @@ public static partial class Scenes
 			UIManager ui = Ui("Panel_Activity", "Panel_BeautyContest", "Panel_Helphand", "Panel_Loveqin", "Panel_choujiang", "Panel_dayhot", "Panel_edit",
 				"Panel_friendPush", "Panel_fuli", "Panel_hotelmenu", "Panel_leadBoard", "Panel_newChat", "Panel_newfriendinfo", "Panel_sysinfo",
 				"Panel_touchMask", "Panel_NewPack", "Panel_useFur", "Panel_Shop", "Panel_Pay", "Panel_make", "Panel_newfriend", "Panel_PK",
-				"Panel_userinfo", "Panel_Task", "Panel_Exchange", "Panel_SetFurTime", "Panel_SetFurRepair", "Panel_worldMsg", "Panel_sendIdea");
+				"Panel_userinfo", "Panel_Task", "Panel_Exchange", "Panel_SetFurTime", "Panel_SetFurRepair");
 			Input(ui, "Panel_newChat", "InputChat");
 			Input(ui, "Panel_newfriend", "InputSearch");
-			Input(ui, "Panel_worldMsg", "InputWorldMsg");
-			Input(ui, "Panel_sendIdea", "InputIdea");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
 			Obj("RoomUIHdl", typeof(RoomUIHdl), typeof(MainUIHdl), typeof(UserGuide), typeof(HelphandScript));
@@ -61,6 +59,10 @@ public static partial class Scenes
 			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
 			ui.FindPanel("Panel_Pay").AddComponent<Pay>();
 			ui.FindPanel("Panel_make").AddComponent<MakeScript>();
+			ui.FindPanel("Panel_userinfo").AddComponent<NewUserInfo>();
+			ui.FindPanel("Panel_hotelmenu").AddComponent<OpenHotelScript>();
+			ui.FindPanel("Panel_dayhot").AddComponent<DayHotScript>();
+			ui.FindPanel("Panel_sysinfo").AddComponent<SysInfoScript>();
 			Obj("FurPanels", typeof(SetFurTime), typeof(SetFurRepair));
 			Obj("Friends", typeof(FriendPK), typeof(LoveqinScript));
 			// scripts with handlers of the same name (SelectHead, AddFriend, sendMessage) each on their own object, as their panels held them
@@ -69,12 +71,10 @@ public static partial class Scenes
 			Obj("FriendPush", typeof(FriendPushScript));
 			Obj("NewChat", typeof(NewChat));
 			Obj("WorldMsg", typeof(WorldMsg));
-			Obj("SysInfo", typeof(SysInfoScript));
 			Obj("Messages", typeof(SysMsg), typeof(ShowAlertMsg));
 			Obj("AllSrvMsg", typeof(AllSrvMsg), typeof(TweenPosition));
-			Obj("Account", typeof(NewUserInfo), typeof(EditScript), typeof(SendIdea));
-			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(DayHotScript), typeof(ActiveScript), typeof(ChouJiangScript),
-				typeof(FuliScript), typeof(ExchangeScript), typeof(OpenHotelScript));
+			Obj("Account", typeof(EditScript), typeof(SendIdea));
+			Obj("Activities", typeof(LeaderBoard), typeof(TaskInfo), typeof(TaskOver), typeof(ActiveScript), typeof(ChouJiangScript), typeof(FuliScript), typeof(ExchangeScript));
 			ui.FindPanel("Panel_BeautyContest").AddComponent<BeautyContest>();
 		});
 		Scene("SelMatch", () =>
@@ -93,7 +93,7 @@ public static partial class Scenes
 		Scene("Visit", () =>
 		{
 			UIManager ui = Ui("Panel_Pack", "Panel_Shop", "Panel_newfriend", "Panel_newfriendinfo", "Panel_newChat", "Panel_sysinfo", "Panel_userinfo",
-				"Panel_touchMask", "Panel_SelDate");
+				"Panel_touchMask", "Panel_date");
 			Input(ui, "Panel_newChat", "InputChat");
 			Camera();
 			Obj("DogMgr", typeof(DogMgr), typeof(DogNeed), typeof(FurnitureData));
@@ -101,11 +101,11 @@ public static partial class Scenes
 			Fade();
 			ui.FindPanel("Panel_Pack").AddComponent<VisitPack>();
 			ui.FindPanel("Panel_Shop").AddComponent<NewShopScript>();
-			Obj("Panels", typeof(SelDate));
+			ui.FindPanel("Panel_date").AddComponent<SelDate>();
+			ui.FindPanel("Panel_sysinfo").AddComponent<SysInfoScript>();
 			Obj("NewFriend", typeof(NewFriend));
 			Obj("NewFriendInfo", typeof(NewFriendInfo));
 			Obj("NewChat", typeof(NewChat));
-			Obj("SysInfo", typeof(SysInfoScript));
 		});
 		Scene("wash", () =>
 		{
@@ -195,6 +195,21 @@ public static partial class Scenes
 		ex.instItem = Child(table, "instItem");
 		ex.instItem.transform.localPosition = Off;
 		return ex;
+	}
+
+	// A check group under parent whose named buttons (each with the child sprite UICheckButton.Start looks up) send method to target with the button checked.
+	public static UICheckGroup Group(GameObject parent, string name, GameObject target, string method, params string[] buttons)
+	{
+		UICheckGroup g = Child(parent, name, typeof(UICheckGroup)).GetComponent<UICheckGroup>();
+		g.targetObject = target;
+		g.functionName = method;
+		g.buttonList = buttons.Select(b => Child(g.gameObject, b, typeof(UICheckButton)).GetComponent<UICheckButton>()).ToArray();
+		foreach (UICheckButton b in g.buttonList)
+		{
+			b.checkGroup = g;
+			Child(b.gameObject, "Sprite", typeof(UISprite));
+		}
+		return g;
 	}
 
 	// Named children of a list item or widget: "Name" is a UILabel, "Name:Type" a child with that NGUI or game component.

@@ -121,7 +121,7 @@ public class DailyTests
 			g.Do("click OpenActive RoomUIHdl");
 			Assert.Contains("每日 12:00-13:00", g.Do("show"));
 			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9", "click OnBtnOKYes dialogItem");
-			g.Do("click ReqTask DayHot", "click SelectBox1 DayHot");
+			g.Do("click ReqTask Panel_dayhot", "click SelectBox1 Panel_dayhot");
 			Assert.Contains(25, Seed1(g).ActGiftsTaken);
 		}
 	}
@@ -133,6 +133,7 @@ public class DailyTests
 		{
 			g.Do("click OpenSendIdea RoomUIHdl", "type InputIdea more dogs please", "click sendMessage Account");
 			Assert.Equal("more dogs please", Seed1(g).Suggestions.Single());
+			Assert.Contains("sendIdea/IdeaList: Lily:[801818]more dogs please[-]\n", g.Do("show"));
 			g.Do("click OpenHelphand RoomUIHdl", "click OnCheckMainMenu JiaopeiButton");
 			Assert.True(UnityEngine.GameObject.Find("jiaopeiInfo") != null);
 			g.Do("click CloseHelphand RoomUIHdl");
@@ -165,6 +166,22 @@ public class DailyTests
 			Assert.Equal(1, Seed1(g).BgMusic);
 			g.Do("click LoginOut Account", "click OnBtnOKYes dialogYesNo", "wait 5");
 			Assert.Equal("Logon", g.Scene);
+		}
+	}
+
+	[Fact]
+	public void ThePanelsSlidInShowTheMoneyBar()
+	{
+		using (Game g = Room())
+		{
+			// InOver, sent to a panel that has slid in, reaches the script on it
+			UnityEngine.GameObject bar = MainUIHdl.Instance().MoneyObj;
+			g.Do("click OpenUserInfo RoomUIHdl", "wait 1");
+			Assert.True(bar.activeSelf);
+			g.Do("click CloseUserInfo RoomUIHdl");
+			Assert.False(bar.activeSelf);
+			g.Do("click OpenHotel RoomUIHdl", "wait 1");
+			Assert.True(bar.activeSelf);
 		}
 	}
 

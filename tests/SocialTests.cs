@@ -33,7 +33,7 @@ public class SocialTests
 			DogServer.User tom = g.Server.Users.Values.Single(u => u.Nickname == "Tom");
 			DogServer.SysMsg ask = tom.SysMsgs.Single(m => m.Type == 1);
 			Assert.Equal(0, (int)As(g, "seed-session-2", "/SysMsg/confirmAdd", "mid", ask.Mid.ToString(), "operate", "0")["status"]);
-			g.Do("click returnFriend NewFriendInfo", "click OnCheckModeMenu FriendButton", "click ReFresh NewFriend", "wait 1");
+			g.Do("click returnFriend NewFriendInfo", "click OnCheckModeMenu fujin", "click ReFresh NewFriend", "wait 1");
 			Assert.Contains("FriendList/Drag/Table/friend0/Label_name: Tom", g.Do("show"));
 			Assert.Contains(g.Db.friendList.Cast<FriendInfo>(), f => f.name == "Tom");
 		}
@@ -73,7 +73,7 @@ public class SocialTests
 				p.Hungry = 20;
 				p.Happy = 50;
 			}
-			g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/huli");
+			g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/menuUcg/huli");
 			int food = g.Db.articlesList.Cast<ItemBaseInfo>().Where(it => g.Db.getItemBase(it.id) != null).ToList().FindIndex(it => g.Db.getItemBase(it.id).type == 1);
 			g.Do("click OnClick ShopItem" + food, "click UseItem Panel_Pack");
 			Assert.True(tom.Pets[0].Hungry > 20);
@@ -109,7 +109,7 @@ public class SocialTests
 			Assert.Equal("hello Tom", (string)seen["data"]["chatMsgs"][0]["msg"]);
 			As(g, "seed-session-2", "/Chat/send", "fid", g.Db.mainUser.id.ToString(), "msg", "hi Lily");
 			g.Do("wait 31");
-			Assert.Contains("Tom:hi Lily", Player.Find("textList").GetComponent<UITextList>().lines);
+			Assert.Contains("Panel_newChat/textList: Tom:hi Lily\n", g.Do("show"));
 			string bad = g.Db.ForbidText.Cast<string>().First(w => w.Length > 0);
 			g.Do("type InputChat a" + bad + "b", "click sendMessage NewChat");
 			Assert.Equal("a***b", tom.ChatMsgs.Last().Msg);
@@ -131,6 +131,7 @@ public class SocialTests
 			g.Do("type InputWorldMsg hello all", "click sendMessage WorldMsg");
 			Assert.Equal("hello all", g.Server.WorldMsgs.Last().Words);
 			Assert.Equal(0, g.Server.Horns(lily));
+			Assert.Contains("MsgInfo: Lily: hello all\n", g.Do("show"));
 		}
 	}
 
@@ -200,7 +201,7 @@ public class SocialTests
 				}
 				LogOn(g, "seed1");
 				g.Do("click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click ReqVisit NewFriendInfo", "wait 4");
-				g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/durgs", "click OnClick ShopItem0", "click UseItem Panel_Pack");
+				g.Do("click OpenPack", "click OnCheckMenu Panel_Pack/menuUcg/durgs", "click OnClick ShopItem0", "click UseItem Panel_Pack");
 				if (friends == 0)
 					Assert.Contains("对方还不是您的好友！", g.Do("show"));
 			}
