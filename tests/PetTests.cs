@@ -113,7 +113,7 @@ public class PetTests
 	{
 		using (Game g = Room("seed1"))
 		{
-			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnClick PackItem3", "click UseItem Panel_NewPack");
+			g.Do("click OpenPack RoomUIHdl", "wait 1", "click OnPress Panel_NewPack/ItemUcg/treasures", "click OnClick PackItem0", "click UseItem Panel_NewPack");
 			Assert.Contains("体力已满", g.Do("show"));
 			Pet(g, "seed1").Energy = 10;
 			g.Do("click OnBtnOKYes dialogOK", "click UseItem Panel_NewPack");

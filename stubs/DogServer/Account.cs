@@ -71,10 +71,8 @@ namespace DogServer
 		// Which list of /User/package an item goes to ("" for money, experience, gold and 谢谢参与, which are given as what they are).
 		public static string Category(ItemRow row)
 		{
-			if (row.Id == 80001 || row.Type == 16 || row.Type == 81)
+			if (row.Type == 80 || row.Type == 16 || row.Type == 81)
 				return "gems";
-			if (row.Id == 80002)
-				return "arts";
 			if (row.Type >= 6 && row.Type <= 10)
 				return "clothes";
 			if (row.Type == 12 || row.Type == 13 || (row.Type >= 17 && row.Type <= 20))
