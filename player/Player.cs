@@ -246,6 +246,8 @@ public class Player
 			foreach (UIDialogEx d in new UIDialogEx[] { ui.dialogOK, ui.dialogYesNo, ui.dialogConfirm, ui.dialogItem })
 				if (d != null && d.gameObject != dialog)
 					hidden.Add(d.gameObject);
+			if (ui.dialogMessage != null && ui.dialogMessage.transform.localPosition.x != 0)
+				hidden.Add(ui.dialogMessage); // the passing message, out of view once its time is up
 		}
 		foreach (GameObject go in Host.Objects.Where(ActiveInHierarchy))
 		{

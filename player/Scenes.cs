@@ -245,6 +245,7 @@ public static partial class Scenes
 		ui.dialogItem = Dialog(root, "dialogItem");
 		ui.dialogMessage = Child(root, "dialogMessage");
 		ui.dialogMessage.transform.localPosition = Off;
+		Child(ui.dialogMessage, "Label", typeof(UILabel));
 		return ui;
 	}
 
