@@ -223,6 +223,14 @@ namespace DogServer
 		{
 			User u = Me(r);
 			Pet p = MyPet(r);
+			Wash(u, p, r);
+			MissionStep(u, 10040);
+			return Reply(u, new JObject { ["petStatus"] = PetStatus(p, "clean", "happy") });
+		}
+
+		// Shampoo from u's bag washes a pet (one's own or a friend's; phase: the wash steps done, 0-2).
+		void Wash(User u, Pet p, Req r)
+		{
 			Item it = ItemOf(u, r.I("itemSid"));
 			if (it.Row.Type != 3)
 				throw new Fail("这个物品不是洗发水");
@@ -230,12 +238,10 @@ namespace DogServer
 				throw new Fail("这只狗狗不需要洗澡哦！");
 			int phase = Math.Max(0, Math.Min(2, r.I("phase")));
 			Take(u, it);
-			int gain = Math.Max(30, it.Row.P3);
+			int gain = Math.Max(30, Math.Max(it.Row.P1, it.Row.P3));
 			p.Clean = Clamp(p.Clean + gain * (phase + 1) / 3);
 			p.Happy = Clamp(p.Happy + 5);
 			AddExp(u, 3);
-			MissionStep(u, 10040);
-			return Reply(u, new JObject { ["petStatus"] = PetStatus(p, "clean", "happy") });
 		}
 
 		// operation 1 puts a piece of clothing on (taking off what the pet wore in that place), 0 takes it off.

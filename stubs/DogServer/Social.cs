@@ -426,17 +426,7 @@ namespace DogServer
 			User f = UserArg(r, "fid");
 			NeedFriend(u, f);
 			Pet p = FriendPet(f, r.I("petId"));
-			Item it = ItemOf(u, r.I("itemSid"));
-			if (it.Row.Type != 3)
-				throw new Fail("这个物品不是洗发水");
-			if (p.Clean >= 100)
-				throw new Fail("这只狗狗不需要洗澡哦！");
-			int phase = Math.Max(0, Math.Min(2, r.I("phase")));
-			Take(u, it);
-			int gain = Math.Max(30, Math.Max(it.Row.P1, it.Row.P3));
-			p.Clean = Clamp(p.Clean + gain * (phase + 1) / 3);
-			p.Happy = Clamp(p.Happy + 5);
-			AddExp(u, 3);
+			Wash(u, p, r);
 			FriendExp(u, f, 3);
 			AddNotice(f, u.Nickname + " 给你的狗狗" + p.Name + "洗了澡");
 			return SocialReply(u, new JObject { ["petStatus"] = PetStatus(p, "clean", "happy") });
