@@ -101,6 +101,19 @@ public static partial class Scenes
 	{
 		foreach (string p in new[] { "Panel_PVPResult", "Panel_teach" })
 			MatchPanel(p);
+		// the labels on the panel that shows them: the times, the prize cards, the arena's result
+		for (int i = 0; i < 4; i++)
+		{
+			Child(MatchPanel("Panel_result"), "ResultTime" + i);
+			Child(MatchPanel("Panel_result"), "ResultName" + i);
+			if (i < 3)
+			{
+				Child(MatchPanel("Panel_choujiang"), "ChouJIangLab" + i);
+				Child(MatchPanel("Panel_choujiang"), "ChouJIangNum" + i);
+			}
+		}
+		foreach (string l in new[] { "PVLabel", "PVPResultLab", "PVPRankLab" })
+			Child(MatchPanel("Panel_PVPResult"), l);
 		GameObject go = GameObject.Find("RunMatchScript");
 		go.AddComponent<UITexture>();
 		go.AddComponent<RunMatchScript>().GoObj = go;

@@ -70,12 +70,12 @@ public class MatchTests
 			g.Do("wait 25");
 			Assert.Contains("panel: Panel_result", g.Do("show"));
 			Assert.Equal(4, RunMatchScript.Instance().matchNum);
-			Assert.Equal(RunMatchScript.Instance().rankList[0].name, Label("RunResultScript/ResultName0"));
+			Assert.Equal(RunMatchScript.Instance().rankList[0].name, Label("Panel_result/ResultName0"));
 			Assert.Equal("+" + dog.Exp, Label("RunResultScript/GetExp"));
 			g.Do("click OpenChouJIang", "click select2");
 			Assert.Contains("panel: Panel_choujiang", g.Do("show"));
 			int prize = RunResultScript.Instance().getItemInfo[0].itemID;
-			Assert.Equal(g.Db.getItemBase(prize).name, Label("RunResultScript/ChouJIangLab1"));
+			Assert.Equal(g.Db.getItemBase(prize).name, Label("Panel_choujiang/ChouJIangLab1"));
 			Assert.Equal(items + 1, u.Bag.Sum(x => x.Num));
 			Assert.Contains(u.Bag, x => x.ItemId == prize);
 			g.Do("wait 1.5", "click select2", "wait 3");
@@ -107,7 +107,7 @@ public class MatchTests
 			Assert.Equal("Run", g.Scene);
 			Assert.Equal(5, g.Server.Ladder.IndexOf(mine.Id) + 1);
 			g.Do("wait 25", "click OpenChouJIang");
-			Assert.Equal(fastDefender ? "失败" : "胜利", Label("RunResultScript/PVPResultLab"));
+			Assert.Equal(fastDefender ? "失败" : "胜利", Label("Panel_PVPResult/PVPResultLab"));
 			g.Do("click select1", "wait 1.5", "click select1", "wait 3");
 			Assert.Equal(fastDefender ? 5 : 4, g.Server.Ladder.IndexOf(mine.Id) + 1);
 			g.Do("click OpenResult");
@@ -196,7 +196,7 @@ public class MatchTests
 			int items = u.Bag.Sum(x => x.Num);
 			g.Do("click StartMatch RoomUIHdl", "wait 3", "click selectCity1", "click selectCup1", "click OnClick task10101", "click StartMatch", "wait 3", "wait 25");
 			Assert.Equal(4, RunMatchScript.Instance().GetMyRank());
-			Assert.Equal(u.Pets[0].Name, Label("RunResultScript/ResultName3"));
+			Assert.Equal(u.Pets[0].Name, Label("Panel_result/ResultName3"));
 			Assert.Equal(90003, RunResultScript.Instance().getItemInfo[0].itemID);
 			Assert.Equal(items, u.Bag.Sum(x => x.Num));
 			Assert.False(u.Stars.ContainsKey(10101));

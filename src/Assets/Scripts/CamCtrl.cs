@@ -66,7 +66,8 @@ public class CamCtrl : MonoBehaviour
 		Vector2 pt = new Vector2(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - mainCamera.pixelRect.height / 2);
 		if (camState == ECamState.CAMSTAT_SCREEN && feel != null)
 		{
-			// a press on the dog in view puts the hand on it: the touch mode (RoleBehavior's BevScreenStat, the other way in, runs only in the old tree, STBinder without useNew)
+			// a press on the dog in view puts the hand on it: the touch mode. RoleBehavior's BevScreenStat sets it only when coldTime passes 15,
+			// which PetFeel.Update sets back to 0 each second (and that STBehavior runs only in the old tree, STBinder without useNew)
 			camState = ECamState.CAMSTAT_TOUCH;
 		}
 		if (camState == ECamState.CAMSTAT_TOUCH && feel != null)
