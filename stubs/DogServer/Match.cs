@@ -249,15 +249,21 @@ namespace DogServer
 				u.RankReports.RemoveAt(0);
 		}
 
+		// The two dogs of an arena race, on the ladder as it stands: the challenger's (myPetId) and the one challenged (petId).
+		Pet Rivals(Req r, out Pet them, out User owner)
+		{
+			UpdateLadder();
+			Pet mine = MyPet(r, "myPetId");
+			them = AnyPet(r.I("petId"), out owner);
+			return mine;
+		}
+
 		// Challenges a dog up to five places higher: starts the race (diff: the share of its speed the defender runs at, in %).
 		[Path("/Rank/challenge")]
 		JObject OnRankChallenge(Req r)
 		{
-			User u = Me(r);
-			UpdateLadder();
-			Pet mine = MyPet(r, "myPetId");
-			User owner;
-			Pet them = AnyPet(r.I("petId"), out owner);
+			User u = Me(r), owner;
+			Pet them, mine = Rivals(r, out them, out owner);
 			int myRank = RankOf(mine), theirRank = RankOf(them);
 			if (theirRank != r.I("rank") || myRank != r.I("myPetRank"))
 				throw new Fail("排名已经变化，请刷新后再挑战");
@@ -291,11 +297,8 @@ namespace DogServer
 		[Path("/Rank/sendResult")]
 		JObject OnRankResult(Req r)
 		{
-			User u = Me(r);
-			UpdateLadder();
-			Pet mine = MyPet(r, "myPetId");
-			User owner;
-			Pet them = AnyPet(r.I("petId"), out owner);
+			User u = Me(r), owner;
+			Pet them, mine = Rivals(r, out them, out owner);
 			int myRank = RankOf(mine), theirRank = RankOf(them);
 			bool win = r.I("win") == 1 && theirRank < myRank;
 			if (win)
