@@ -249,6 +249,9 @@ public class Player
 			if (ui.dialogMessage != null && ui.dialogMessage.transform.localPosition.x != 0)
 				hidden.Add(ui.dialogMessage); // the passing message, out of view once its time is up
 		}
+		UserGuide guide = UserGuide.Instance();
+		if (guide != null && guide.transform.localPosition.x != 1000f && guide.selObj != null && guide.selObj.activeSelf)
+			sb.Append("guide: " + guide.selObj.name + " (guide " + DogDatabase.Instance().mainUser.GuideID + " step " + DogDatabase.Instance().mainUser.GuideStep + ")\n");
 		foreach (GameObject go in Host.Objects.Where(ActiveInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();

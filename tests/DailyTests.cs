@@ -90,21 +90,43 @@ public class DailyTests
 		}
 	}
 
-	[Fact]
-	public void GuideStepsCompleteAndSkip()
+	// seed1 with the first guide logs on; the Room asks once its update notes, free draw and shop advert are closed
+	static Game GuideAsked()
 	{
-		using (Game g = new Game())
+		Game g = new Game();
+		Seed1(g).Guide = 1;
+		g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
+		g.Do("click CloseUpdate RoomUIHdl", "click CloseChouJiang RoomUIHdl", "click CloseShowShop RoomUIHdl");
+		Assert.Contains("是否开始新手引导", g.Do("show"));
+		return g;
+	}
+
+	[Fact]
+	public void GuideAskedFollowedToItsReward()
+	{
+		using (Game g = GuideAsked())
 		{
-			Seed1(g).Guide = 1;
-			g.Do("wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3");
 			int money = Seed1(g).Money;
-			g.Do("click SetGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl");
+			Assert.Contains("guide: GuideShow0 (guide 1 step 1)", g.Do("click OnBtnOKYes dialogYesNo", "show"));
+			g.Do("click RunGuide RoomUIHdl", "click RunGuide RoomUIHdl", "tap dogAgent(Clone) 300 320", "wait 0.5");
+			for (int i = 0; i < 6; i++)
+				g.Do("tap dogAgent(Clone) 300 320", "tap dogAgent(Clone) 660 320");
+			Assert.Contains("GuideLab0: x200", g.Do("click AbortTouch", "wait 1", "show"));
 			Assert.Equal(2, Seed1(g).Guide);
 			Assert.Equal(money + 200, Seed1(g).Money);
 			Assert.Equal(2, g.Db.mainUser.GuideID);
-			g.Do("click guideAgree RoomUIHdl");
-			Assert.Equal(0, Seed1(g).Guide);
 			Assert.True(Clean("UserGuide"));
+		}
+	}
+
+	[Fact]
+	public void GuideAskedAndSkipped()
+	{
+		using (Game g = GuideAsked())
+		{
+			Assert.Contains("已跳过新手引导", g.Do("click OnNoCancel dialogYesNo", "show"));
+			Assert.Equal(0, Seed1(g).Guide);
+			Assert.Equal(0, g.Db.mainUser.GuideID);
 		}
 	}
 

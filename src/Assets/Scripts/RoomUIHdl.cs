@@ -81,7 +81,7 @@ public class RoomUIHdl : MonoBehaviour
 			else 
 			{
 				ShowAlertMsg.Instance().checkMsg();
-				if(DogDatabase.Instance().checkHaveNewTask()){
+				if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 					DogDatabase.Instance().mainUser.GuideID = 10000;
 					DogDatabase.Instance().mainUser.GuideStep = 1;
 					UserGuide.Instance().SetGuide();
@@ -1013,7 +1013,7 @@ public class RoomUIHdl : MonoBehaviour
 		if(bReqMsg)
 		{
 			bReqMsg = false;
-			if(DogDatabase.Instance().checkHaveNewTask()){
+			if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 				DogDatabase.Instance().mainUser.GuideID = 10000;
 				DogDatabase.Instance().mainUser.GuideStep = 1;
 				UserGuide.Instance().SetGuide();
@@ -1028,7 +1028,7 @@ public class RoomUIHdl : MonoBehaviour
 		if(bReqMsg)
 		{
 			bReqMsg = false;
-			if(DogDatabase.Instance().checkHaveNewTask()){
+			if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 				DogDatabase.Instance().mainUser.GuideID = 10000;
 				DogDatabase.Instance().mainUser.GuideStep = 1;
 				UserGuide.Instance().SetGuide();
@@ -1467,7 +1467,7 @@ public class RoomUIHdl : MonoBehaviour
 			DogDatabase.Instance().bShowShop = false;
 			bReqMsg = true;
 		}else {
-			if(DogDatabase.Instance().checkHaveNewTask()){
+			if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 				DogDatabase.Instance().mainUser.GuideID = 10000;
 				DogDatabase.Instance().mainUser.GuideStep = 1;
 				UserGuide.Instance().SetGuide();
@@ -1484,7 +1484,7 @@ public class RoomUIHdl : MonoBehaviour
 			StarAni = null;
 		}
 		loginRewards.SetActiveRecursively(false);
-		if(DogDatabase.Instance().checkHaveNewTask()){
+		if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 			DogDatabase.Instance().mainUser.GuideID = 10000;
 			DogDatabase.Instance().mainUser.GuideStep = 1;
 			UserGuide.Instance().SetGuide();
@@ -1495,12 +1495,21 @@ public class RoomUIHdl : MonoBehaviour
 	void CloseVipRewards()
 	{
 		vipRewards.SetActiveRecursively(false);
-		if(DogDatabase.Instance().checkHaveNewTask()){
+		if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 			DogDatabase.Instance().mainUser.GuideID = 10000;
 			DogDatabase.Instance().mainUser.GuideStep = 1;
 			UserGuide.Instance().SetGuide();
 		}
 		ShowAlertMsg.Instance().checkMsg();
+	}
+	
+	// a user with one of the server's guides (below the missions' 10000) is asked whether to follow it
+	bool askGuide()
+	{
+		if(DogDatabase.Instance().mainUser.GuideID <= 0 || DogDatabase.Instance().mainUser.GuideID >= 10000)
+			return false;
+		UIManager.Instance().MsgBoxYesNo("是否开始新手引导？", guideAgree);
+		return true;
 	}
 	
 	void guideAgree(bool yes)
@@ -1615,7 +1624,7 @@ public class RoomUIHdl : MonoBehaviour
 				sleen = 376;
 			VipBar.transform.localScale = new Vector3(sleen, 22, 1);
 		}else{
-			if(DogDatabase.Instance().checkHaveNewTask()){
+			if(!askGuide() && DogDatabase.Instance().checkHaveNewTask()){
 				DogDatabase.Instance().mainUser.GuideID = 10000;
 				DogDatabase.Instance().mainUser.GuideStep = 1;
 				UserGuide.Instance().SetGuide();
