@@ -79,11 +79,16 @@ public class PetTests
 			Assert.Equal(55, g.Db.GetDog(Pet(g, "seed1").Id).happy);
 			Assert.Contains("panel: Panel_touchMask", g.Do("show"));
 			Assert.DoesNotContain("Panel_touchMask", g.Do("click AbortTouch", "wait 0.5", "show"));
-			g.Do("press 480 100", "wait 0.1", "release");
+			// the call mission (10050) open once the five before it are done; the call completes it
+			DogServer.User seed1 = g.Server.Users.Values.Single(u => u.Account == "seed1");
+			seed1.MissionsDone.UnionWith(new[] { 10000, 10010, 10020, 10030, 10040 });
+			Assert.Contains("召唤狗狗一次", g.Do("click OpenTask RoomUIHdl", "wait 1", "show"));
+			g.Do("click CloseTask RoomUIHdl", "press 480 100", "wait 0.1", "release", "wait 1");
 			Assert.Equal(ECamState.CAMSTAT_FREE, CamCtrl.Instance().camState);
 			Assert.Equal(EPetHear.HearCall, DogMgr.Instance().Dog[0].GetComponent<PetFeel>().hearType);
-			// the call is reported (/User/userAction) while a calling mission is open
-			Assert.Equal(g.Db.checkCallMyDog(), g.Server.Users.Values.Single(u => u.Account == "seed1").Actions.Contains("CallPet"));
+			int money = seed1.Money;
+			g.Do("click OpenTask RoomUIHdl", "wait 1", "click FinishTask task10050", "wait 1");
+			Assert.Equal(money + 200, seed1.Money);
 			Assert.Empty(PetErrors());
 		}
 	}

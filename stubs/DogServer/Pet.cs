@@ -146,6 +146,8 @@ namespace DogServer
 			u.Actions.Add(op);
 			if (op == "GuideGarb")
 				MissionStep(u, 10070);
+			if (op == "CallPet")
+				MissionStep(u, 10050);
 			return Reply(u, new JObject());
 		}
 
@@ -175,7 +177,6 @@ namespace DogServer
 				throw new Fail("没有宠物");
 			Feed(u, it, pets);
 			MissionStep(u, it.Row.Type == 2 ? 10020 : 10010);
-			MissionStep(u, 10050);
 			return Reply(u, new JObject { ["petStatus"] = new JArray(pets.Select(p => PetStatus(p, "hungry", "thirsty", "happy"))) });
 		}
 
@@ -185,7 +186,6 @@ namespace DogServer
 			User u = Me(r);
 			Pet p = MyPet(r);
 			Cure(u, p, ItemOf(u, r.I("itemSid")));
-			MissionStep(u, 10050);
 			return Reply(u, new JObject { ["petId"] = p.Id, ["health"] = p.Health });
 		}
 
@@ -214,7 +214,6 @@ namespace DogServer
 				throw new Fail("体力已满");
 			Take(u, it);
 			p.Energy = Math.Min(p.EnergyMax, p.Energy + (it.Row.P1 > 0 ? it.Row.P1 : p.EnergyMax));
-			MissionStep(u, 10050);
 			return Reply(u, new JObject { ["petId"] = p.Id, ["curtEnergy"] = p.Energy });
 		}
 
