@@ -18,7 +18,6 @@ namespace DogServer
 		public int NewSysMsgs, NewChatMsgs, NewAlertMsgs;
 		public List<int> Garbs = new List<int>(); // garbage types lying at home (at most 5)
 		public int LastGarb;
-		public List<string> Actions = new List<string>(); // /User/userAction operations, for the missions
 		public int LvupExp { get { return Level * 100; } }
 		public int Hour24 = 1, BgMusic = 1, AutoSave = 1, PushNotify = 1, AddFriendValid = 1;
 	}

@@ -143,7 +143,6 @@ namespace DogServer
 			string op = r.S("operating");
 			if (op != "CallPet" && op != "CallFriendPet" && op != "GuideGarb" && op != "OpenConvert")
 				throw new Fail("unknown action");
-			u.Actions.Add(op);
 			if (op == "GuideGarb")
 				MissionStep(u, 10070);
 			if (op == "CallPet")
