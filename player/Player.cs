@@ -117,7 +117,10 @@ public class Player
 			to.SendMessage(w[2], w.Length > 3 ? w[3] : "");
 			break;
 		case "key":
-			Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+			KeyCode code;
+			if (!Enum.TryParse(w[1], out code))
+				return "no key " + w[1] + "\n";
+			Host.PressKey(code);
 			break;
 		case "wait":
 			Wait(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture));

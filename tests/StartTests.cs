@@ -81,6 +81,7 @@ public class StartTests
 			g.Do("wait 31");
 			Assert.Equal(12345, g.Db.mainUser.money);
 
+			Assert.Equal("no key Escpe\n", g.Do("key Escpe"));
 			System.IO.StringWriter log = new System.IO.StringWriter();
 			System.IO.TextWriter stdout = System.Console.Out;
 			System.Console.SetOut(log);
