@@ -538,7 +538,15 @@ public class MoneyShop : MonoBehaviour
 		}
 		else
 		{
-			buyNumMax = DogDatabase.Instance().mainUser.gold/shopiteminfo.price;
+			buyNumMax = 1;
+			if ( shopiteminfo.gold > 0 )
+			{
+				buyNumMax = DogDatabase.Instance().mainUser.gold/shopiteminfo.gold;
+			}
+			else if ( shopiteminfo.price > 0 )
+			{
+				buyNumMax = DogDatabase.Instance().mainUser.gold/shopiteminfo.price;
+			}
 			buyType.spriteName = "pic_gold";
 		}
 		
