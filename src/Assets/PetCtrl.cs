@@ -907,6 +907,18 @@ public class PetCtrl : MonoBehaviour
 	{
 		bool rt = false;
 
+		if (petRot.enable)
+		{
+			rt = petRot.Update(Time.deltaTime);
+			OnRot(rt);
+		}
+
+		if (petMov.enable)
+		{
+			rt = petMov.Update(Time.deltaTime);
+			OnMov(rt);
+		}
+
 		if (petView.enable)
 		{
 			rt = petView.Update(Time.deltaTime);
@@ -926,6 +938,9 @@ public class PetCtrl : MonoBehaviour
 		{
             HeadLook(Vector2.zero);
         }
+
+		if (petHead == null)
+			return;
 
 		Vector3 euler = petHead.transform.eulerAngles;
 		petHead.transform.eulerAngles = new Vector3(euler.x, euler.y + curHeadLook.y, euler.z + curHeadLook.x);
