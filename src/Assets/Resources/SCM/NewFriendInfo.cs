@@ -128,7 +128,9 @@ public class NewFriendInfo : MonoBehaviour {
 				addFriendLab.spriteName = "pic_frilabdel";
 			}
 			chat.SetActiveRecursively(true);
-			frdPk.SetActive(true);
+			if (frdPk != null) {
+				frdPk.SetActive(true);
+			}
 			friendexp.text = DogDatabase.Instance().lookUser.fexp + "/" + DogDatabase.Instance().lookUser.flvupExp;
 		} else {
 			if (addFriendLab != null) {
@@ -136,7 +138,9 @@ public class NewFriendInfo : MonoBehaviour {
 			}
 			friendexpBar.transform.localScale = new Vector3(0, 22, 1);
 			chat.SetActiveRecursively(true);
-			frdPk.SetActive(false);
+			if (frdPk != null) {
+				frdPk.SetActive(false);
+			}
 			friendexp.text = "0/0";
 		}
 		if (DogDatabase.Instance().lookUser.gender == 1) {
@@ -420,7 +424,9 @@ public class NewFriendInfo : MonoBehaviour {
 				DogDatabase.Instance().lookUser.flevel = 1;
 				friendlv.text = DogDatabase.Instance().lookUser.flevel.ToString();
 				chat.SetActiveRecursively(true);
-				frdPk.SetActive(true);
+				if (frdPk != null) {
+					frdPk.SetActive(true);
+				}
 				DogDatabase.Instance().setUserLevel(data.data["userLv"]);
 				if (DogDatabase.Instance().mainUser.GuideID == 8 && DogDatabase.Instance().mainUser.GuideStep == 7) {
 					UserGuide.Instance().SetGuide();
@@ -453,7 +459,9 @@ public class NewFriendInfo : MonoBehaviour {
 				friendlv.text = DogDatabase.Instance().lookUser.flevel.ToString();
 				friendexpBar.transform.localScale = new Vector3(0, 24, 1);
 				chat.SetActiveRecursively(true);
-				frdPk.SetActive(false);
+				if (frdPk != null) {
+					frdPk.SetActive(false);
+				}
 				DogDatabase.Instance().setUserLevel(data.data["userLv"]);
 				UIManager.Instance().MsgBoxOK("删除成功", null);
 				DogDatabase.Instance().needReqFriend = true;
