@@ -237,7 +237,9 @@ public class ShopTests
 			int held = tom.Bag.Single(x => x.ItemId == 1001).Num;
 			g.Do("click OpenFriend", "click OnCheckModeMenu SearchButton", "type InputSearch Tom", "click SearchUser", "click OnClick search", "click ReqVisit NewFriendInfo", "wait 4");
 			Assert.Equal("Visit", g.Scene);
-			g.Do("click OpenShop VisitRoom", "wait 1", "click OnClick Panel_Shop/SelPage/Scroll/Table/ShopItem0", "click OpenBuy Panel_Shop", "click buyItem Panel_Shop");
+			g.Do("click OpenShop VisitRoom", "wait 1", "click OnClick Panel_Shop/SelPage/Scroll/Table/ShopItem0", "click OpenBuy Panel_Shop", "click setBuyAdd Panel_Shop");
+			Assert.Contains("buyPriceLab: 2\n", g.Do("show"));
+			g.Do("click setBuyReduce Panel_Shop", "click buyItem Panel_Shop");
 			Assert.Equal(99, Me(g).Gold);
 			Assert.Empty(MyErrors());
 			Assert.Equal(99, g.Db.mainUser.gold);

@@ -1077,6 +1077,10 @@ public class NewShopScript : MonoBehaviour {
 			{
 				buyprice = buyNum*shopiteminfo.gold;
 			}
+			if(DogDatabase.Instance().gameState == GameState.GAMESTATE_VISIT)
+			{
+				buyprice = buyNum*shopiteminfo.giftprice;
+			}
 			buyPriceLab.text = buyprice.ToString();
 		}
 	}
@@ -1089,6 +1093,10 @@ public class NewShopScript : MonoBehaviour {
 		if(shopiteminfo.gold > 0)
 		{
 			buyprice = buyNum*shopiteminfo.gold;
+		}
+		if(DogDatabase.Instance().gameState == GameState.GAMESTATE_VISIT)
+		{
+			buyprice = buyNum*shopiteminfo.giftprice;
 		}
 		buyPriceLab.text = buyprice.ToString();
 	}
@@ -1104,6 +1112,10 @@ public class NewShopScript : MonoBehaviour {
 			{
 				buyprice = buyNum*shopiteminfo.gold;
 			}
+			if(DogDatabase.Instance().gameState == GameState.GAMESTATE_VISIT)
+			{
+				buyprice = buyNum*shopiteminfo.giftprice;
+			}
 			buyPriceLab.text = buyprice.ToString();
 		}
 	}
@@ -1116,6 +1128,10 @@ public class NewShopScript : MonoBehaviour {
 		if(shopiteminfo.gold > 0)
 		{
 			buyprice = buyNum*shopiteminfo.gold;
+		}
+		if(DogDatabase.Instance().gameState == GameState.GAMESTATE_VISIT)
+		{
+			buyprice = buyNum*shopiteminfo.giftprice;
 		}
 		buyPriceLab.text = buyprice.ToString();
 	}
