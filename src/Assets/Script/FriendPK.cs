@@ -170,6 +170,10 @@ public class FriendPK : MonoBehaviour
 
 	void StartPk()
 	{
+		if( selFriendPet >= DogDatabase.Instance().frdPetList.Count )
+		{
+			return;
+		}
 		DogDatabase.Instance().matchDog = DogDatabase.Instance().mainUser.dogs[selMyPet];
 		
 		DogInfo fDog = (DogInfo)DogDatabase.Instance().frdPetList[selFriendPet];
