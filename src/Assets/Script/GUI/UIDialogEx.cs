@@ -52,9 +52,9 @@ public class UIDialogEx : MonoBehaviour
 
     public void OnBtnOKYes()
     {
+        if (onBtn != null) onBtn();
         if (msgOK != null) msgOK();
         if (msgYesno != null) msgYesno(true);
-        if (onBtn != null) onBtn();
     }
 
     public void OnNoCancel()
