@@ -146,7 +146,7 @@ public class DogMgr : MonoBehaviour {
 				gameObject.transform.localPosition = tmpMgrPos;		
 			}
 		}
-		else
+		else if(Dog[0] != null)
 		{
 			gameObject.transform.position = Dog[0].transform.position;	
 		}
