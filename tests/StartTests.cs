@@ -33,6 +33,8 @@ public class StartTests
 			Assert.Equal("usage: type Object [text]\n", g.Do("type"));
 			g.Do("type InputNickname", "click OnBtnSetUser");
 			Assert.Contains("DlgLable: 名字不能为空", g.Do("show"));
+			g.Do("click OnBtnOKYes dialogOK", "type InputNickname 🐶🐶🐶", "click OnBtnSetUser");
+			Assert.Contains("DlgLable: 名字过长，请控制在10个字以内", g.Do("show"));
 			g.Do("click OnBtnOKYes dialogOK", "type InputNickname Rex", "click OnBtnSetUser", "wait 3");
 			Assert.Equal("Create", g.Scene);
 			Assert.Equal("Rex", g.Server.Users.Values.Single(u => u.Account == account).Nickname);

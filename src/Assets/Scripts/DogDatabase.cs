@@ -270,7 +270,7 @@ public class DogDatabase : MonoBehaviour {
         int count1  = 0;
         for(int i=0;i<str.Length;i++)
         {
-            int tmpint = char.ConvertToUtf32(str, i);
+            int tmpint = str[i];
             if(tmpint<255)
             {
                 count1 ++;
@@ -1530,6 +1530,7 @@ public class DogDatabase : MonoBehaviour {
         treasuresList.Clear();
         shopWallpaperList.Clear();
         shopCarpetList.Clear();
+        shopFloorboardList.Clear();
 
         headList.Clear();
         eyeList.Clear();
