@@ -601,7 +601,10 @@ public class LeaderBoard : MonoBehaviour {
                             if (selBoard == ProtoConstant.LB_TYPE_EQUIP)
                             {
                                 ItemBase item = DogDatabase.Instance().getItemBase(info.eid);
-                                lable.text = "强化" + item.name + "到+" + info.lv;
+                                if (item != null)
+                                    lable.text = "强化" + item.name + "到+" + info.lv;
+                                else
+                                    lable.text = string.Empty;
                             }
                         }
                     }
