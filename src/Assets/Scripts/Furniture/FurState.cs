@@ -17,6 +17,7 @@ public class FurState : MonoBehaviour {
 	Vector3 TimeScale = new Vector3(0, 0, 1);
 	Vector3 TimePos = new Vector3(0, 0, 0);
 	public int slotPos = -1;
+	int speedSlotPos = -1;
 	Vector3[] StateScale = {
 		new Vector3(0, 0, 1),
 		new Vector3(0, 0, 1),
@@ -308,6 +309,7 @@ public class FurState : MonoBehaviour {
 			return;
 		}
 
+		speedSlotPos = slotPos;
 		WWWForm form = new WWWForm();
 		form.AddField("itemSid", FurnitureData.Instance().slotList[slotPos].sId);
 		form.AddField("session_id", DogDatabase.Instance().accInfo.session_id);
@@ -324,20 +326,23 @@ public class FurState : MonoBehaviour {
 			{
 				DogDatabase.Instance().mainUser.gold = (int)cmd.data["currentGold"];
 
-				FurnitureData.Instance().slotList[slotPos].remTime =  RunMgr.Instance().GetSyncTime();
-				FurniCtrl furniCtrl = FurnitureData.Instance().slotList[slotPos].furniObj.GetComponentInChildren<FurniCtrl>();
+				FurnitureData.Instance().slotList[speedSlotPos].remTime =  RunMgr.Instance().GetSyncTime();
+				FurniCtrl furniCtrl = FurnitureData.Instance().slotList[speedSlotPos].furniObj.GetComponentInChildren<FurniCtrl>();
 				if(furniCtrl != null)
 				{
 					furniCtrl.remTime =  RunMgr.Instance().GetSyncTime();
 				}
 
-				furnsInfo info = (furnsInfo)DogDatabase.Instance().mainUser.furns[slotPos];
+				furnsInfo info = (furnsInfo)DogDatabase.Instance().mainUser.furns[speedSlotPos];
 				info.remTime = RunMgr.Instance().GetSyncTime();
 				              
 				bShowTime = false;
 				TimeObj.transform.position = new Vector3(3000, 3000, 0);
 
-				furniCtrl.SendFurOut();
+				if(furniCtrl != null)
+				{
+					furniCtrl.SendFurOut();
+				}
 
 				DogDatabase.Instance().setTaskOver(cmd.data["compMission"]);
 				DogDatabase.Instance().setGift(cmd.data["activeGift"]);
