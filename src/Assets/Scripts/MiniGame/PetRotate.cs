@@ -35,6 +35,7 @@ class PetMove
         destPos = new Vector2(dir.x, dir.z);
         destPos.Normalize();
         destPos *= speed * time;
+        destPos += srcPos;
         curPos = src;
         deltaPos = Vector2.zero;
 
