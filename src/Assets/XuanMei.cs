@@ -268,7 +268,7 @@ public class XuanMei : MonoBehaviour
 						else if(dogRank == 10000)
 							page = (DogDatabase.Instance().BeautyContestNum - 3)/10 + 1;
 						else 	
-							page = (dogRank - 10004)/10 + 1;
+							page = (dogRank - 10003)/10 + 1;
 						reqBrowse(page);
 						createObj = WuTai;
 						if(dogRank < 10010)
