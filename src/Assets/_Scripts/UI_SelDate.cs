@@ -580,6 +580,8 @@ public class SelDate : MonoBehaviour {
 	#region 求婚 交配申请
 	private void setDateType()
 	{
+		DateType = 0;
+		DateTypeId.spriteName="pic_date1";
 		foreach(FriendlyInfo Fri in FriendlyList)
 		{
 			if(DogDatabase.Instance().mainUser.dogs[selMyPet]==Fri.myPetId && selFriendPet>=0
