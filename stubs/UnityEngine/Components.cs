@@ -328,6 +328,7 @@ namespace UnityEngine
 	{
 		Stopped = 0,
 		Initializing = 1,
-		Running = 2
+		Running = 2,
+		Failed = 3
 	}
 }

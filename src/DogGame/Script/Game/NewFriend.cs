@@ -305,7 +305,7 @@ public class NewFriend : MonoBehaviour
 					yield return new WaitForSeconds(0.5f);
 					maxWait--;
 				}
-				if ( maxWait < 1)
+				if ( maxWait < 1 || Input.location.status == LocationServiceStatus.Failed)
 				{
 					longitude = -1;
 					latitude = -1;
