@@ -104,7 +104,10 @@ namespace SmartTree
 							bool feasible = cur.behavior.IsFeasible(Time.deltaTime);
 					
 							if(feasible == false)
+							{
+								cur = null;
 								continue;
+							}
 						}
 						
 						cur.state = EBehaviorState.BS_START;
@@ -159,7 +162,7 @@ namespace SmartTree
 				idx ++;
 				
 				if(idx >= parent.childs.Count)
-					return;
+					idx = 0;
 				
 				cur = null;
 				
