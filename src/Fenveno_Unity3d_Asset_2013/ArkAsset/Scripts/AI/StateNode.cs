@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 namespace SmartTree
 {
@@ -350,9 +351,9 @@ namespace SmartTree
 					
 					STAction sa = actions.AddAction(nach.GetAttribute("name"));
 					
-					sa.fadeLength = float.Parse(nach.GetAttribute("fadeTime"));
+					sa.fadeLength = float.Parse(nach.GetAttribute("fadeTime"), CultureInfo.InvariantCulture);
 					
-					sa.lastTime = float.Parse(nach.GetAttribute("lastTime"));
+					sa.lastTime = float.Parse(nach.GetAttribute("lastTime"), CultureInfo.InvariantCulture);
 					
 					sa.playLoop = bool.Parse(nach.GetAttribute("loop"));
 				}
@@ -418,9 +419,9 @@ namespace SmartTree
 					
 					nac.SetAttribute("name", ac.animation);
 					
-					nac.SetAttribute("fadeTime", ac.fadeLength.ToString());
+					nac.SetAttribute("fadeTime", ac.fadeLength.ToString(CultureInfo.InvariantCulture));
 					
-					nac.SetAttribute("lastTime", ac.lastTime.ToString());
+					nac.SetAttribute("lastTime", ac.lastTime.ToString(CultureInfo.InvariantCulture));
 					
 					nac.SetAttribute("loop", ac.playLoop.ToString());
 					
