@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 using UnityEngine;
@@ -31,7 +32,7 @@ namespace SmartTree
 				{
 					valInt = 0;
 				}
-				if (float.TryParse(valStr, out valFlt) == false)
+				if (float.TryParse(valStr, NumberStyles.Float, CultureInfo.InvariantCulture, out valFlt) == false)
 				{
 					valFlt = 0;
 				}
@@ -62,7 +63,7 @@ namespace SmartTree
 			{
 				valFlt = value;
 				
-				valStr = valFlt.ToString();
+				valStr = valFlt.ToString(CultureInfo.InvariantCulture);
 				
 				valInt = (int)valFlt;
 				
@@ -338,6 +339,8 @@ namespace SmartTree
 				valData = new ValData();
 				
 				valData.StrVal = src.valData.StrVal;
+				
+				name = valData.StrVal;
 			}
 			else
 			{
