@@ -335,11 +335,13 @@ public class FurnitureData: MonoBehaviour
         if(id>18100) // 判断是否为垫毯
         {
             DitanMesh_UV.material.SetTexture ("_MainTex", tex);
+            DitanMesh_UV.enabled = true;
             DitanMesh.enabled = false;
         }
         else
         {
             DitanMesh.material.SetTexture ("_MainTex", tex);
+            DitanMesh.enabled = true;
             DitanMesh_UV.enabled = false;
         }
 	}
@@ -515,8 +517,9 @@ public class FurnitureData: MonoBehaviour
 					
 					ItemBaseInfo item = DogDatabase.Instance().getItem(sid);
 					ItemBase ib	= item != null ? DogDatabase.Instance().getItemBase(item.id) : null;
-					if(ib != null && ib.width == 2) {
-						slotList[psn+1].used	= false;
+					if(ib != null && ib.width >= 2) {
+						for(int i=1; i<ib.width; ++i)
+							slotList[psn+i].used	= false;
 					}
 					
 					if(item != null) {
@@ -648,8 +651,9 @@ public class FurnitureData: MonoBehaviour
         		int fid = (int)recv.data["itemId"];
         		
         		ItemBase ib	= DogDatabase.Instance().getItemBase(fid);
-        		if(ib != null && ib.width == 2) {
-					slotList[mdfPos+1].used	= false;
+        		if(ib != null && ib.width >= 2) {
+					for(int i=1; i<ib.width; ++i)
+						slotList[mdfPos+i].used	= false;
 				}
 				
 				ItemBaseInfo item = DogDatabase.Instance().getItem(sid);
