@@ -43,8 +43,9 @@ public class ClipAlphaCtrl : MonoBehaviour {
                 box.enabled = false;
                 if (callBack != null)
                 {
-                    callBack();
+                    FadeCallback cb = callBack;
                     callBack = null;
+                    cb();
                 }
             }
         }
