@@ -161,6 +161,8 @@ public class DogNeed : MonoBehaviour
                     bNeedShow[i] = false;
                     bornObj[i].SetActive(false);
                     bBornShow[i] = false;
+                    weakObj[i].SetActive(false);
+                    bWeakShow[i] = false;
                 }
             }
         }
@@ -270,7 +272,7 @@ public class DogNeed : MonoBehaviour
                     else if (i < DogDatabase.Instance().visitInfo.dogs.Count)                        
                         d = (DogInfo)DogDatabase.Instance().visitInfo.dogs[i];
 
-                    if (d != null && RunMgr.Instance().GetSyncTime() <= d.health)
+                    if (d != null && d.health > 0)
                     {
                         int ll = (d.health - RunMgr.Instance().GetSyncTime());
                         string sstr = (ll / 60) + ":" + (ll % 60);                        
