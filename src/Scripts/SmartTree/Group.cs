@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 namespace SmartTree
 {
@@ -64,18 +65,18 @@ namespace SmartTree
 
         public void GetRect(XmlElement elem, ref Rect rc)
         {
-            rc.x = float.Parse(elem.GetAttribute("x"));
-            rc.y = float.Parse(elem.GetAttribute("y"));
-            rc.width = float.Parse(elem.GetAttribute("width"));
-            rc.height = float.Parse(elem.GetAttribute("height"));
+            rc.x = float.Parse(elem.GetAttribute("x"), CultureInfo.InvariantCulture);
+            rc.y = float.Parse(elem.GetAttribute("y"), CultureInfo.InvariantCulture);
+            rc.width = float.Parse(elem.GetAttribute("width"), CultureInfo.InvariantCulture);
+            rc.height = float.Parse(elem.GetAttribute("height"), CultureInfo.InvariantCulture);
         }
 
         public void SetRect(XmlElement elem, Rect rc)
         {
-            elem.SetAttribute("x", rc.x.ToString());
-            elem.SetAttribute("y", rc.y.ToString());
-            elem.SetAttribute("width", rc.width.ToString());
-            elem.SetAttribute("height", rc.height.ToString());
+            elem.SetAttribute("x", rc.x.ToString(CultureInfo.InvariantCulture));
+            elem.SetAttribute("y", rc.y.ToString(CultureInfo.InvariantCulture));
+            elem.SetAttribute("width", rc.width.ToString(CultureInfo.InvariantCulture));
+            elem.SetAttribute("height", rc.height.ToString(CultureInfo.InvariantCulture));
         }
 
         public void Load(XmlElement elem)
