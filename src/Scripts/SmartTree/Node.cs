@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections;
 using UnityEngine;
 
@@ -377,7 +378,8 @@ namespace SmartTree
 
             int rnd = UnityEngine.Random.Range(0, count);
 
-            int n = rnd / (count / (ID - 1));
+            int step = count / (ID - 1);
+            int n = step > 0 ? Math.Min(rnd / step, childs.Count - 1) : 0;
             Node node = childs[n] as Node;
             if (node.plan_tmp == -1)
             {
@@ -436,11 +438,13 @@ namespace SmartTree
             node = childs[rnd] as Node;
             if (!node.CanStart(agent) || node.plan_tmp != 0)
             {
+                node = null;
                 for( int i = rnd + 1; i < childs.Count; i++ )
                 {
                     node = childs[i] as Node;
                     if (node.CanStart(agent) && node.plan_tmp == 0)
                         break;
+                    node = null;
                 }
 
                 if (node == null)
@@ -450,6 +454,7 @@ namespace SmartTree
                         node = childs[i] as Node;
                         if (node.CanStart(agent) && node.plan_tmp == 0)
                             break;
+                        node = null;
                     }
                 }
             }
@@ -501,7 +506,7 @@ namespace SmartTree
             elem.SetAttribute("priority", priority.ToString());
             elem.SetAttribute("probability", probability.ToString());
             elem.SetAttribute("isTimed", isTimed.ToString());
-            elem.SetAttribute("lastTime", lastTime.ToString());
+            elem.SetAttribute("lastTime", lastTime.ToString(CultureInfo.InvariantCulture));
 
             XmlElement elemGrp = doc.CreateElement("group");
             grp.Save(elemGrp, doc);
@@ -582,7 +587,7 @@ namespace SmartTree
             priority = int.Parse(elem.GetAttribute("priority"));
             probability = int.Parse(elem.GetAttribute("probability"));
             isTimed = bool.Parse(elem.GetAttribute("isTimed"));
-            lastTime = float.Parse(elem.GetAttribute("lastTime"));
+            lastTime = float.Parse(elem.GetAttribute("lastTime"), CultureInfo.InvariantCulture);
 
             XmlElement elemGrp = elem.SelectSingleNode("group") as XmlElement;
             grp.Load(elemGrp);
