@@ -23,7 +23,7 @@ namespace SmartTree
             if (anim == null)
                 return;
 
-            anim.wrapMode = WrapMode.Loop;
+            anim.wrapMode = playLoop ? WrapMode.Loop : WrapMode.Once;
 
             if (fadeLength > 0.0f)
                 anim.CrossFade(animation, fadeLength);
@@ -80,6 +80,9 @@ namespace SmartTree
                     return false;
                 }
             }
+
+            if (curIdx >= actionList.Count)
+                return false;
 
             curAction = actionList[curIdx] as STAction;
             if (curAction == null)
