@@ -163,8 +163,9 @@ public class SetFurRepair : MonoBehaviour {
 				FurnitureData.Instance().slotList[slotPos].ClearFurni();
 				ItemBase item = DogDatabase.Instance().getItemBase(baseInfo.id);
 				if (item != null) {
-					if (item.width == 2) {
-						FurnitureData.Instance().slotList[slotPos+1].used = false;
+					if (item.width >= 2) {
+						for (int i = 1; i < item.width; ++i)
+							FurnitureData.Instance().slotList[slotPos+i].used = false;
 					}
 				}
 				furnsInfo myItem = (furnsInfo)DogDatabase.Instance().mainUser.furns[slotPos];
