@@ -1,4 +1,4 @@
-// The start: the Room's parts for missions, the guide, rewards and lottery, exchange, settings, profile and photo, feedback and help (jobs J26-J33).
+// The start: the Room's parts for missions, the guide, rewards and lottery, exchange, settings, profile and photo, feedback and help.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -11,7 +11,7 @@ public static partial class Scenes
 		Func<string, GameObject> panel = n => ui.panelList.First(p => p.name == n);
 		GameObject room = GameObject.Find("RoomUIHdl"), act = GameObject.Find("Activities"), account = GameObject.Find("Account");
 
-		// J26 missions: the task list (items with SelTask), and the daily activity on its own object (its ReqTask is not the missions' ReqTask)
+		// missions: the task list (items with SelTask), and the daily activity on its own object (its ReqTask is not the missions' ReqTask)
 		TaskInfo task = act.GetComponent<TaskInfo>();
 		task.TaskList = Child(panel("Panel_Task"), "TaskList", typeof(UIDraggablePanel));
 		Item(List(task.TaskList, "TaskTable").instItem, "Info", "rewards", "YesButton:UIImageButton").AddComponent<SelTask>();
@@ -27,14 +27,14 @@ public static partial class Scenes
 		hot.getLab = Enumerable.Range(0, 3).Select(i => Child(panel("Panel_dayhot"), "GetLab" + i, typeof(UILabel)).GetComponent<UILabel>()).ToArray();
 		hot.getTex = Enumerable.Range(0, 3).Select(i => Child(panel("Panel_dayhot"), "GetTex" + i, typeof(UISprite)).GetComponent<UISprite>()).ToArray();
 
-		// J27 the guide's six show objects and the reward it shows
+		// the guide's six show objects and the reward it shows
 		UserGuide guide = room.GetComponent<UserGuide>();
 		guide.showObj = Enumerable.Range(0, 6).Select(i => Child(room, "GuideShow" + i)).ToArray();
 		guide.selObj = Missing("selObj");
 		guide.getLab = Enumerable.Range(0, 2).Select(i => Child(guide.showObj[5], "GuideLab" + i, typeof(UILabel)).GetComponent<UILabel>()).ToArray();
 		guide.getTex = Enumerable.Range(0, 2).Select(i => Child(guide.showObj[5], "GuideTex" + i, typeof(UISlicedSprite)).GetComponent<UISlicedSprite>()).ToArray();
 
-		// J28 login rewards (five days), the lottery's twelve prizes, the bonus, the activities list
+		// login rewards (five days), the lottery's twelve prizes, the bonus, the activities list
 		RoomUIHdl hdl = room.GetComponent<RoomUIHdl>();
 		hdl.dayOk = Enumerable.Range(1, 5).Select(i => Child(room, "DayOk" + i)).ToArray();
 		hdl.dayStar = Enumerable.Range(1, 5).Select(i => Child(room, "DayStar" + i)).ToArray();
@@ -53,7 +53,7 @@ public static partial class Scenes
 		active.actList = Child(active.back, "ActList", typeof(UIDraggablePanel));
 		Item(List(active.actList, "ActTable").instItem, "lb_time", "lb_get");
 
-		// J29 exchange: the debris and point lists, the three check groups, the question
+		// exchange: the debris and point lists, the three check groups, the question
 		ExchangeScript ex = act.GetComponent<ExchangeScript>();
 		GameObject exPanel = panel("Panel_Exchange");
 		ex.DebrisList = Child(exPanel, "DebrisList", typeof(UIDraggablePanel));
@@ -73,7 +73,7 @@ public static partial class Scenes
 		ex.LabInfo = Child(ex.ReqObj, "LabInfo", typeof(UILabel)).GetComponent<UILabel>();
 		ex.backObj = Child(exPanel, "ExchangeBack");
 
-		// J30 settings: the four check boxes, the bind form (its inputs are the names BindAcccount reads)
+		// settings: the four check boxes, the bind form (its inputs are the names BindAcccount reads)
 		EditScript edit = account.GetComponent<EditScript>();
 		GameObject editPanel = panel("Panel_edit");
 		Child(editPanel, "EditList", typeof(UIDraggablePanel)); // the settings' scroll view, which OpenEdit resets
@@ -88,7 +88,7 @@ public static partial class Scenes
 			Child(edit.bindObj, n, typeof(UIInput));
 		edit.bindObj.SetActive(false);
 
-		// J31 profile: the user's page, the three dog heads, the head check group (four buttons), the camera choice
+		// profile: the user's page, the three dog heads, the head check group (four buttons), the camera choice
 		NewUserInfo info = panel("Panel_userinfo").GetComponent<NewUserInfo>();
 		info.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(info.gameObject, "InfoDogHead" + i), "Tex:UITexture")).ToArray();
 		info.headUcg = Group(info.gameObject, "headUcg", info.gameObject, "OnCheckHead", "Head1", "Head2", "Head3", "HeadUser");
@@ -98,14 +98,14 @@ public static partial class Scenes
 		if (main.DogHead == null || main.DogHead.Length < 3 || main.DogHead[0] == null)
 			main.DogHead = Enumerable.Range(1, 3).Select(i => Item(Child(room, "DogHead" + i), "Tex:UITexture")).ToArray();
 
-		// J32 feedback: the idea input and the reply list on the box that OpenSendIdea shows
+		// feedback: the idea input and the reply list on the box that OpenSendIdea shows
 		SendIdea idea = account.GetComponent<SendIdea>();
 		hdl.sendIdea = Child(room, "sendIdea");
 		idea.chatInput = Child(hdl.sendIdea, "InputIdea", typeof(UIInput)).GetComponent<UIInput>();
 		idea.textList = Child(hdl.sendIdea, "IdeaList", typeof(UITextList)).GetComponent<UITextList>();
 		hdl.sendIdea.SetActive(false);
 
-		// J33 help: the mascot's menu
+		// help: the mascot's menu
 		HelphandScript help = room.GetComponent<HelphandScript>();
 		help.back = Child(panel("Panel_Helphand"), "HelpBack");
 		help.checkGroup = Group(help.back, "HelpMenu", room, "OnCheckMainMenu", "QianhuaButton", "JiaopeiButton");

@@ -1,4 +1,4 @@
-// The scene table's parts for the beauty contest (J23) and breeding (J24): what BeautyContest, LoveqinScript, ShowAlertMsg, the adoption centre
+// The scene table's parts for the beauty contest and breeding: what BeautyContest, LoveqinScript, ShowAlertMsg, the adoption centre
 // of OpenHotelScript, XuanMei, XMRankScript, SelectRankVisit, SelDate and BabyRoom look up or index.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The scene table's social parts (J14-J18): the friend, chat, world board and inbox panels of Room and Visit, and the friend's home menu and bag of Visit.
+// The scene table's social parts: the friend, chat, world board and inbox panels of Room and Visit, and the friend's home menu and bag of Visit.
 using System.Linq;
 using UnityEngine;
 

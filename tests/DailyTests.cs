@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J26 missions, J27 guide, J28 rewards and lottery, J29 exchange, J30 settings, J31 photo, J32 feedback, J33 help.
+// Missions, the guide, rewards and lottery, exchange, settings, photo, feedback, help.
 public class DailyTests
 {
 	static Game Room(DogServer.Server server = null)

@@ -1,4 +1,4 @@
-// Tests of the home: furniture and its output (J12), sweeping garbage (J13), the pet hotel (J25), and the rules they rest on.
+// Tests of the home: furniture and its output, sweeping garbage, the pet hotel, and the rules they rest on.
 using System.Linq;
 using Xunit;
 

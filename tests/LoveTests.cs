@@ -1,4 +1,4 @@
-// Tests of the beauty contest (J23) and breeding (J24): the jobs through the game's own scripts, then the rules they rest on.
+// Tests of the beauty contest and breeding: the jobs through the game's own scripts, then the rules they rest on.
 using System.Linq;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Tests of the leaderboards, the race (PvE), the pet arena and the friend PK race (jobs J19-J22) and the rules they rest on.
+// Tests of the leaderboards, the race (PvE), the pet arena and the friend PK race and the rules they rest on.
 using System.Linq;
 using Xunit;
 
@@ -29,7 +29,6 @@ public class MatchTests
 		return UnityEngine.Host.Errors.Where(e => mine.Any(e.Contains)).ToArray();
 	}
 
-	// J19
 	[Fact]
 	public void LeaderboardsRankTheUsersAndVisitFromABoard()
 	{
@@ -51,7 +50,7 @@ public class MatchTests
 		}
 	}
 
-	// J20: the race's result is sent; the turned prize card's item goes in the bag and the next stage opens.
+	// The race's result is sent; the turned prize card's item goes in the bag and the next stage opens.
 	[Fact]
 	public void RaceFromTheRoomToTheResultAndBack()
 	{
@@ -86,7 +85,7 @@ public class MatchTests
 		}
 	}
 
-	// J21: the race decides the challenge; a won race moves the challenger up the ladder, a lost one leaves it, and the result list says which.
+	// The race decides the challenge; a won race moves the challenger up the ladder, a lost one leaves it, and the result list says which.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -116,7 +115,6 @@ public class MatchTests
 		}
 	}
 
-	// J22
 	[Fact]
 	public void FriendPkRacesAFriendsDog()
 	{

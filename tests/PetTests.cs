@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J3 create a pet, J5 fondle and call, J6 feed and cure, J7 bathe, and the dog's AI in the Room.
+// Create a pet, fondle and call, feed and cure, bathe, and the dog's AI in the Room.
 public class PetTests
 {
 	static Game Room(string seed, System.Action<DogServer.Pet> set = null)

@@ -1,4 +1,4 @@
-// Tests of the bag, strengthening, the shop and the top-up (J8-J11), driven as a player types them in the Room (logged on as seed1).
+// Tests of the bag, strengthening, the shop and the top-up, driven as a player types them in the Room (logged on as seed1).
 using System.Linq;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// The social jobs' tests (J14 friends, J15 visits, J16 chat, J17 world board, J18 inbox and alerts), driven by typed commands.
+// The social jobs' tests (friends, visits, chat, world board, inbox and alerts), driven by typed commands.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;

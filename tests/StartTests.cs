@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J1 start-up, J2 log on, J4 sync.
+// Start-up, log on, sync.
 public class StartTests
 {
 	static string[] LogonSeed1 = { "wait 2.5", "click OnClickIntroLogon", "type InputAcc seed1", "type InputPwd seed1", "click OnBtnSendLogon", "wait 3" };

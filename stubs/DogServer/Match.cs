@@ -193,7 +193,7 @@ namespace DogServer
 			});
 		}
 
-		// ---- the arena (J21) ----
+		// ---- the arena ----
 
 		// Brings the ladder up to date: every pet of a created user is on it, newcomers at the bottom.
 		void UpdateLadder()
@@ -336,7 +336,7 @@ namespace DogServer
 			return SocialReply(u, new JObject { ["rewardPoints"] = points, ["currentPoints"] = u.Points, ["petId"] = p.Id, ["nextTime"] = p.RankRewardTime });
 		}
 
-		// ---- friend PK (J22) ----
+		// ---- friend PK ----
 
 		[Path("/FriendPet/query")]
 		JObject OnFriendPetQuery(Req r)
@@ -377,7 +377,7 @@ namespace DogServer
 			return SocialReply(u, new JObject { ["pet"] = RacePet(mine, RaceExp(FriendPet(f, r.I("fpid")), r.I("win") == 1)) });
 		}
 
-		// ---- leaderboards (J19), ten a page ----
+		// ---- leaderboards, ten a page ----
 
 		static int ChartPage(Req r) { return Math.Max(1, r.Has("page") ? r.I("page") : 1); }
 

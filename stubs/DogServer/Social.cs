@@ -192,7 +192,7 @@ namespace DogServer
 			};
 		}
 
-		// ---- friends (J14) ----
+		// ---- friends ----
 
 		[Path("/Friend/flist")]
 		JObject OnFriendList(Req r)
@@ -337,7 +337,7 @@ namespace DogServer
 			return SocialReply(u, new JObject());
 		}
 
-		// ---- visiting (J15) ----
+		// ---- visiting ----
 
 		[Path("/Friend/visit")]
 		JObject OnVisit(Req r)
@@ -439,7 +439,7 @@ namespace DogServer
 			AddNotice(f, u.Nickname + " 帮你打扫了房间");
 		}
 
-		// ---- chat (J16) ----
+		// ---- chat ----
 
 		// The unread messages from one user, now read.
 		JArray TakeChats(User u, User from)
@@ -488,7 +488,7 @@ namespace DogServer
 			return SocialReply(u, new JObject { ["chatMsgs"] = TakeChats(u, f) });
 		}
 
-		// ---- world message board (J17) ----
+		// ---- world message board ----
 
 		public int Horns(User u)
 		{
@@ -564,7 +564,7 @@ namespace DogServer
 				data["sysNotice"] = u.SeenSysNotice = SysNotice;
 		}
 
-		// ---- inbox and alerts (J18) ----
+		// ---- inbox and alerts ----
 
 		[Path("/SysMsg/listMsgs")]
 		JObject OnSysList(Req r)
