@@ -206,7 +206,7 @@ namespace DogServer
 				AddExp(u, num);
 			else if (id == 90002 || pack != null)
 				u.Gold += pack != null ? pack[2] * num : num;
-			else if (!Tables.Items.TryGetValue(id, out row) || id == 90003)
+			else if (!Tables.Items.TryGetValue(id, out row) || id == NoPrize)
 				return;
 			else if (ShopList(row) == "vip")
 				AddVip(u, id, num);

@@ -170,7 +170,7 @@ namespace DogServer
 				case 9: return "clothing";
 				case 10: return "shoes";
 			}
-			return Category(row) == "durgs" ? "durgs" : row.Id == 80001 || row.Id == 80002 ? "articles" : "";
+			return Category(row) == "durgs" ? "durgs" : row.Id == HornId || row.Id == 80002 ? "articles" : "";
 		}
 
 		static int GiftPrice(ItemRow row)

@@ -208,13 +208,13 @@ namespace UnityEngine
 			{
 				head[4 + i] = (byte)type[i];
 			}
-			s.Write(head, 0, 8);
+			s.Write(head, 0, head.Length);
 			s.Write(data, 0, data.Length);
 			uint crc = Crc32(head, 4, 4, 0xFFFFFFFFu);
 			crc = Crc32(data, 0, data.Length, crc) ^ 0xFFFFFFFFu;
 			byte[] tail = new byte[4];
 			WriteBE(tail, 0, crc);
-			s.Write(tail, 0, 4);
+			s.Write(tail, 0, tail.Length);
 		}
 
 		private static uint[] crcTable;
@@ -250,7 +250,7 @@ namespace UnityEngine
 			if (bytes != null && bytes.Length >= 24)
 			{
 				bool isPng = true;
-				for (int i = 0; i < 8; i++)
+				for (int i = 0; i < PngSignature.Length; i++)
 				{
 					isPng &= bytes[i] == PngSignature[i];
 				}
@@ -275,7 +275,7 @@ namespace UnityEngine
 		// Pixels of a non-interlaced 8-bit PNG (grey, RGB, grey+alpha, RGBA); null for other kinds.
 		private static Color[] DecodePng(byte[] b, int width, int height)
 		{
-			if (b == null || b.Length < 33 || b[1] != 80 || b[24] != 8 || b[28] != 0)
+			if (b == null || b.Length < 33 || b[1] != PngSignature[1] || b[24] != 8 || b[28] != 0)
 			{
 				return null;
 			}
@@ -286,7 +286,7 @@ namespace UnityEngine
 				return null;
 			}
 			MemoryStream idat = new MemoryStream();
-			int at = 8;
+			int at = PngSignature.Length;
 			while (at + 8 <= b.Length)
 			{
 				int n = (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];

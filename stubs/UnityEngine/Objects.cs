@@ -383,7 +383,7 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		internal Vector3 localPos;
 		internal Vector3 localEuler;
-		internal Vector3 scale = new Vector3(1f, 1f, 1f);
+		internal Vector3 scale = Vector3.one;
 
 		internal override Component CloneFor(GameObject target)
 		{
