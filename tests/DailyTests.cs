@@ -143,8 +143,11 @@ public class DailyTests
 			g.Do("click OpenActive RoomUIHdl");
 			Assert.Contains("每日 12:00-13:00", g.Do("show"));
 			g.Do("click OpenChouJiang RoomUIHdl", "click StartChouJiang Activities", "wait 9", "click OnBtnOKYes dialogItem");
-			g.Do("click ReqTask Panel_dayhot", "click SelectBox1 Panel_dayhot");
+			g.Do("click ReqTask Panel_dayhot");
+			Assert.True(MainUIHdl.Instance().GiftSpr.activeSelf);
+			g.Do("click SelectBox1 Panel_dayhot");
 			Assert.Contains(25, Seed1(g).ActGiftsTaken);
+			Assert.False(MainUIHdl.Instance().GiftSpr.activeSelf);
 		}
 	}
 

@@ -2287,7 +2287,7 @@ public class DogDatabase : MonoBehaviour {
     {
         int gifts = (int)gift;
 
-        if (gifts > taskOverNum)
+        if (gifts > giftNum)
         {
             giftNum = gifts;
         }
